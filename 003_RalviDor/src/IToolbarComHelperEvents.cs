@@ -1,0 +1,14 @@
+using System.Runtime.InteropServices;
+namespace RalviDor
+{
+    /// <summary>
+    /// DispId 1 is the stable event id for COM hosts.
+    /// </summary>
+    [ComVisible(true)]
+    [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
+    public interface IToolbarComHelperEvents
+    {
+        [DispId(1)]
+        void ProcessingKey(string commandKey, string subKey, ref string keyValue);
+    }
+}

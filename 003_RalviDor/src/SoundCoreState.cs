@@ -1,0 +1,20 @@
+namespace RalviDor
+{
+    /// <summary>
+    /// Player and recorder states; NoFileLoaded is the default 0.
+    /// </summary>
+    public enum SoundCoreState
+    {
+        NoFileLoaded,
+        Stopped,
+        Recording,
+        PausedRecording,
+        Playing,
+        PausedPlaying,
+        Rewinding,
+        FastForwarding
+    }
+
+
+
+}

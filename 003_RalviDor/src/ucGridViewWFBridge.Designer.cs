@@ -1,0 +1,66 @@
+namespace RalviDor
+{
+    partial class ucGridViewWFBridge
+    {
+        private System.ComponentModel.IContainer components = null;
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && (components != null))
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        #region Component Designer generated code
+
+        private void InitializeComponent()
+        {
+            this.elementHost1 = new System.Windows.Forms.Integration.ElementHost();
+            this.ucWFGrid1 = new ucWFGrid();
+            this.elementHost2 = new System.Windows.Forms.Integration.ElementHost();
+            this.ucEMailClientGrid1 = new ucEMailClientGrid();
+            this.SuspendLayout();
+            // 
+            // elementHost1
+            // 
+            this.elementHost1.BackColor = System.Drawing.Color.White;
+            this.elementHost1.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.elementHost1.Location = new System.Drawing.Point(0, 0);
+            this.elementHost1.Name = "elementHost1";
+            this.elementHost1.Size = new System.Drawing.Size(910, 449);
+            this.elementHost1.TabIndex = 0;
+            this.elementHost1.Child = this.ucWFGrid1;
+            // 
+            // elementHost2
+            // 
+            this.elementHost2.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.elementHost2.Location = new System.Drawing.Point(0, 0);
+            this.elementHost2.Name = "elementHost2";
+            this.elementHost2.Size = new System.Drawing.Size(910, 449);
+            this.elementHost2.TabIndex = 1;
+            this.elementHost2.Text = "elementHost2";
+            this.elementHost2.Visible = false;
+            this.elementHost2.Child = this.ucEMailClientGrid1;
+            // 
+            // ucGridViewWFBridge
+            // 
+            this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+            this.BackColor = System.Drawing.Color.White;
+            this.Controls.Add(this.elementHost2);
+            this.Controls.Add(this.elementHost1);
+            this.Name = "ucGridViewWFBridge";
+            this.Size = new System.Drawing.Size(910, 449);
+            this.ResumeLayout(false);
+        }
+
+        #endregion
+
+        private System.Windows.Forms.Integration.ElementHost elementHost1;
+        private ucWFGrid ucWFGrid1;
+        private System.Windows.Forms.Integration.ElementHost elementHost2;
+        private ucEMailClientGrid ucEMailClientGrid1;
+    }
+}
