@@ -48,7 +48,7 @@ namespace BririTia
             try
             {
                 string destinationTempPath = GetTempZipDataPath();
-                DownloadProductUpdates(ProductData.DataUrl, destinationTempPath, networkConnectionTimeout);
+                DownloadProductUpdates(ProductData.DataUrl, destinationTempPath, networkConnectionTimeout).Wait();
             }
             catch (Exception e)
             {
@@ -252,7 +252,7 @@ namespace BririTia
                 WebClient webClient = new WebClient();
                 webClient.Encoding = Encoding.UTF8;
                 Uri uri = new Uri(downloadURL);
-                newMd5 = webClient.DownloadString(uri);
+                newMd5 = webClient.DownloadString(uri).Trim();
                 Logger.Log(Logger.SeverityLevel.Info, "MD5 value from Server is " + newMd5);
             }
             catch (System.Net.WebException)
