@@ -69,7 +69,7 @@ namespace DictaRouter
                     if (tokens.Length > 0)
                     {
                         tokens[0] = tokens[0].Replace(fileInfo.DirectoryName, "");
-                        tokens[0] = tokens[0].Replace("\\", "");
+                        tokens[0] = tokens[0].Replace(Path.DirectorySeparatorChar.ToString(), "");
                     }
 
                     foreach (string s in tokens)

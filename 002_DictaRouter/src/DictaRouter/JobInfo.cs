@@ -11,12 +11,12 @@ namespace DictaRouter
     class JobInfo
     {
         /// <summary>
-        /// RouteFileName must be set before this runs: the RTNAME$ substitution below reads
-        /// routeFileName and routeFileNameWords as they are at construction time, so setting it
-        /// later has no effect on Conditions.
+        /// The RTNAME$ substitution below reads the route file name given here; setting
+        /// RouteFileName later has no effect on Conditions.
         /// </summary>
-        public JobInfo( string source, string target, List<string> conditions )
+        public JobInfo( string source, string target, List<string> conditions, string routeFileName = "" )
         {
+            RouteFileName = routeFileName;
             // Each input line yields at most one entry in Conditions; blank lines and comment
             // lines (rem, ;, #, //) are dropped, so Conditions.Count can be smaller than
             // conditions.Count.
