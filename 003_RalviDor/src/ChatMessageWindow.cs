@@ -33,6 +33,9 @@ namespace RalviDor
 
         [DispId(9014)]
         void CloseValreRiaAppWindow();
+
+        [DispId(9015)]
+        bool TurnOffDpiAwareness();
     };
 
     [Guid("C4E9E5AC-BB5E-4548-8E78-12AB4084B877"), ComVisible(true)]

@@ -197,7 +197,7 @@ namespace RalviDor {
 			List<string> ret = new List<string>();
 
 			//Opening the registry key
-			using (RegistryKey rk = RegistryKey.OpenRemoteBaseKey(Microsoft.Win32.RegistryHive.LocalMachine, "").OpenSubKey(@"SOFTWARE\Microsoft\NET Framework Setup\NDP\")) {
+			using (RegistryKey rk = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\NET Framework Setup\NDP\")) {
 				//Get a String array of sub keys
 
 				foreach (string skName in rk.GetSubKeyNames()) {

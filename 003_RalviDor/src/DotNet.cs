@@ -1,4 +1,3 @@
-using LumiSoft.Net.IMAP;
 using Microsoft.Win32;
 using NAudio.CoreAudioApi;
 using NAudio.Wave;

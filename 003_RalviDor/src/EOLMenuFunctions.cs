@@ -1,12 +1,7 @@
 using System.Runtime.InteropServices;
-using DnsUtils;
-using Json;
-using System.ServiceModel.Channels;
 using DNSTools;
 using ValreRia.BgndTranscription;
 using System.Windows;
-using Outlook = DnsUtils.Outlook;
-using RedemptionLib;
 using System.Windows.Threading;
 using RalviDor;
 

@@ -1,9 +1,7 @@
-using ValreRia.Contact;
 using Microsoft.Win32;
 using System.Management;
 using System.Windows;
 using System.Windows.Threading;
-using Xceed.Wpf.Toolkit;
 using ValreRia;
 
 namespace RalviDor

@@ -2,7 +2,7 @@ using System;
 using System.Windows.Forms.Integration;
 using System.Windows;
 using System.Windows.Forms;
-using ToolbarHelper;
+using static RalviDor.ToolbarHelper;
 using System.Windows.Forms.VisualStyles;
 using System.Windows.Forms.Design;
 using System.Drawing;

@@ -1,7 +1,5 @@
 using ValreRia;
 using System.Windows;
-using Telerik.Windows.Controls.OnOffPickers;
-using Telerik.Windows.Data;
 using DNSTools;
 using System.Windows.Interop;
 using System.Windows.Media.Animation;
@@ -10,13 +8,9 @@ using System.Linq.Expressions;
 using System.Runtime.CompilerServices;
 using System.Windows.Controls;
 using System.Windows.Automation;
-using Smith.WPF.HtmlEditor;
 using ValreRia.BgndTranscription;
 using System.Windows.Forms;
 using System.Xml.Serialization;
-using ValreRia.Contact;
-using Xceed.Wpf.Toolkit;
-using DnsUtils;
 
 namespace RalviDor
 {

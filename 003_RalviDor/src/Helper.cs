@@ -22,7 +22,6 @@ using System.Security.Cryptography;
 using System.Reflection;
 using System.Globalization;
 using System.Windows.Controls;
-using IrcCommunicator;
 using QRCoder;
 using System.Windows.Interop;
 

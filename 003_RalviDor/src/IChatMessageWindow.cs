@@ -2,7 +2,6 @@ using System;
 using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Controls;
-using Telerik.Windows.Controls;
 using System.Windows.Interop;
 using DNSTools;
 using HtmlAgilityPack;

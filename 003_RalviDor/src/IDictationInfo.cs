@@ -1,7 +1,4 @@
 using System.Runtime.InteropServices;
-using DnsUtils;
-using Json;
-using RedemptionLib;
 using System.Windows.Threading;
 using System.Windows;
 using DNSTools;

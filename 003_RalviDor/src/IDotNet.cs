@@ -1,11 +1,6 @@
-using DnsUtils;
 using DNSTools;
-using Miracle.Mercurial;
-using Pop3Client;
-using RedemptionLib;
 using System;
 using System.Runtime.InteropServices;
-using XmlWrapper2;
 
 namespace RalviDor
 {

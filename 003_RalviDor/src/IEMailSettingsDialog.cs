@@ -2,15 +2,12 @@ using System;
 using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Controls;
-using Telerik.Windows.Controls;
 using System.Windows.Interop;
 using DNSTools;
 using HtmlAgilityPack;
 using ValreRia.BgndTranscription;
 using Forms = System.Windows.Forms;
 using System.Xml.Serialization;
-using ValreRia.Contact;
-using Xceed.Wpf.Toolkit;
 
 namespace RalviDor
 {

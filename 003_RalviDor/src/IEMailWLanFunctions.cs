@@ -3,8 +3,6 @@ using System;
 using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Controls;
-using Telerik.Windows.Controls;
-using Telerik.Windows.Input;
 using System.Windows.Interop;
 using System.Runtime.InteropServices.ComTypes;
 

@@ -1,8 +1,6 @@
 using System.Runtime.InteropServices;
 using System.Windows;
-using Xceed.Wpf.Toolkit;
 using System.Xml.Serialization;
-using ValreRia.Contact;
 
 namespace RalviDor
 {

@@ -1,6 +1,5 @@
 using System.Runtime.InteropServices;
 using System.Windows;
-using ValreRia.Contact;
 
 namespace RalviDor
 {

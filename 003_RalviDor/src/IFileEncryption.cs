@@ -2,7 +2,6 @@ using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Controls;
 using DNSTools;
-using ValreRia.Contact;
 using System.Windows.Interop;
 
 namespace RalviDor

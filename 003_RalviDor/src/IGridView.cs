@@ -1,13 +1,11 @@
 using System.Runtime.InteropServices;
 using DNSTools;
 using System.Windows;
-using DnsUtils;
 using System.Printing;
 using System.Windows.Forms;
 using System.Windows.Documents.Serialization;
 using System.Windows.Xps.Packaging;
 using System.Runtime.InteropServices.ComTypes;
-using Xceed.Wpf.Toolkit;
 
 namespace RalviDor
 {

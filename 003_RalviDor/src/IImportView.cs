@@ -1,7 +1,6 @@
 using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Controls;
-using Telerik.Windows.Controls;
 using System.Windows.Interop;
 using DNSTools;
 using HtmlAgilityPack;
@@ -9,11 +8,7 @@ using System.Dynamic;
 using ValreRia.BgndTranscription;
 using Forms = System.Windows.Forms;
 using ValreRia;
-using Telerik.Windows.Data;
-using Telerik.Windows.Controls.OnOffPickers;
-using Xceed.Wpf.Toolkit;
 using RalviDor;
-using ValreRia.Contact;
 
 namespace RalviDor
 {

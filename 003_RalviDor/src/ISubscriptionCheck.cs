@@ -1,4 +1,4 @@
-using OSETasks;
+using static RalviDor.OSETasks;
 using System;
 using System.Runtime.InteropServices;
 

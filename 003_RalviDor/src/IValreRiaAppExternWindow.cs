@@ -2,15 +2,12 @@ using System;
 using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Controls;
-using Telerik.Windows.Controls;
 using System.Windows.Interop;
 using DNSTools;
 using HtmlAgilityPack;
 using ValreRia.BgndTranscription;
 using Forms = System.Windows.Forms;
 using System.Xml.Serialization;
-using ValreRia.Contact;
-using Smith.WPF.HtmlEditor;
 using System.Printing;
 using System.Windows.Documents.Serialization;
 using System.Windows.Xps.Packaging;
@@ -18,8 +15,6 @@ using System.Windows.Markup;
 using System.Windows.Threading;
 using System.Windows.Automation;
 using System.Windows.Automation.Peers;
-using Xceed.Wpf.Toolkit;
-using DnsUtils;
 using System.Windows.Xps.Serialization;
 
 namespace RalviDor

@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Data;
-using ValreRia.Import;
 
 namespace RalviDor
 {

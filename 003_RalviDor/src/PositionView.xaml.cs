@@ -522,8 +522,8 @@ namespace RalviDor
                 // This writes the property value rather than the parameter, so the "--" clearing
                 // in FormattedSoundPosition does not reach this label.
                 _tblock.Text = FormattedSoundPosition;
-                int _zindex = (int)_tblock.GetValue(ZIndexProperty);
-                _tblock.SetValue(ZIndexProperty, 0);
+                int _zindex = (int)_tblock.GetValue(Panel.ZIndexProperty);
+                _tblock.SetValue(Panel.ZIndexProperty, 0);
                 _tblock.Visibility = System.Windows.Visibility.Hidden;
             }
         }

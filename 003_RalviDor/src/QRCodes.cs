@@ -127,7 +127,7 @@ namespace RalviDor {
       get {
         if(_titleCheckEncryption == null)
           _titleCheckEncryption = new Encryption(
-            pwd:
+            password:
                "TITLE_CHECK_PASSWORD_PLACEHOLDER"
           );
         return _titleCheckEncryption;
@@ -200,7 +200,7 @@ namespace RalviDor {
     /// </summary>
     public static int CountDragonSeats(int UserId, string UserPwd) {
       using(var abo = new raeWebService.abo_funcs()) {
-        string result = abo.IstProduktAbonniertMultiLiz(Product: "DNSPRACHERKENNUNG", UserId: UserId, UserPwd: UserPwd);
+        string result = abo.IstProduktAbonniertMultiLiz(sProduktKuerzel: "DNSPRACHERKENNUNG", Nutzerkennung: UserId, sPW: UserPwd);
         if(result.ToLower().IndexOf("<anzahl_lizenzen>") > -1) {
           string cnt = result.Substring(result.ToLower().IndexOf("<anzahl_lizenzen>") + "<anzahl_lizenzen>".Length);
           cnt = cnt.Substring(0, cnt.ToLower().IndexOf("</"));
@@ -223,7 +223,7 @@ namespace RalviDor {
       bool result = false;
 
       using(var abo = new raeWebService.abo_funcs()) {
-        string abo_data = abo.AlleNutzerInfosOhneBilddaten(UserId: UserId, UserPwd: UserPwd, Product: Product);
+        string abo_data = abo.AlleNutzerInfosOhneBilddaten(nutzerkennung: UserId, pw: UserPwd, produktKuerzel: Product);
         if(! String.IsNullOrEmpty(abo_data)) {
           XmlDocument dataContainer = new XmlDocument();
           dataContainer.LoadXml(abo_data);

@@ -12,7 +12,9 @@ namespace RalviDor
         Playing,
         PausedPlaying,
         Rewinding,
-        FastForwarding
+        FastForwarding,
+        // Paused (DotNet.SoundCoreState) reports either pause as the host code 8.
+        Paused
     }
 
 

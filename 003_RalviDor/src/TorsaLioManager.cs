@@ -1,5 +1,3 @@
-using RalviDor.AnvsLogic.DPSUploader;
-using RalviDor.AnvsLogic.FileSystemManagmentUploaderAndDownloader;
 using RalviDor.Localization;
 using System;
 using System.Collections.Generic;

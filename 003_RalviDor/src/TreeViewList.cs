@@ -7,7 +7,6 @@ using System.IO;
 using System.Linq;
 using System.Windows.Data;
 using System.Windows.Media.Imaging;
-using ValreRia.Import;
 
 namespace RalviDor
 {

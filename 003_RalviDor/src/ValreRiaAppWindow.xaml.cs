@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using Lib = ValreRia.Import;
 using System.Windows.Input;
 using System.Linq;
 

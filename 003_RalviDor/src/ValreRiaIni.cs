@@ -1,9 +1,5 @@
-using RalviDor.DNImport;
-using RalviDor.Encryption;
+using static RalviDor.Encryption;
 using RalviDor.Localization;
-using RalviDor.Localization.Client;
-using RalviDor.Messages;
-using RalviDor.UI;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -1803,7 +1799,7 @@ namespace RalviDor
 				string LocalBasePath = ValreRiaIni.ReadString("LocalBasePath");
 				if (LocalBasePath == "" || (LocalBasePath != "" && LocalBasePath.IndexOf(":") == -1 && LocalBasePath.IndexOf("/") == -1 && LocalBasePath.IndexOf("\\") == -1))
 				{
-					LocalBasePath = Path.Combine(LocalPath, Common.DiktatVerzeichnis);
+					LocalBasePath = Path.Combine(LocalPath, Localization.Common.DiktatVerzeichnis);
 					if (!Directory.Exists(LocalBasePath))
 					{
 						Directory.CreateDirectory(LocalBasePath);
@@ -3412,7 +3408,7 @@ namespace RalviDor
                 ValreRiaIni.Bool("SRActive", "0", "DN2000", false, false),
                 ValreRiaIni.Bool("SRPreload", "0", "DN2000", false, false),
                 ValreRiaIni.String("Stapel", "", "DN2000", false, false),
-                ValreRiaIni.Bool("StartWP", Tools.OptionsHelper.GetSELVOLIODatPath() != "" ? "1" : "0", "DN2000", false, false),
+                ValreRiaIni.Bool("StartWP", OptionsHelper.GetSELVOLIODatPath() != "" ? "1" : "0", "DN2000", false, false),
                 ValreRiaIni.String("StandardFolder", "", "DN2000", false, false),
                 ValreRiaIni.String("StandardDNMobilePath", "", "DN2000", false, false),
                 ValreRiaIni.String("StereoConferenceMode", "", "DN2000", false, false),

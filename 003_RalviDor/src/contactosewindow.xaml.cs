@@ -1,5 +1,4 @@
 using RalviDor.Localization;
-using DNRemoteDevice;
 using System.Linq;
 using System.Windows.Input;
 using System;

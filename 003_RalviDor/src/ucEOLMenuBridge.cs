@@ -3,7 +3,7 @@ using System.Windows.Forms;
 using System.Runtime.InteropServices;
 using System.Windows;
 
-using EOLMenuHelper;
+using static RalviDor.EOLMenuHelper;
 
 namespace RalviDor
 {

@@ -21,11 +21,6 @@ using Path = System.IO.Path;
 namespace RalviDor
 {
     /// <summary>
-    /// Lets the host process a key with an optional value and return a result to this control.
-    /// </summary>
-    public delegate object ProcessingKeyDel(ProcessingDNWFKeys processKey, object keyValue);
-
-    /// <summary>
     /// Interaktionslogik für ucOptionTabAdministrator.xaml
     /// </summary>
     public partial class ucOptionTabAdministrator : UserControl, INotifyPropertyChanged

@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using ValreRia.Import.Windows;
 using System.Runtime.InteropServices;
 
 namespace RalviDor

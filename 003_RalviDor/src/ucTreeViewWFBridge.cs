@@ -1,4 +1,3 @@
-using ComCommunicator;
 using System;
 using System.Collections.Generic;
 using System.Linq;

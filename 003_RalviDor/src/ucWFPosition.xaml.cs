@@ -5,7 +5,6 @@ using System.Windows.Media.Animation;
 using System.Web.Services;
 using System.Web.Services.Description;
 using System.Xml.Serialization;
-using RalviDor.Classes;
 
 namespace RalviDor
 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Runtime.InteropServices;
+using NAudio;
 using NAudio.CoreAudioApi;
 using NAudio.Wave;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using ValreRiaRemote;
 using NAudio.CoreAudioApi;
 using NAudio.Wave;
 

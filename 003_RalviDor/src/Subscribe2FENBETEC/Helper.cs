@@ -1,4 +1,3 @@
-using Infragistics.Windows.Controls.Primitives;
 using System;
 using System.Windows;
 
