@@ -137,11 +137,11 @@ namespace DictaRouterInterface
                                     IMAPPort = value;
                                 else if (name == "imapencryption")
                                     IMAPEncryption = value;
-                                else if (name == "rmocustomernumber")
+                                else if (name == "fenbeteccustomernumber")
                                     FENBETECCustomerNumber = value;
-                                else if (name == "rmousernumber" && string.IsNullOrEmpty(value) == false)
+                                else if (name == "fenbetecusernumber" && string.IsNullOrEmpty(value) == false)
                                     FENBETECUserNumber = Int32.Parse(value);
-                                else if (name == "rmouserpassword")
+                                else if (name == "fenbetecuserpassword")
                                     FENBETECUserPassword = value;
                                 else if (name == "lastabocheck")
                                     LastAboCheck = value;

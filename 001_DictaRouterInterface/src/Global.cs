@@ -70,7 +70,7 @@ namespace DictaRouterInterface
                     return Path.Combine(_utils.GetRoutesBasePath(), "dnflow.cfg");
                 }
 
-                return filePath;
+                return Path.Combine(filePath, "dnflow.cfg");
             }
         }
 

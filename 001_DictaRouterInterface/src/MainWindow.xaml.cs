@@ -1351,6 +1351,7 @@ namespace DictaRouterInterface
                                                     else if (IsSelectedPlaceholderAssociatedToDate(fetchedPlaceholder))
                                                     {
                                                         fetchedPlaceholder = util.GetKeyByValuePair(Constant.EN_TWO_DOLLAR_KEYPAIRS, fetchedPlaceholder);
+                                                        fetchedKeyword = util.GetKeyByValuePair(Constant.EN_DONE_LENGTH_HOUR_MIN_KEYWORDS_KEYPAIRS, fetchedKeyword);
                                                         if (!string.IsNullOrEmpty(fetchedDatetime))
                                                         {
                                                             fetchedDatetime = DateTime.Parse(fetchedDatetime, new CultureInfo("de-DE", true)).ToString();
@@ -1367,6 +1368,7 @@ namespace DictaRouterInterface
                                                     else if (IsSelectedPlaceholderAssociatedToFinishedBy(fetchedPlaceholder))
                                                     {
                                                         fetchedPlaceholder = util.GetKeyByValuePair(Constant.EN_TWO_DOLLAR_KEYPAIRS, fetchedPlaceholder);
+                                                        fetchedKeyword = util.GetKeyByValuePair(Constant.EN_DONE_LENGTH_HOUR_MIN_KEYWORDS_KEYPAIRS, fetchedKeyword);
                                                         if (!string.IsNullOrEmpty(fetchedDatetime))
                                                         {
                                                             fetchedDatetime = DateTime.Parse(fetchedDatetime, new CultureInfo("de-DE", true)).ToString();
@@ -1391,7 +1393,7 @@ namespace DictaRouterInterface
                                                             fetchedAssociatedPlaceholder = util.SurroundWithDoubleQuotes(fetchedAssociatedPlaceholder);
                                                             fetchedKeyword = util.GetKeyByValuePair(Constant.EN_AUDIO_PRIO_TODAY_KEYWORDS_KEYPAIRS, fetchedKeyword);
                                                         }
-                                                        else if (fetchedPlaceholder == "Today$")
+                                                        else if (fetchedPlaceholder == "Heute$")
                                                         {
                                                             if (Constant.EN_WEEKDAYS_KEYPAIR_VALUES.Any(v => v.Contains(fetchedAssociatedPlaceholder)) && !string.IsNullOrEmpty(fetchedAssociatedPlaceholder))
                                                             {
@@ -3488,7 +3490,6 @@ namespace DictaRouterInterface
                 {
                     DialogWindow dw = new DialogWindow(false);
                     string x = mnu_servicestatus.Header.ToString();
-                    Global.StartService(Global.Servicename, 100);
 
                     string servicestatus = mnu_servicestatus.Tag.ToString();
                     if (!string.IsNullOrEmpty(servicestatus) && servicestatus == "stop")

@@ -11,7 +11,7 @@ using System.Xml.Serialization;
 using System.Net;
 using System.Threading;
 using System.Threading.Tasks;
-using RalviDor;
+using AccountTest = RalviDor.AccountTest;
 using DictaRouterInterface.SharedClasses;
 
 namespace DictaRouterInterface

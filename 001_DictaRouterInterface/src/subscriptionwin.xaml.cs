@@ -1,6 +1,5 @@
 using DictaRouterInterface.garreRen;
 using DictaRouterInterface.Slider;
-using Encryption;
 using System;
 using System.ComponentModel;
 using System.IO;
@@ -351,7 +350,7 @@ namespace DictaRouterInterface
                     }
                     else
                     {
-                        dw = new DialogWindow(showCloseBtn: true);
+                        dw = new DialogWindow(show_tb_aboinfo: true);
                         _utils.ActivatePopUp(dw,
                             (String)this.TryFindResource("msgWithoutSubscription"),
                             (String)this.TryFindResource("lblNoSubscription"),
@@ -401,7 +400,7 @@ namespace DictaRouterInterface
             cm.FENBETECUserNumber = UserNumber;
             // Only the password is stored encrypted; the customer and user numbers are stored as
             // entered.
-            cm.FENBETECUserPassword = ValreRiaIniEncryption.Encrypt(UserPassword);
+            cm.FENBETECUserPassword = Encryption.ValreRiaIniEncryption.Encrypt(UserPassword);
             cm.SaveConfig();
         }
         private static void CreateAboFlagFile(String abostatus)
@@ -467,7 +466,7 @@ namespace DictaRouterInterface
             cm.LoadConfig();
             UserNumber = cm.FENBETECUserNumber;
             // An empty stored value becomes null rather than being decrypted.
-            UserPassword = !string.IsNullOrEmpty(cm.FENBETECUserPassword) ? ValreRiaIniEncryption.Decrypt(cm.FENBETECUserPassword) : null;
+            UserPassword = !string.IsNullOrEmpty(cm.FENBETECUserPassword) ? Encryption.ValreRiaIniEncryption.Decrypt(cm.FENBETECUserPassword) : null;
             CustomerNumber = !string.IsNullOrEmpty(cm.FENBETECCustomerNumber) ? cm.FENBETECCustomerNumber : null;
         }
         #endregion

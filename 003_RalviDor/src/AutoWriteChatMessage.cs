@@ -130,8 +130,9 @@ namespace RalviDor
             {
                 // Setting both timestamps to the same instant marks the entry as unseen; the watch
                 // loop treats equal times as a new message.
-                dictQuery.First().DateTimeOfMessage = DateTime.Now;
-                dictQuery.First().DateTimeLastInformedUser = DateTime.Now;
+                DateTime now = DateTime.Now;
+                dictQuery.First().DateTimeOfMessage = now;
+                dictQuery.First().DateTimeLastInformedUser = now;
                 // Previews pile up joined by "##@@##" until the watch loop clears them after
                 // informing the recipient.
                 dictQuery.First().MessagePreview = dictQuery.First().MessagePreview + "##@@##" + messagePreview;
@@ -141,7 +142,8 @@ namespace RalviDor
             }
             else
             {  
-                thisUserMessages.Add(new ChatMessagingUserInfo() { CreatorOfDictation = creatorOfDictation, CreatorOfMessage = creatorOfDictation, Recipient = recipientName, DictationID = dictationID, LastPath = lastPath, LastMessage = messagePreview, DateTimeOfMessage = DateTime.Now, DateTimeLastInformedUser = DateTime.Now, MessagePreview = messagePreview });
+                DateTime now = DateTime.Now;
+                thisUserMessages.Add(new ChatMessagingUserInfo() { CreatorOfDictation = creatorOfDictation, CreatorOfMessage = creatorOfDictation, Recipient = recipientName, DictationID = dictationID, LastPath = lastPath, LastMessage = messagePreview, DateTimeOfMessage = now, DateTimeLastInformedUser = now, MessagePreview = messagePreview });
             }
             SaveChatMessages(thisUserMessages, chatMessagePath);
         }
@@ -294,7 +296,7 @@ namespace RalviDor
         private static void ErrorMessagesChecking()
         {
             MessageDialog mesgDialog = new MessageDialog();
-            mesgDialog.ShowMessage(RalviDor.Localization.ucWFToolbar.DragonDownloadDialogServerNichtErreichbar, RalviDor.Localization.ucWFToolbar.DragonDownloadBalloonTipHeader, false, MessageDialog.MessageType.Information);
+            mesgDialog.ShowMessage(RalviDor.Localization.ucWFToolbar.DragonDownloadDialogServerNichtErreichbar, RalviDor.Localization.ucWFToolbar.DragonDownloadBalloonTipHeader, false);
             mesgDialog = null;
         }
 

@@ -3383,10 +3383,10 @@ namespace RalviDor
                                     case "email":
                                         returnValue.thisOwnUser.EMail = ownUser.Value;
                                         break;
-                                    case "rmocustomer":
+                                    case "fenbeteccustomer":
                                         returnValue.thisOwnUser.FENBETECCustomerNumber = ownUser.Value;
                                         break;
-                                    case "rmouser":
+                                    case "fenbetecuser":
                                         returnValue.thisOwnUser.FENBETECUserNumber = ownUser.Value;
                                         break;
                                     case "imagepath":
@@ -3503,26 +3503,26 @@ namespace RalviDor
                                                                                                     switch (thisFileInfoSubdetail.Name.ToString().ToLower())
                                                                                                     {
                                                                                                         case "fileinfo":
+                                                                                                            AttachmentFiles thisAttachment = new AttachmentFiles();
                                                                                                             foreach (XElement thisAttachmentList in thisFileInfoSubdetail.Elements())
                                                                                                             {
-                                                                                                                AttachmentFiles thisAttachment = new AttachmentFiles();
                                                                                                                 switch (thisAttachmentList.Name.ToString().ToLower())
                                                                                                                 {
                                                                                                                     case "filename":
-                                                                                                                        thisFolderFile.Filename = thisAttachmentList.Value;
+                                                                                                                        thisAttachment.Filename = thisAttachmentList.Value;
                                                                                                                         break;
                                                                                                                     case "length":
-                                                                                                                        thisFolderFile.Length = Convert.ToInt64(thisAttachmentList.Value);
+                                                                                                                        thisAttachment.Length = Convert.ToInt64(thisAttachmentList.Value);
                                                                                                                         break;
                                                                                                                     case "creationtime":
-                                                                                                                        thisFolderFile.CreateDate = DateTime.ParseExact(thisAttachmentList.Value, "dd-MM-yyyy HH:mm:ss", CultureInfo.CurrentCulture);
+                                                                                                                        thisAttachment.CreateDate = DateTime.ParseExact(thisAttachmentList.Value, "dd-MM-yyyy HH:mm:ss", CultureInfo.CurrentCulture);
                                                                                                                         break;
                                                                                                                     case "lastaccesstime":
-                                                                                                                        thisFolderFile.LastAccessDate = DateTime.ParseExact(thisAttachmentList.Value, "dd-MM-yyyy HH:mm:ss", CultureInfo.CurrentCulture);
+                                                                                                                        thisAttachment.LastAccessDate = DateTime.ParseExact(thisAttachmentList.Value, "dd-MM-yyyy HH:mm:ss", CultureInfo.CurrentCulture);
                                                                                                                         break;
                                                                                                                 }
-                                                                                                                thisFolderFile.AttachmentFiles.Add(thisAttachment);
                                                                                                             }
+                                                                                                            thisFolderFile.AttachmentFiles.Add(thisAttachment);
                                                                                                             break;
                                                                                                     }
                                                                                                 }
@@ -3588,26 +3588,26 @@ namespace RalviDor
                                                                                                     switch (thisFileInfoSubdetail.Name.ToString().ToLower())
                                                                                                     {
                                                                                                         case "fileinfo":
+                                                                                                            AttachmentFiles thisAttachment = new AttachmentFiles();
                                                                                                             foreach (XElement thisAttachmentList in thisFileInfoSubdetail.Elements())
                                                                                                             {
-                                                                                                                AttachmentFiles thisAttachment = new AttachmentFiles();
                                                                                                                 switch (thisAttachmentList.Name.ToString().ToLower())
                                                                                                                 {
                                                                                                                     case "filename":
-                                                                                                                        thisFolderFile.Filename = thisAttachmentList.Value;
+                                                                                                                        thisAttachment.Filename = thisAttachmentList.Value;
                                                                                                                         break;
                                                                                                                     case "length":
-                                                                                                                        thisFolderFile.Length = Convert.ToInt64(thisAttachmentList.Value);
+                                                                                                                        thisAttachment.Length = Convert.ToInt64(thisAttachmentList.Value);
                                                                                                                         break;
                                                                                                                     case "creationtime":
-                                                                                                                        thisFolderFile.CreateDate = DateTime.ParseExact(thisAttachmentList.Value, "dd-MM-yyyy HH:mm:ss", CultureInfo.CurrentCulture);
+                                                                                                                        thisAttachment.CreateDate = DateTime.ParseExact(thisAttachmentList.Value, "dd-MM-yyyy HH:mm:ss", CultureInfo.CurrentCulture);
                                                                                                                         break;
                                                                                                                     case "lastaccesstime":
-                                                                                                                        thisFolderFile.LastAccessDate = DateTime.ParseExact(thisAttachmentList.Value, "dd-MM-yyyy HH:mm:ss", CultureInfo.CurrentCulture);
+                                                                                                                        thisAttachment.LastAccessDate = DateTime.ParseExact(thisAttachmentList.Value, "dd-MM-yyyy HH:mm:ss", CultureInfo.CurrentCulture);
                                                                                                                         break;
                                                                                                                 }
-                                                                                                                thisFolderFile.AttachmentFiles.Add(thisAttachment);
                                                                                                             }
+                                                                                                            thisFolderFile.AttachmentFiles.Add(thisAttachment);
                                                                                                             break;
                                                                                                     }
                                                                                                 }
@@ -3673,26 +3673,26 @@ namespace RalviDor
                                                                                                     switch (thisFileInfoSubdetail.Name.ToString().ToLower())
                                                                                                     {
                                                                                                         case "fileinfo":
+                                                                                                            AttachmentFiles thisAttachment = new AttachmentFiles();
                                                                                                             foreach (XElement thisAttachmentList in thisFileInfoSubdetail.Elements())
                                                                                                             {
-                                                                                                                AttachmentFiles thisAttachment = new AttachmentFiles();
                                                                                                                 switch (thisAttachmentList.Name.ToString().ToLower())
                                                                                                                 {
                                                                                                                     case "filename":
-                                                                                                                        thisFolderFile.Filename = thisAttachmentList.Value;
+                                                                                                                        thisAttachment.Filename = thisAttachmentList.Value;
                                                                                                                         break;
                                                                                                                     case "length":
-                                                                                                                        thisFolderFile.Length = Convert.ToInt64(thisAttachmentList.Value);
+                                                                                                                        thisAttachment.Length = Convert.ToInt64(thisAttachmentList.Value);
                                                                                                                         break;
                                                                                                                     case "creationtime":
-                                                                                                                        thisFolderFile.CreateDate = DateTime.ParseExact(thisAttachmentList.Value, "dd-MM-yyyy HH:mm:ss", CultureInfo.CurrentCulture);
+                                                                                                                        thisAttachment.CreateDate = DateTime.ParseExact(thisAttachmentList.Value, "dd-MM-yyyy HH:mm:ss", CultureInfo.CurrentCulture);
                                                                                                                         break;
                                                                                                                     case "lastaccesstime":
-                                                                                                                        thisFolderFile.LastAccessDate = DateTime.ParseExact(thisAttachmentList.Value, "dd-MM-yyyy HH:mm:ss", CultureInfo.CurrentCulture);
+                                                                                                                        thisAttachment.LastAccessDate = DateTime.ParseExact(thisAttachmentList.Value, "dd-MM-yyyy HH:mm:ss", CultureInfo.CurrentCulture);
                                                                                                                         break;
                                                                                                                 }
-                                                                                                                thisFolderFile.AttachmentFiles.Add(thisAttachment);
                                                                                                             }
+                                                                                                            thisFolderFile.AttachmentFiles.Add(thisAttachment);
                                                                                                             break;
                                                                                                     }
                                                                                                 }
@@ -3758,26 +3758,26 @@ namespace RalviDor
                                                                                                     switch (thisFileInfoSubdetail.Name.ToString().ToLower())
                                                                                                     {
                                                                                                         case "fileinfo":
+                                                                                                            AttachmentFiles thisAttachment = new AttachmentFiles();
                                                                                                             foreach (XElement thisAttachmentList in thisFileInfoSubdetail.Elements())
                                                                                                             {
-                                                                                                                AttachmentFiles thisAttachment = new AttachmentFiles();
                                                                                                                 switch (thisAttachmentList.Name.ToString().ToLower())
                                                                                                                 {
                                                                                                                     case "filename":
-                                                                                                                        thisFolderFile.Filename = thisAttachmentList.Value;
+                                                                                                                        thisAttachment.Filename = thisAttachmentList.Value;
                                                                                                                         break;
                                                                                                                     case "length":
-                                                                                                                        thisFolderFile.Length = Convert.ToInt64(thisAttachmentList.Value);
+                                                                                                                        thisAttachment.Length = Convert.ToInt64(thisAttachmentList.Value);
                                                                                                                         break;
                                                                                                                     case "creationtime":
-                                                                                                                        thisFolderFile.CreateDate = DateTime.ParseExact(thisAttachmentList.Value, "dd-MM-yyyy HH:mm:ss", CultureInfo.CurrentCulture);
+                                                                                                                        thisAttachment.CreateDate = DateTime.ParseExact(thisAttachmentList.Value, "dd-MM-yyyy HH:mm:ss", CultureInfo.CurrentCulture);
                                                                                                                         break;
                                                                                                                     case "lastaccesstime":
-                                                                                                                        thisFolderFile.LastAccessDate = DateTime.ParseExact(thisAttachmentList.Value, "dd-MM-yyyy HH:mm:ss", CultureInfo.CurrentCulture);
+                                                                                                                        thisAttachment.LastAccessDate = DateTime.ParseExact(thisAttachmentList.Value, "dd-MM-yyyy HH:mm:ss", CultureInfo.CurrentCulture);
                                                                                                                         break;
                                                                                                                 }
-                                                                                                                thisFolderFile.AttachmentFiles.Add(thisAttachment);
                                                                                                             }
+                                                                                                            thisFolderFile.AttachmentFiles.Add(thisAttachment);
                                                                                                             break;
                                                                                                     }
                                                                                                 }

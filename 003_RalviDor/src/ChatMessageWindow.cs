@@ -4,7 +4,7 @@ using System.Windows.Forms.Integration;
 
 namespace RalviDor
 {
-    [Guid("C4E9E5AC-BB5E-4548-8E78-12AB4084B877"), ComVisible(true)]
+    [Guid("E1D1FC35-00C7-4EBC-A87A-643284C967A0"), ComVisible(true)]
     [InterfaceType(System.Runtime.InteropServices.ComInterfaceType.InterfaceIsDual)]
     public interface IChatMessageWindow
     {
@@ -97,6 +97,8 @@ namespace RalviDor
                 default:
                     break;
             }
+            // The host hears each key of the chat window as its name, with the value (SetFilename: the chat file).
+            OnProcessingKey(processKey.ToString(), "", ref thisKeyValue);
             return retValue;
 
         }

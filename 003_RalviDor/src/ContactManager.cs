@@ -10,7 +10,6 @@ using System.Timers;
 using System.Windows;
 
 using RalviDor.ContactManagement;
-using RalviDor.DebugUtility;
 
 using GenericUtility;
 
@@ -631,7 +630,8 @@ namespace RalviDor
 
             try
             {
-                string filename = GetFileNameWithoutMultiExtension(path);
+                // Only the picture's own extension goes: "Bob^bob@kanzlei.example.jpg" gives "Bob" and "bob@kanzlei.example".
+                string filename = Path.GetFileNameWithoutExtension(path);
                 string displayName = null, email = null;
 
                 string[] split1 = filename.Split('^');

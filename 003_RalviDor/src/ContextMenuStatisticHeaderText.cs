@@ -8,14 +8,12 @@ using System.Windows.Forms.Design;
 using System.Drawing.Design;
 using System.Windows.Controls;
 using System.ComponentModel;
-using Infragistics.Controls.Charts;
 using Infragistics.Windows.DataPresenter;
 using Infragistics.Windows.Reporting;
 using Infragistics.Windows.Editors;
 using Infragistics.Windows;
 using Infragistics.Controls.Editors;
 using System.Web;
-using Infragistics.Controls.Primitives;
 using RalviDor.Localization;
 
 namespace RalviDor

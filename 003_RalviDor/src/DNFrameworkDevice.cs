@@ -352,9 +352,7 @@ namespace RalviDor
 
 					Logging.Log(Logging.Level.Error, Logging.Topic.Exception, "DNFrameworkDevice.Open: The device " + deviceText + " is not implemented.");
 
-					MessageWindow.ShowMessage(mainWindowHwnd,
-						"Das Gerät " + deviceText + " ist nicht implementiert.",
-						"DNFramework-Device");
+					ShowNotImplementedMessage(mainWindowHwnd, deviceText);
 
 					return false;
 				}
@@ -411,6 +409,17 @@ namespace RalviDor
 
 				return false;
 			}
+		}
+
+		/// <summary>
+		/// Tells the user that the device is not implemented. A method of its own, so that Open
+		/// runs where the WPF message window cannot be loaded (Mono).
+		/// </summary>
+		private static void ShowNotImplementedMessage(int mainWindowHwnd, string deviceText)
+		{
+			MessageWindow.ShowMessage(mainWindowHwnd,
+				"Das Gerät " + deviceText + " ist nicht implementiert.",
+				"DNFramework-Device");
 		}
 
 		/// <summary>

@@ -50,6 +50,29 @@ namespace RalviDor
 
         #endregion
 
+        #region "constructor"
+        /// <summary>
+        /// Creates the DPM control and subscribes to its events. Without the control (not installed)
+        /// Initialize does nothing, as before.
+        /// </summary>
+        public DPMBarcodeScan()
+        {
+            try
+            {
+                _DPMControl = new PIA.DpmCtrlLib.DPMControl();
+                _DPMControl.DPMEventDeviceConnected += _DPMControl_DPMEventDeviceConnected;
+                _DPMControl.DPMEventDeviceDisconnected += _DPMControl_DPMEventDeviceDisconnected;
+                _DPMControl.DPMEventDeviceReady += _DPMControl_DPMEventDeviceReady;
+                _DPMControl.DPMEventBarcodeStringScanned += _DPMControl_DPMEventBarcodeStringScanned;
+                _DPMControl.DPMEventError += _DPMControl_DPMEventError;
+            }
+            catch
+            {
+
+            }
+        }
+        #endregion
+
         #region "destructor"
         ~DPMBarcodeScan()
         {

@@ -303,14 +303,12 @@ namespace RalviDor
                 Logging.Log($"{nameof(ValreRiaDeviceAdapter)}.{nameof(SendMessageEvent)}({messageId})");
             }
             string messageText = MessageTextOf(messageId);
-            // A key state is appended after a single space, for example "PLAY" with "down" gives
-            // "PLAY down". With an unmapped messageId the text would otherwise be null; appending
-            // a non-empty keyState turns it into a non-null string, so the message is still sent.
+            // A key state is appended after a single space, for example "FS-PLAY-ON" with "1"
+            // gives "FS-PLAY-ON 1".
             if (!String.IsNullOrEmpty(keyState))
             {
                 messageText += (" " + keyState);
             }
-            // Null means MessageTextOf has no text for this ID, and nothing is sent.
             if (messageText != null)
             {
                 // Message sending uses the same "3" switch as SynchronizeWithValreRia. It is
@@ -554,7 +552,9 @@ namespace RalviDor
                 case DNDeviceMessageID.OvwMode:
                     return "INS/OVWR-OFF";
                 default:
-                    return null;
+                    // The button events of the adapters (FS_PLAY_on, USB_BUTTON_REC, PLAYTOGGLE ...)
+                    // are named the same way, e.g. "FS-PLAY-ON".
+                    return messageId.ToString().ToUpperInvariant().Replace('_', '-');
             }
         }
 

@@ -132,7 +132,7 @@ namespace RalviDor
             DgnEngineControl engineControl = (DgnEngineControl)Activator.CreateInstance(Marshal.GetTypeFromCLSID(new Guid("DE2DB781-BE83-11D1-A572-006008AAC4E2")));
             string exportPath = null;
             LogTrace("Bestimme, ob Roaming aktiviert ist");
-            if (engineControl.get_RoamingUserOption(DgnRoamingUserOptionConstants.dgnruoptionRoamingUserOn))
+            if ((bool)engineControl.get_RoamingUserOption(DgnRoamingUserOptionConstants.dgnruoptionRoamingUserOn))
             {
                 LogTrace("Roaming: Frage aktuelles Benutzerprofil-Verzeichnis ab");
                 exportPath = engineControl.SpeakerDirectory;

@@ -86,8 +86,11 @@ namespace RalviDor
             // Whether the target can take LED commands is decided once, on the first LED event,
             // and reused for the rest; the error is logged at most once per call.
             bool? deviceMayControlLED = null;
-            foreach (DeviceEvent removed in Queue)
+            // Each event is taken off the queue as it is applied, so a second ApplyTo replays
+            // only what arrived after the first.
+            while (queue.Count > 0)
             {
+                DeviceEvent removed = queue.Dequeue();
                 if (removed is MessageEvent messageEvent)
                 {
                     adapter.ProcessMessageEvent(messageEvent.Id);

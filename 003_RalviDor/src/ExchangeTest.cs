@@ -330,7 +330,7 @@ namespace RalviDor
                 // all five custom headers.
                 for (int i = 1; i >= 0; i--)
                 {
-                    Progress = (i == 1 ? ExchangeTestProgress.PreparingTestMail : ExchangeTestProgress.PreparingAlternativeTestMail);
+                    Progress = (i == 1 ? ExchangeTestProgress.PreparingTestMail1 : ExchangeTestProgress.PreparingTestMail2);
                     DateTime now = DateTime.Now;
                     testFileName88 = string.Format(EMailSettings.TestEmailFileName88_2Params, string.Join("\\", new[] { Environment.MachineName, Environment.UserDomainName, Environment.UserName }), now);
 
@@ -356,7 +356,7 @@ namespace RalviDor
                         using (var file = File.Open(tempDictationFile, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite | System.IO.FileShare.Delete))
                         {
                             testMail.Attachments.AddFileAttachment(EMailSettings.TestEmailAttachmentName, file);
-                            Progress = (i == 1 ? ExchangeTestProgress.SendingTestMail : ExchangeTestProgress.SendingAlternativeTestMail);
+                            Progress = (i == 1 ? ExchangeTestProgress.SendingTestMail1 : ExchangeTestProgress.SendingTestMail2);
                             testMail.Send();
                         }
                     }
@@ -370,7 +370,7 @@ namespace RalviDor
                     }
                     testMail = null; // will be set below when it arrives in Inbox
 
-                    Progress = (i == 1 ? ExchangeTestProgress.WaitingForTestMail : ExchangeTestProgress.WaitingForAlternativeTestMail);
+                    Progress = (i == 1 ? ExchangeTestProgress.WaitingForTestMail1 : ExchangeTestProgress.WaitingForTestMail2);
                     // WaitInterval is taken off the deadline because the loop sleeps one interval
                     // after the check, so the wait ends near WaitTimeout and not one interval
                     // later. A zero WaitTimeout means a null deadline, and the loop then waits

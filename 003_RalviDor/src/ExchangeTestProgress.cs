@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using Forms = System.Windows.Forms;
 using Microsoft.Exchange.WebServices.Data;
 using DNSTools;
-using Xceed.Wpf.Toolkit;
 
 namespace RalviDor
 {

@@ -193,6 +193,52 @@ namespace RalviDor {
          additionalProductsToCheck: additionalProductsToCheck);
     }
 
+    /// <summary>
+    /// The product ID the web service knows for each central product.
+    /// </summary>
+    private static readonly IDictionary<CentralFENBETECStoreProducts, string> centralProductIds = new Dictionary<CentralFENBETECStoreProducts, string> {
+      { CentralFENBETECStoreProducts.DNGoUpgrade, DevicesRegistry.ProductIdDNGoUpgrade },
+      { CentralFENBETECStoreProducts.DNOffice, DevicesRegistry.ProductIdDNOffice },
+      { CentralFENBETECStoreProducts.DNSpracherkennung, DevicesRegistry.ProductIdDNSpeechRecognition },
+      { CentralFENBETECStoreProducts.DNDragon30, DevicesRegistry.ProductIdDNDragon30 },
+      { CentralFENBETECStoreProducts.DNSpracherkennungProfessional, DevicesRegistry.ProductIdDNSpeechRecognitionProfessional },
+      { CentralFENBETECStoreProducts.DNOfficeBasis, DevicesRegistry.ProductIdDNOfficeBasis },
+    };
+
+    /// <summary>
+    /// The worker behind every overload. DNOffice, DNOfficeBasis and additionalProductsToCheck are
+    /// each validated for this PC (LicensedFor), and the result is the set of products the
+    /// service confirmed. It is stored in ValreRiaIni.SubscribedCentralProducts: with
+    /// forgetActivations the stored Forgettables are dropped first, otherwise they are kept. A
+    /// failed check is logged and thrown on; with forgetOnError the stored Forgettables are dropped
+    /// before. devicesRegistries holds the registry of every product checked before a failure.
+    /// </summary>
+    public static CentralFENBETECStoreProducts CheckDNOfficeSubscriptions(string fenbetecUserNumberOrEmail,
+        string fenbetecPassword, bool forgetActivations, bool forgetOnError,
+        out IDictionary<CentralFENBETECStoreProducts, DevicesRegistry> devicesRegistries,
+        CentralFENBETECStoreProducts additionalProductsToCheck = CentralFENBETECStoreProducts.None) {
+      var productsToCheck = CentralFENBETECStoreProducts.DNOffice | CentralFENBETECStoreProducts.DNOfficeBasis | additionalProductsToCheck;
+      var registries = new Dictionary<CentralFENBETECStoreProducts, DevicesRegistry>();
+      devicesRegistries = registries;
+      var stored = (CentralFENBETECStoreProducts)ValreRiaIni.SubscribedCentralProducts;
+      var licensed = CentralFENBETECStoreProducts.None;
+      try {
+        foreach(var product in centralProductIds.Keys.Where(p => productsToCheck.HasFlag(p))) {
+          DevicesRegistry devicesRegistry;
+          if(LicensedFor(centralProductIds[product], fenbetecUserNumberOrEmail, fenbetecPassword, out devicesRegistry))
+            licensed |= product;
+          registries[product] = devicesRegistry;
+        }
+      } catch(Exception ex) {
+        Helper.LogFENBETEC("Abo-Prüfung fehlgeschlagen: " + ex.Message);
+        if(forgetOnError)
+          ValreRiaIni.SubscribedCentralProducts = (int)(stored & ~CentralFENBETECStoreProducts.Forgettables);
+        throw;
+      }
+      ValreRiaIni.SubscribedCentralProducts = (int)((forgetActivations ? stored & ~CentralFENBETECStoreProducts.Forgettables : stored) | licensed);
+      return licensed;
+    }
+
     public static bool LicensedForDNOffice(string fenbetecUserNumberOrEmail, string fenbetecPassword) {
       return LicensedFor("DNOFFICE",
          fenbetecUserNumberOrEmail: fenbetecUserNumberOrEmail, fenbetecPassword: fenbetecPassword);

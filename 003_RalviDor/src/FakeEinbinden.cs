@@ -11,14 +11,12 @@ using System.Windows.Controls;
 using System.ComponentModel;
 using System.Windows.Media;
 using System.Runtime.InteropServices;
-using Infragistics.Controls.Charts;
 using Infragistics.Windows.DataPresenter;
 using Infragistics.Windows.Reporting;
 using Infragistics.Windows.Editors;
 using Infragistics.Windows;
 using Infragistics.Controls.Editors;
 using System.Web;
-using Infragistics.Controls.Primitives;
 
 namespace RalviDor
 {

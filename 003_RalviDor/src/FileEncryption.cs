@@ -288,6 +288,12 @@ namespace RalviDor
                 }
             }
 
+            return PromptForPassword(encryptedFile, decryptedFile, fromContact, toContact, savePasswordAs, offerFolderCreation, ownerHwnd, contactPasswordManager, password, wrongSavedSclipPassword, wrongSavedContactPassword);
+        }
+
+        // The prompt (WPF) stands in a method of its own, so that the search above also runs where WPF is missing (Mono).
+        private static bool PromptForPassword(FileStream encryptedFile, FileStream decryptedFile, string fromContact, string toContact, PasswordKind savePasswordAs, bool offerFolderCreation, int ownerHwnd, ContactPasswordManager contactPasswordManager, string password, bool wrongSavedSclipPassword, bool wrongSavedContactPassword)
+        {
             bool wrongEnteredPassword = false;
             string userPassword = null;
             try

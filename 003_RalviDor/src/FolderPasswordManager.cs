@@ -198,6 +198,9 @@ namespace RalviDor
                 }
                 catch { }
 
+                // a local function is a method of its own: the prompt (WPF) is only loaded when asked, so a known password is also found where WPF is missing (Mono)
+                bool? AskPassword()
+                {
                 var input = new MessageWindow();
                 input.Width = 430;
                 input.Title = Localization.FolderEncryption.PasswordPromptTitle;
@@ -234,6 +237,12 @@ namespace RalviDor
                 }
                 retrieved = input.ControlValue(tbName);
                 passwordAsked = true;
+                return true;
+                }
+                if (AskPassword() == null)
+                {
+                    return null;  // canceled
+                }
                 // repeat if wrong password
             }
 

@@ -1,4 +1,3 @@
-using ValreRiaImport;
 using Infragistics.Windows.Editors;
 using Infragistics.Windows.Editors.Events;
 using System;

@@ -76,13 +76,16 @@ namespace RalviDor
 
             // FindResource throws if "gr" is found neither in GridSortierSchema's resources nor
             // above it.
-            GridRowData gr = (GridRowData)GridSortierSchema.FindResource("gr");
+            GridLayoutData gr = (GridLayoutData)GridSortierSchema.FindResource("gr");
 
             gr.DataRecordFontSize = GP.GridFontSize;
             gr.DataRecordImageSize = GP.GridImageSize;
 
             // The range is set before Value, because the XAML range -31..-21 would clamp a stored
             // value such as 10 to -21. Values outside 1..50 are coerced into range.
+            // The handlers keep size and height in step from here on.
+            sldHeight.ValueChanged += sldHeight_ValueChanged;
+            sldSize.ValueChanged += sldSize_ValueChanged;
             sldHeight.Minimum = 1;
             sldHeight.Maximum = 50;
             sldHeight.TickFrequency = 2;
@@ -148,12 +151,12 @@ namespace RalviDor
             // max(18, trunc(0.6*diff)): 1 gives 11 and 18, 20 gives 20 and 24, and 50 gives 35 and
             // 42.
             double diff = e.NewValue + 21;
-            GridRowData gr = (GridRowData)GridSortierSchema.FindResource("gr");
+            GridLayoutData gr = (GridLayoutData)GridSortierSchema.FindResource("gr");
 
             gridFontSize = Math.Truncate(0.5 * diff) < 11 ? 11 : Math.Truncate(0.5 * diff);
             gridImageSize = Math.Truncate(0.6 * diff) < 18 ? 18 : Math.Truncate(0.6 * diff);
 
-            // GridRowData is bound to resources
+            // GridLayoutData is bound to resources
             gr.DataRecordFontSize = gridFontSize;
             gr.DataRecordImageSize = gridImageSize;
 
@@ -178,7 +181,7 @@ namespace RalviDor
         {
             // Cell height is slider+21, so 1..50 gives 22..71.
             double diff = e.NewValue + 21;
-            GridRowData gr = (GridRowData)GridSortierSchema.FindResource("gr");
+            GridLayoutData gr = (GridLayoutData)GridSortierSchema.FindResource("gr");
 
             gr.DataRecordCellHeight = diff;
 

@@ -6,10 +6,11 @@ using System.Windows.Media;
 namespace RalviDor
 {
     /// <summary>
-    /// Preview values for GridRowConfiguration, held there as the "gr" resource. Its handlers set
-    /// them and the XAML bindings follow.
+    /// Row look of a grid: the preview values of GridRowConfiguration (its "gr" resource) and the
+    /// "gl" resource of the dictation and e-mail grids. Its handlers set them and the XAML
+    /// bindings follow.
     /// </summary>
-    public class GridRowData : INotifyPropertyChanged
+    public class GridLayoutData : INotifyPropertyChanged
     {
         private double dataRecordCellHeight = 40;
         private FontFamily dataRecordFontFamily = new FontFamily("Segoe UI");
@@ -69,6 +70,20 @@ namespace RalviDor
             }
         }
 
+
+        private Brush dataRecordAlternateBackground = Brushes.Transparent;
+        public Brush DataRecordAlternateBackground
+        {
+            get
+            {
+                return dataRecordAlternateBackground;
+            }
+            set
+            {
+                dataRecordAlternateBackground = value;
+                NotifyPropertyChanged("DataRecordAlternateBackground");
+            }
+        }
 
         public event PropertyChangedEventHandler PropertyChanged;
 

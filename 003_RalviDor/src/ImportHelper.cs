@@ -3,7 +3,6 @@ using ValreRia.Core.SoundConvert;
 using ValreRia.Core.SoundConvert.Misc;
 using ValreRia.Import;
 using RalviDor.Localization;
-using DNRemoteDevice;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -457,24 +456,13 @@ namespace RalviDor
                         MessageBox.Show("Convert");
                     }
 
-                    MessageDialog messBox = new MessageDialog();
                     try
                     {
                         mmReturn = sfc.Convert();
                     }
                     catch
                     {
-                        messBox.Title = Localization.ImportHelper.ErrorMessageConvertError;
-                        messBox.Message = errorMsg;
-                        messBox.AppendLineBreak(2);
-                        messBox.AppendWebLink(Localization.ImportHelper.ErrorMessageDSSConvertLinkText, Localization.ImportHelper.ErrorMessageDSSConvertLink);
-                        messBox.AppendLineBreak(2);
-                        messBox.AppendText(inFilename);
-                        messBox.ShowIconRedHat = false;
-                        messBox.ShowDontShowAgain = false;
-                        messBox.ShowCancelButton = false;
-                        messBox.ShowFirstStepsButton = false;
-                        messBox.ShowModal(ValreRia.CloneCore.WPF.MessageBoxModalResult.Cancel);
+                        ShowConvertError(errorMsg, null, inFilename);
                         sfc = null;
                         errorResult = true;
                     }
@@ -490,36 +478,15 @@ namespace RalviDor
                         // link. All other failures show the return code.
                         if (mmReturn.ToString() == "MMR_CONVERT_FILE" && infile.Extension.ToLower() == ".dss")
                         {
-                            messBox.Title = Localization.ImportHelper.ErrorMessageConvertError;
-                            messBox.Message = errorMsg;
-                            messBox.AppendLineBreak(2);
-                            messBox.AppendWebLink(Localization.ImportHelper.ErrorMessageDSSConvertLinkText, Localization.ImportHelper.ErrorMessageDSSConvertLink);
-                            messBox.AppendLineBreak(2);
-                            messBox.AppendText(inFilename);
-                            messBox.ShowIconRedHat = false;
-                            messBox.ShowDontShowAgain = false;
-                            messBox.ShowCancelButton = false;
-                            messBox.ShowFirstStepsButton = false;
-                            messBox.ShowModal(ValreRia.CloneCore.WPF.MessageBoxModalResult.Cancel);
+                            ShowConvertError(errorMsg, null, inFilename);
                         }
                         else
                         {
-                            messBox.Title = Localization.ImportHelper.ErrorMessageConvertError;
-                            messBox.Message = Localization.ImportHelper.ErrorMessageConvertDetail;
-                            messBox.AppendLineBreak(2);
-                            messBox.AppendText(mmReturn.ToString());
-                            messBox.AppendLineBreak(2);
-                            messBox.AppendText(inFilename);
-                            messBox.ShowIconRedHat = false;
-                            messBox.ShowDontShowAgain = false;
-                            messBox.ShowCancelButton = false;
-                            messBox.ShowFirstStepsButton = false;
-                            messBox.ShowModal(ValreRia.CloneCore.WPF.MessageBoxModalResult.Cancel);
+                            ShowConvertError(Localization.ImportHelper.ErrorMessageConvertDetail, mmReturn.ToString(), inFilename);
                         }
                         sfc = null;
                         errorResult = true;
                     }
-                    messBox = null;
                 }
                 sfc = null;
             }
@@ -534,9 +501,34 @@ namespace RalviDor
             return errorResult;
         }
 
+        /// <summary>
+        /// The message of a failed conversion: with the driver link when detail is null, else with the
+        /// detail (the return code). A method of its own, so that ConvertSoundFile needs no WPF type
+        /// until a message is shown (Mono has no WPF and can't compile a method that makes one).
+        /// </summary>
+        private static void ShowConvertError(string message, string detail, string inFilename)
+        {
+            MessageDialog messBox = new MessageDialog();
+            messBox.Title = Localization.ImportHelper.ErrorMessageConvertError;
+            messBox.Message = message;
+            messBox.AppendLineBreak(2);
+            if (detail == null)
+                messBox.AppendWebLink(Localization.ImportHelper.ErrorMessageDSSConvertLinkText, Localization.ImportHelper.ErrorMessageDSSConvertLink);
+            else
+                messBox.AppendText(detail);
+            messBox.AppendLineBreak(2);
+            messBox.AppendText(inFilename);
+            messBox.ShowIconRedHat = false;
+            messBox.ShowDontShowAgain = false;
+            messBox.ShowCancelButton = false;
+            messBox.ShowFirstStepsButton = false;
+            messBox.ShowModal(0);
+        }
+
         public static void AddDictationInfos(ImportDeviceType deviceType, ref string[] sDictation, ref string[] sFiles, ImportValues importValues)
         {
             int dMode = ValreRiaIni.DebugModeLong;
+            ImportDeviceType callerDeviceType = deviceType;
             DictationList tmpDictationInfo = new DictationList();
 
             string itemFileName = "";
@@ -616,8 +608,8 @@ namespace RalviDor
                                     }
                                 }
 
-                                // DeviceType bestimmen
-                                deviceType = GetDeviceType("." + itemFileExtension);
+                                // DeviceType bestimmen: the caller's type, or from the extension when the caller has none
+                                deviceType = callerDeviceType != ImportDeviceType.MultiConvertSystem ? callerDeviceType : GetDeviceType("." + itemFileExtension);
                                 if (sDest.IndexOf("\\") > -1)
                                     itemFileName = sDest.Substring(sDest.LastIndexOf("\\") + 1);
 
@@ -959,6 +951,7 @@ namespace RalviDor
                                             tchunk.ChunkName = "    ".ToCharArray();
                                             tchunk.lChunksize = 0;
                                             long n = 1;
+                                            long chunkData = 12;
                                             // The walk stops at the "data" chunk. Every metadata
                                             // chunk this reads must come before the audio data in
                                             // the file.
@@ -1069,20 +1062,19 @@ namespace RalviDor
                                                     tmpDictationInfo.Title = tString;
                                                 }
 
+                                                // The stream moves to the end of this chunk's data,
+                                                // read by ReadChunkData or not, so the next read
+                                                // starts at the following chunk header.
+                                                fs.Position = chunkData + tchunk.lChunksize;
                                                 tchunk.ChunkName = "    ".ToCharArray();
                                                 tchunk.lChunksize = 0;
                                                 n = 1;
-                                                // The chunk header just read is consumed here, so
-                                                // the next read starts at the following chunk
-                                                // header. The stream sits either just after a header
-                                                // or just after the data that ReadChunkData consumed
-                                                // or skipped.
-                                                fs.Position = fs.Position + tchunk.lChunksize;
                                                 // n becomes 0 at end of stream, which ends the loop
                                                 // when no "data" chunk is present.
                                                 // Marshal.SizeOf(TChunk) is 8 bytes: a 4-character
                                                 // name and an Int32 size.
                                                 n = fs.Read(buffer, 0, Marshal.SizeOf(tchunk));
+                                                chunkData = fs.Position;
                                                 // If fewer bytes were read than the struct size,
                                                 // RawDeserialize returns null and this cast fails. A
                                                 // well-formed chunk list never ends mid-header.
@@ -1102,6 +1094,7 @@ namespace RalviDor
                                             tchunk.ChunkName = "    ".ToCharArray();
                                             tchunk.lChunksize = 0;
                                             long n = 1;
+                                            long chunkData = 12;
                                             while (string.Compare((new string(tchunk.ChunkName)), "data") != 0 && n != 0)
                                             {
                                                 if (string.Compare((new string(tchunk.ChunkName)), "dn01") == 0)
@@ -1156,11 +1149,12 @@ namespace RalviDor
                                                     }
                                                 }
 
+                                                fs.Position = chunkData + tchunk.lChunksize;
                                                 tchunk.ChunkName = "    ".ToCharArray();
                                                 tchunk.lChunksize = 0;
                                                 n = 1;
-                                                fs.Position = fs.Position + tchunk.lChunksize;
                                                 n = fs.Read(buffer, 0, Marshal.SizeOf(tchunk));
+                                                chunkData = fs.Position;
                                                 tchunk = (TChunk)RawDeserialize(buffer, tchunk.GetType());
                                             }
                                             fs.Close();
@@ -1198,6 +1192,7 @@ namespace RalviDor
                                             tchunk.ChunkName = "    ".ToCharArray();
                                             tchunk.lChunksize = 0;
                                             long n = 1;
+                                            long chunkData = 12;
                                             while (string.Compare((new string(tchunk.ChunkName)), "data") != 0 && n != 0)
                                             {
                                                 if (string.Compare((new string(tchunk.ChunkName)), "labl") == 0)
@@ -1209,11 +1204,12 @@ namespace RalviDor
                                                     tmpDictationInfo.Notes = tmpDictationInfo.Notes.Substring(0, tmpDictationInfo.Notes.ToLower().IndexOf("\0"));
                                                 }
 
+                                                fs.Position = chunkData + tchunk.lChunksize;
                                                 tchunk.ChunkName = "    ".ToCharArray();
                                                 tchunk.lChunksize = 0;
                                                 n = 1;
-                                                fs.Position = fs.Position + tchunk.lChunksize;
                                                 n = fs.Read(buffer, 0, Marshal.SizeOf(tchunk));
+                                                chunkData = fs.Position;
                                                 tchunk = (TChunk)RawDeserialize(buffer, tchunk.GetType());
                                             }
                                             fs.Close();

@@ -1105,7 +1105,7 @@ namespace RalviDor
             var preDialog = new System.Windows.Forms.OpenFileDialog();
             preDialog.Filter = "JPG Files (*.jpg)|*.jpg|PNG Files (*.png)|*.png|Bitmap Files (*.bmp)|*.bmp";
             preDialog.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.MyPictures);
-            preDialog.Title = ucOptionTabFENBETECUser.DialogHeaderChooseOwnImage;
+            preDialog.Title = Localization.ucOptionTabFENBETECUser.DialogHeaderChooseOwnImage;
 
             if (false == WithoutFolderCheck(processingKeyEvent, () => preDialog.ShowDialog(new FakeIWin32Window(ownerWindowHandle)) == System.Windows.Forms.DialogResult.OK))
             {
@@ -1373,27 +1373,27 @@ namespace RalviDor
             // The bit values match eStoreProducts: 1 Player, 2 Recorder, 4 Recorder with Dragon, 8
             // and 16 the WF variants.
             if (bIsPlayer && (iProducts & 1) == 1)                     //ValreRia Player
-                sRet = ucOptionTabFENBETECUser.AboTypeDNPlayer;
+                sRet = Localization.ucOptionTabFENBETECUser.AboTypeDNPlayer;
 
             if (!bIsPlayer && (iProducts & 2) == 2)                    //ValreRia Recorder
-                sRet = ucOptionTabFENBETECUser.AboTypeDNRecorder;
+                sRet = Localization.ucOptionTabFENBETECUser.AboTypeDNRecorder;
 
             // Recorder with Dragon is shown only when the plain Recorder bit did not already set a
             // text.
             if (!bIsPlayer && sRet == "" && (iProducts & 4) == 4)      //Recorder u. Dragon
-                sRet = ucOptionTabFENBETECUser.AboTypeDNRecorder + " - " + ucOptionTabFENBETECUser.AboTypeDragonNaturallySpeaking;
+                sRet = Localization.ucOptionTabFENBETECUser.AboTypeDNRecorder + " - " + Localization.ucOptionTabFENBETECUser.AboTypeDragonNaturallySpeaking;
             
             // The WF bits are only a fallback when no other product matched.
             if (sRet == "")
             {
                 if (bIsPlayer && (iProducts & 8) == 8) //ValreRia Web Player
-                    sRet = ucOptionTabFENBETECUser.AboTypeDNPlayer;
+                    sRet = Localization.ucOptionTabFENBETECUser.AboTypeDNPlayer;
                 if (!bIsPlayer && (iProducts & 16) == 16)//ValreRia Web Recorder
-                    sRet = ucOptionTabFENBETECUser.AboTypeDNRecorder;
+                    sRet = Localization.ucOptionTabFENBETECUser.AboTypeDNRecorder;
             }
             
             if (sRet == "")
-                sRet = ucOptionTabFENBETECUser.AboTypeNoAbonnement;
+                sRet = Localization.ucOptionTabFENBETECUser.AboTypeNoAbonnement;
 
             return sRet;
         }
@@ -1712,7 +1712,7 @@ namespace RalviDor
                     if ((comboBox.Items[i].ToString() == selectedDevice) || ((comboBox.Items[i].ToString().ToLower().IndexOf(selectedDevice.ToLower()) > -1) && instrList))
                     {
                         //Standart Device ist der erste Treffer
-                        if (selectedDevice.ToLower().IndexOf(ucOptionTabRecorder.CheckStandardCaptureRenderDevice.ToLower()) > -1)
+                        if (selectedDevice.ToLower().IndexOf(Localization.ucOptionTabRecorder.CheckStandardCaptureRenderDevice.ToLower()) > -1)
                         {
                             startDevice = -1;
                             defaultDevice = i;
@@ -1722,7 +1722,7 @@ namespace RalviDor
                         break;
                     }
                     //Vergleich ob Standart Device vorhanden ist
-                    if (comboBox.Items[i].ToString().ToLower().IndexOf(ucOptionTabRecorder.CheckStandardCaptureRenderDevice.ToLower()) > -1)
+                    if (comboBox.Items[i].ToString().ToLower().IndexOf(Localization.ucOptionTabRecorder.CheckStandardCaptureRenderDevice.ToLower()) > -1)
                     {
                         defaultDevice = i;
                         break;
@@ -1744,8 +1744,8 @@ namespace RalviDor
                             if (IsPlayer == false)
                             {
                                WithoutFolderCheck(processingKeyEvent, () => MessageWindow.ShowMessage(Helper.GetWindowHandle(comboBox),
-                                                                                                      string.Format(ucOptionTabRecorder.ErrCaptureDeviceMessage_1Param, selectedDevice),
-                                                                                                      ucOptionTabRecorder.ErrCaptureDeviceTitle,
+                                                                                                      string.Format(Localization.ucOptionTabRecorder.ErrCaptureDeviceMessage_1Param, selectedDevice),
+                                                                                                      Localization.ucOptionTabRecorder.ErrCaptureDeviceTitle,
                                                                                                       false, MessageWindow.MainButtons.OK, null, System.Windows.TextAlignment.Justify));
                             }
                         }
@@ -1753,8 +1753,8 @@ namespace RalviDor
                         {
                             ValreRiaIni.Render = comboBox.Items[startDevice].ToString();
                             WithoutFolderCheck(processingKeyEvent, () => MessageWindow.ShowMessage(Helper.GetWindowHandle(comboBox),
-                                                                                                   string.Format(ucOptionTabPlayer.ErrRenderDeviceMessage_1Param, selectedDevice),
-                                                                                                   ucOptionTabPlayer.ErrRenderDeviceTitle,
+                                                                                                   string.Format(Localization.ucOptionTabPlayer.ErrRenderDeviceMessage_1Param, selectedDevice),
+                                                                                                   Localization.ucOptionTabPlayer.ErrRenderDeviceTitle,
                                                                                                    false, MessageWindow.MainButtons.OK, null, System.Windows.TextAlignment.Justify));
                         }
                     }

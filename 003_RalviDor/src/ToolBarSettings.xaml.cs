@@ -6,7 +6,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
-using Infragistics.Windows.Controls;
 using Infragistics.Windows.DataPresenter;
 using Microsoft.Win32;
 using MessageBox = System.Windows.MessageBox;
@@ -69,40 +68,40 @@ namespace RalviDor
          switch (keyName)
          {
             case "proto":
-               returnString = ucWFToolbar.MenuItemElementProto;
+               returnString = Localization.ucWFToolbar.MenuItemElementProto;
                break;
             case "statistik":
-               returnString = ucWFToolbar.MenuItemElementStatistik;
+               returnString = Localization.ucWFToolbar.MenuItemElementStatistik;
                break;
             case "laufzettel":
-               returnString = ucWFToolbar.MenuItemElementLaufzettel;
+               returnString = Localization.ucWFToolbar.MenuItemElementLaufzettel;
                break;
             case "import":
-               returnString = ucWFToolbar.MenuItemElementImport;
+               returnString = Localization.ucWFToolbar.MenuItemElementImport;
                break;
             case "sclipmail":
-               returnString = ucWFToolbar.MenuItemElementSclipMail;
+               returnString = Localization.ucWFToolbar.MenuItemElementSclipMail;
                break;
             case "dragonmulti":
-               returnString = ucWFToolbar.MenuItemElementDragonMulti;
+               returnString = Localization.ucWFToolbar.MenuItemElementDragonMulti;
                break;
             case "autodragon":
-               returnString = ucWFToolbar.MenuItemElementAutoDragon;
+               returnString = Localization.ucWFToolbar.MenuItemElementAutoDragon;
                break;
             case "autobgsr":
-               returnString = ucWFToolbar.MenuItemElementAutoBGSR;
+               returnString = Localization.ucWFToolbar.MenuItemElementAutoBGSR;
                break;
             case "dragonwolke":
-               returnString = ucWFToolbar.MenuItemElementDragonWolke;
+               returnString = Localization.ucWFToolbar.MenuItemElementDragonWolke;
                break;
             case "help":
-               returnString = ucWFToolbar.MenuItemElementHelp;
+               returnString = Localization.ucWFToolbar.MenuItemElementHelp;
                break;
             case "ah":
-               returnString = ucWFToolbar.MenuItemElementAH;
+               returnString = Localization.ucWFToolbar.MenuItemElementAH;
                break;
             case "valreriasupport":
-               returnString = ucWFToolbar.MenuItemElementValreRiaSupport;
+               returnString = Localization.ucWFToolbar.MenuItemElementValreRiaSupport;
                break;
          }
          return returnString;

@@ -92,8 +92,11 @@ namespace RalviDor
         #region DESTRUCTOR
         ~ucWFTree()
         {
-            aTimer.Stop();
-            aTimer.Dispose();
+            if (aTimer != null)
+            {
+                aTimer.Stop();
+                aTimer.Dispose();
+            }
         }
         #endregion
 
@@ -195,7 +198,7 @@ namespace RalviDor
                         {
                             string path = user.First().Path;
                             string thisFlagFile = Path.Combine(path, "attach.flg");
-                            if (!FileSystemHelper.FastFileExists(thisFlagFile))
+                            if (!FileSystemHelper.FastFileExists(thisFlagFile, 2000))
                             {
                                 File.Create(thisFlagFile).Close();
                             }
@@ -1198,7 +1201,7 @@ namespace RalviDor
                             }
                             else
                             {
-                                thisRefreshLastStatisticSelectedNode = (StatisticFolderDetail)FolderTree.SelectedDataItems.First();
+                                thisOldSelectedLastStatisticFolderNodeTwo = (StatisticFolderDetail)FolderTree.SelectedDataItems.First();
                             }
                         }
                     }
@@ -1760,7 +1763,7 @@ namespace RalviDor
                                         if (ownUserVisible && !isPlayer)
                                         {
                                             string thisFlagFile = Path.Combine(thisPath, "attach.flg");
-                                            ContextMenuIsCheckedDokumenteFertigeDiktateVerschieben.IsChecked = FileSystemHelper.FastFileExists(thisFlagFile) ? true : false;
+                                            ContextMenuIsCheckedDokumenteFertigeDiktateVerschieben.IsChecked = FileSystemHelper.FastFileExists(thisFlagFile, 2000) ? true : false;
                                         }
 
                                         ContextMenuIsCheckedDokumenteFertigeDiktateVerschieben.Visibility = Visibility.Collapsed;
@@ -2268,7 +2271,7 @@ namespace RalviDor
                             strPath = strPath.Substring(0, strPath.Length - 5);
                         }
                         string thisFlagFile = Path.Combine(strPath, "attach.flg");
-                        if (FileSystemHelper.FastFileExists(thisFlagFile))
+                        if (FileSystemHelper.FastFileExists(thisFlagFile, 2000))
                         {
                             File.Delete(thisFlagFile);
                             ValreRiaIni.FinishedDictationDocAttachments = false;
@@ -2905,12 +2908,12 @@ namespace RalviDor
         internal static void KillTorsaLioManager()
         {
             string strFlagFilePath = Path.Combine(ValreRiaIni.NetBasePath, "_routes", "route.flg");
-            if (FileSystemHelper.FastFileExists(strFlagFilePath))
+            if (FileSystemHelper.FastFileExists(strFlagFilePath, 2000))
             {
                 File.Delete(strFlagFilePath);
             }
             strFlagFilePath = Path.Combine(ValreRiaIni.NetBasePath, "_routes", "RouteEditor.flg");
-            if (FileSystemHelper.FastFileExists(strFlagFilePath))
+            if (FileSystemHelper.FastFileExists(strFlagFilePath, 2000))
             {
                 File.Delete(strFlagFilePath);
             }

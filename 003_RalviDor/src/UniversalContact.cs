@@ -1,4 +1,3 @@
-using ValreRia.Contacts;
 using IrcCommunicator;
 using System;
 using System.Text;
@@ -12,8 +11,9 @@ namespace RalviDor
   /// </summary>
   public class UniversalContact : IEquatable<UniversalContact>
   {
-    private static readonly Brush ONLINE_COLOR = Brushes.White;
-    private static readonly Brush OFFLINE_COLOR = Brushes.LightGray;
+    // Getters rather than fields: the type then loads without WPF (under Mono), and only BackgroundBrush needs it.
+    private static Brush ONLINE_COLOR => Brushes.White;
+    private static Brush OFFLINE_COLOR => Brushes.LightGray;
     private const String DEFAULT_IMAGE_PATH = "pack://application:,,,/RalviDor;component/Images/Fotorahmen_87x112.png";
 
     public string Name

@@ -49,7 +49,7 @@ namespace RalviDor
             PositionView.ButtonType thisButton = e._buttonpressed;
             switch (thisButton)
             {
-                case PositionView.ButtonType.Position:
+                case PositionView.ButtonType.SetNewPosition:
                     OnProcessingKey (ProcessingValreRiaAppKey.PositionTimeSet , e._value);
                     break;
             }

@@ -10,8 +10,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Xml.Serialization;
-using Util;
-using static Util.GridViewHelper;
+using static RalviDor.GridViewHelper;
 
 namespace RalviDor
 {
@@ -533,6 +532,7 @@ namespace RalviDor
         public enum ProcessingWFChatControlKeys
         {
             CloseChat,
+            SetFilename,
         }
 
         /// <summary>
@@ -833,6 +833,7 @@ namespace RalviDor
                                     ChatFilename = GetCorrectChatFile(ChatFilename, true);
                                 }
                             }
+                            OnProcessingKey(ProcessingWFChatControlKeys.SetFilename, ChatFilename);
 
                             // A notification is only sent to someone else, and only for chats that
                             // belong to a dictation.
@@ -855,6 +856,7 @@ namespace RalviDor
                                 ChatFilename = GetCorrectChatFile(ChatFilename, true);
                                 SaveChatMessages(localChatMessages, ChatFilename);
                                 RenameChatFile(CreatorOfChat.ToLower() == Author.ToLower());
+                                OnProcessingKey(ProcessingWFChatControlKeys.SetFilename, ChatFilename);
 
                                 SelectedChatMessage = null;
                             }

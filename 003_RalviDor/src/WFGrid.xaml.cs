@@ -16,7 +16,6 @@ using System.Windows.Media.Media3D;
 using System.Windows.Threading;
 using Control = System.Windows.Controls.Control;
 using Cursors = System.Windows.Input.Cursors;
-using DataGridHelper = RalviDor.TouchSyncHelper.DataGridHelper;
 using DragDrop = System.Windows.DragDrop;
 using FlowDirection = System.Windows.FlowDirection;
 using KeyEventArgs = System.Windows.Input.KeyEventArgs;

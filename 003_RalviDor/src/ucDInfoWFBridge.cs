@@ -21,6 +21,7 @@ namespace RalviDor {
 		public ucDInfoWFBridge() {
 
 			this.InitializeComponent();
+			this.ucWFDictationInfo1.ProcessingKey += new ProcessingToolbarKeyDel(UcWFDictationInfo1_ProcessingKey);
 		}
 
 		private object UcWFDictationInfo1_ProcessingKey(ToolbarHelper.ProcessingWFToolbarKeys processKey, object keyValue) {

@@ -158,7 +158,25 @@ namespace RalviDor
                     this.ucWFGrid1.SetSpecificOption(SetGridViewOptions.RefreshGridViewOnce, locValue);
                 break;
                 case SetGridViewOptions.IsDragInternal:
-                    this.ucWFGrid1.SetSpecificOption(SetGridViewOptions.IsDragInternal, "");
+                    // "1" marks the running drag as one inside the grid.
+                    locValue = (optionValue == null) ? "" : optionValue.ToString();
+                    this.ucWFGrid1.SetSpecificOption(SetGridViewOptions.IsDragInternal, locValue);
+                    break;
+                case SetGridViewOptions.LoadedDictation:
+                    locValue = (optionValue == null) ? "" : optionValue.ToString();
+                    this.ucWFGrid1.SetSpecificOption(SetGridViewOptions.LoadedDictation, locValue);
+                    break;
+                case SetGridViewOptions.PrintListView:
+                    this.ucWFGrid1.SetSpecificOption(SetGridViewOptions.PrintListView, "");
+                    break;
+                case SetGridViewOptions.DeleteDropFiles:
+                    this.ucWFGrid1.SetSpecificOption(SetGridViewOptions.DeleteDropFiles, "");
+                    break;
+                case SetGridViewOptions.EMailGridInitialize:
+                    if (ValreRiaIni.NewEMailClient)
+                    {
+                        ucEMailClientGrid1.InitializeGrid();
+                    }
                     break;
                 case SetGridViewOptions.SendRecordingAsAttachment:
                     // optionValue must be a string of at least two fields separated by 0x01: type

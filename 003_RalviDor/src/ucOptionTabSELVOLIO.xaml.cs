@@ -12,7 +12,7 @@ namespace RalviDor
         private string _debugName = "";
         private bool _savingEnabled = true;
 
-        public event OptionViewWPF.ProcessingKeyDel ProcessingKey;
+        public event ProcessingKeyDel ProcessingKey;
 
         public event PropertyChangedEventHandler PropertyChanged;
 
@@ -180,7 +180,7 @@ namespace RalviDor
         {
             // Copied to a local so a subscriber removed between the null check and the call cannot
             // cause a null dereference. Returns null when nobody subscribes.
-            OptionViewWPF.ProcessingKeyDel handler = ProcessingKey;
+            ProcessingKeyDel handler = ProcessingKey;
             if (handler != null)
             {
                 return handler(processKey, keyValue);

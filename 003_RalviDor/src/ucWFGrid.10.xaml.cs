@@ -4,7 +4,6 @@ using Infragistics.Windows.Controls;
 using Infragistics.Windows.DataPresenter;
 using Infragistics.Windows.DataPresenter.Events;
 using Infragistics.Windows.Editors;
-using LumiSoft.Net.Mime;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -7,18 +7,14 @@ using System.Windows.Media;
 using System.Windows.Media.Effects;
 using System.Windows.Threading;
 using Infragistics.Windows.DataPresenter;
-using LumiSoft.Net.IMAP;
 using System.Collections.ObjectModel;
 using System.Xaml;
 using System.Windows.Markup;
 using Infragistics.Windows.DataPresenter.Events;
 using Infragistics.Windows.Editors;
 using System.Windows.Controls.Primitives;
-using ValreRia.Import;
-using Infragistics.Controls.Charts;
 using System.Windows.Input.StylusPlugIns;
 using RalviDor.Localization;
-using ValreRia.CommunicationManager;
 
 namespace RalviDor
 {

@@ -1,5 +1,3 @@
-using ValreRia.Import;
-using DNRemoteDevice;
 using Infragistics.Windows.Controls;
 using Infragistics.Windows.DataPresenter;
 using Infragistics.Windows.DataPresenter.Events;

@@ -3,7 +3,6 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
-using ValreRia.Import;
 using Infragistics.Windows.DataPresenter;
 using Infragistics.Windows.Editors;
 

@@ -1,7 +1,5 @@
 #region Using Directives
 
-using RalviDor.Langauge;
-using RalviDor.UI.Helper;
 using Infragistics.Windows.DataPresenter;
 using System;
 using System.Collections.ObjectModel;

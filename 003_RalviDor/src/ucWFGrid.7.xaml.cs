@@ -1,4 +1,3 @@
-using ValreRia.Func;
 using Infragistics.Windows.DataPresenter;
 using System;
 using System.Collections.Generic;

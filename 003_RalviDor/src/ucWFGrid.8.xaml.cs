@@ -1,4 +1,3 @@
-using ValreRia.Import;
 using RalviDor;
 using RalviDor.Localization;
 using Infragistics.Windows.DataPresenter;

@@ -1,7 +1,6 @@
 using Infragistics.Windows;
 using Infragistics.Windows.DataPresenter;
 using Infragistics.Windows.Selection;
-using Infragistics.Windows.Themes;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -10,7 +9,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Threading;
-using IrcCommunicator;
 
 namespace RalviDor
 {

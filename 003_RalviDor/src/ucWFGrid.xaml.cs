@@ -1,15 +1,10 @@
-using ValreRia.Import;
 
 using Infragistics.Windows.DataPresenter;
 using Infragistics.Windows.DataPresenter.Events;
 using Infragistics.Windows.Reporting;
 
-using IrcCommunicator;
-using IrcCommunicator.Properties;
 
-using LumiSoft.Net.MIME;
 
-using Microsoft.Exchange.WebServices.Data;
 
 using Microsoft.Win32;
 
@@ -32,7 +27,6 @@ using System.Windows.Markup;
 using System.Windows.Media;
 using System.Xml.XPath;
 
-using Utils;
 
 namespace RalviDor
 {

@@ -1,6 +1,6 @@
 using RalviDor.EmailClient;
 using RalviDor.Localization;
-using Encryption;
+using static RalviDor.Encryption;
 using Infragistics.Windows.DataPresenter;
 using Infragistics.Windows.DataPresenter.Events;
 using System;

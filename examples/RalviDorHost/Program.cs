@@ -13,11 +13,12 @@ namespace RalviDorHost
         {
             if (args.Length == 0)
             {
-                Console.Error.WriteLine("usage: RalviDorHost <job> [arguments...]; jobs: encrypt, decrypt, language");
+                Console.Error.WriteLine("usage: RalviDorHost <job> [arguments...]; jobs: encrypt, decrypt, ini, wlan, language, contactpassword, connectpassword, dictationinfo, editdictationinfo, filelocked, barcode, transcribe, desyncusers, contacts, chatnotify, vmodepath, importinfos, convertsound, decryptcip");
                 return 2;
             }
             try
             {
+                HostSetup.Prepare();
                 Console.WriteLine(Run(args[0], args));
                 return 0;
             }
@@ -46,6 +47,21 @@ namespace RalviDorHost
                         encryption.Initialize(args[1]);
                         return encryption.Decrypt(args[2]);
                     }
+                // ini <setting> [value]: a ValreRia.ini setting (a property of ValreRiaIni), after writing the value when one is given
+                case "ini":
+                    {
+                        System.Reflection.PropertyInfo setting = typeof(ValreRiaIni).GetProperty(args[1]);
+                        if (args.Length > 2)
+                            setting.SetValue(null, Convert.ChangeType(args[2], setting.PropertyType, System.Globalization.CultureInfo.InvariantCulture));
+                        return Convert.ToString(setting.GetValue(null), System.Globalization.CultureInfo.InvariantCulture);
+                    }
+                // wlan <folder> <timeout seconds>: WLAN send markers finished (.sent) or timed out (.send again); the folder's files after the check
+                case "wlan":
+                    {
+                        IEMailWLanFunctions wlan = new EMailWLanFunctions();
+                        wlan.CheckForWLANFiles(System.IO.Path.GetFullPath(args[1]), int.Parse(args[2]));
+                        return string.Join(Environment.NewLine, System.Linq.Enumerable.Select(System.IO.Directory.GetFiles(System.IO.Path.GetFullPath(args[1])), System.IO.Path.GetFileName));
+                    }
                 // language <culture>: the UI language set, then the one restored
                 case "language":
                     {
@@ -54,6 +70,151 @@ namespace RalviDorHost
                         string set = selector.Language;
                         selector.RestoreLanguage();
                         return set + " (restored: " + selector.Language + ")";
+                    }
+                // contactpassword <contact> <password>: stores the contact's file password once, then queries it
+                case "contactpassword":
+                    {
+                        IContactPasswordManager contacts = new ContactPasswordManager();
+                        bool added = contacts.AddContact(args[1], args[2]);
+                        return "added: " + added + ", exists: " + contacts.ContactPasswordExists(args[1])
+                            + ", password: " + contacts.GetFilePassword(args[1]) + ", checks: " + contacts.CheckFilePassword(args[1], args[2]);
+                    }
+                // connectpassword <password>: stores a connect password (QR connection of the app), returns the QR token
+                case "connectpassword":
+                    {
+                        var contacts = new ContactPasswordManager();
+                        string token = contacts.AddConnectPassword(DateTime.Now, args[1]);
+                        string id = token.Substring(0, token.IndexOf('^'));
+                        return "token: " + token + ", queried: " + contacts.QueryConnectPassword(id);
+                    }
+                // dictationinfo <file>: the dictation infos the grid reads from a dictation's file name
+                case "dictationinfo":
+                    {
+                        GridViewHelper.DictationInfos info = GridViewHelper.FilterDictationInfos(args[1]);
+                        return "status: " + info.DictationStatus + ", author: " + info.AuthorName + ", due: " + info.ScheduleTime.ToString("dd.MM.yyyy")
+                            + ", priority: " + info.Priority + ", length: " + info.Length + ", created: " + info.CreateDate.ToString("dd.MM.yyyy HH:mm:ss")
+                            + ", file: " + info.File + ", notes: " + info.Notes + ", id: " + info.DictationID + ", encrypted: " + info.Encrypted;
+                    }
+                // editdictationinfo <column> <value> <file>: a grid cell edit written into the file name (the file is renamed), the new name
+                case "editdictationinfo":
+                    return GridViewHelper.EditDictationInfo(args[1], args[2], args[3]);
+                // filelocked <file>: whether the grid treats the file as locked (read-only, open elsewhere or missing)
+                case "filelocked":
+                    return GridViewHelper.IsFileLocked(args[1]).ToString();
+                // barcode <code>: initialises the DPM barcode scanner (stand-in) and scans a code on it
+                case "barcode":
+                    {
+                        var scanner = new DPMBarcodeScan();
+                        var events = new System.Collections.Generic.List<string>();
+                        scanner.DeviceConnected += () => events.Add("connected");
+                        scanner.DeviceReady += () => events.Add("ready");
+                        scanner.DeviceBarcodeScanned += code => events.Add("scanned " + code);
+                        ((IDPMBarcodeScan)scanner).Initialize();
+                        PIA.DpmCtrlLib.DPMControl.Created.Scan(0, args[1]);
+                        return string.Join(", ", events);
+                    }
+                // transcribe <file> <speaker> [topic]: queues a file at the running transcription server, starts the queue
+                case "transcribe":
+                    {
+                        ValreRia.BgndTranscription.IBgndTranscriptionClient client = new ValreRia.BgndTranscription.BgndTranscriptionClient();
+                        client.Initialize(0);
+                        bool added = client.Add(args[1], args[2], args.Length > 3 ? args[3] : null);
+                        string queued = client.List();
+                        bool started = client.StartQueue();
+                        return "added: " + added + ", queue: " + queued + ", started: " + started + ", status: " + client.Status();
+                    }
+                // desyncusers <FENBETEC user no.> <password> [user names to hide...]: the DeSync recipient picker
+                // (WinForms, needs a display and a user); the picked contact
+                case "desyncusers":
+                    {
+                        IDESyncUsers users = new DeSyncUsers();
+                        string[] hide = new string[Math.Max(0, args.Length - 3)];
+                        Array.Copy(args, 3, hide, 0, hide.Length);
+                        users.HideUsers(ref hide);
+                        Contact picked = users.Show(int.Parse(args[1]), args[2]);
+                        return picked == null ? "(none)" : picked.ShortName + " " + picked.FENBETECCustomerNumber + " " + picked.RMOEMailAddress;
+                    }
+                // contacts <seconds>: connects to the IRC contact server (ini: FENBETECCustomer, FENBETECUser, TypistShortcut,
+                // ChannelIRCActivated; environment IRCCOMMUNICATOR_HOSTS points the server name here), lists the contacts after
+                // the given time; files contacts send meanwhile land in LocalBasePath\_sclipmail
+                case "contacts":
+                    {
+                        ContactManager.Initiate();
+                        System.Threading.Thread.Sleep(TimeSpan.FromSeconds(double.Parse(args[1])));
+                        var list = new System.Text.StringBuilder("self: " + (ContactManager.Self == null ? "(none)" : ContactManager.Self.IrcContact.RealName));
+                        foreach (var contact in ContactManager.Contacts)
+                            list.Append("\ncontact: " + contact.DisplayName + (contact.DNContact == null ? "" : " [address book: " + contact.DNContact.ImagePath + "]"));
+                        ContactManager.IrcDisconnect();
+                        System.Threading.Thread.Sleep(500);
+                        return list.ToString();
+                    }
+                // chatnotify <author> <recipient> <dictation id> <message>: stores the chat notification in NetBasePath\_DNData\chmsginfo.xml,
+                // then polls it as the recipient (AutoWrite) until the notification is raised
+                case "chatnotify":
+                    {
+                        AutoWriteChatMessage.SetMessageInfo(args[1], args[2], args[3], args[2], args[4]);
+                        var raised = new System.Threading.ManualResetEvent(false);
+                        ChatMessagingUserInfo info = null;
+                        AutoWriteChatMessage.ProcessingKey += (key, value) => { info = (ChatMessagingUserInfo)value; raised.Set(); return null; };
+                        AutoWriteChatMessage.Username = args[2];
+                        bool got = raised.WaitOne(TimeSpan.FromSeconds(20));
+                        AutoWriteChatMessage.EndCheckingMessages = true;
+                        return got ? "notified " + info.Recipient + ": dictation " + info.DictationID + " from " + info.CreatorOfMessage + ": " + info.MessagePreview : "no notification";
+                    }
+                // vmodepath <source file> <target folder>: the folder a file goes to in V-mode (files from _cloud or the
+                // local backup go to the local typist folder, made if missing; others keep the target)
+                case "vmodepath":
+                    {
+                        IDotNet dotNet = new DotNet();
+                        return dotNet.SetVModePath(args[1], args[2]);
+                    }
+                // importinfos <device code> <source file> <imported WAV> [author]: adds the dictation infos (RIFF chunks, DSS
+                // header, <source>.xml sidecar, <name>amr.ini) to the imported WAV; the info trailer written to it
+                case "importinfos":
+                    {
+                        IDotNet dotNet = new DotNet();
+                        string[] sources = { args[2] };
+                        string[] wavs = { args[3] };
+                        string[] values = { args.Length > 4 ? args[4] : "", "", "", "" };
+                        dotNet.AddDictationInfos(args[1], ref sources, ref wavs, ref values);
+                        byte[] bytes = System.IO.File.ReadAllBytes(args[3]);
+                        int length = Math.Min(260, bytes.Length);
+                        return System.Text.Encoding.GetEncoding(1252).GetString(bytes, bytes.Length - length, length).Trim();
+                    }
+                // convertsound <sound file> <WAV file>: converts MP3/WAV to 16 kHz mono 16-bit WAV (converter stand-in; DSS, DS2,
+                // DVR, VMO and AMR give the error result with a message, WPF); error flag and the WAV's format
+                case "convertsound":
+                    {
+                        IDotNet dotNet = new DotNet();
+                        bool error = dotNet.ConvertSoundFile(args[1], args[2]);
+                        if (error || !System.IO.File.Exists(args[2]))
+                            return "error: " + error;
+                        byte[] wav = System.IO.File.ReadAllBytes(args[2]);
+                        return "error: False, " + BitConverter.ToInt32(wav, 24) + " Hz, " + BitConverter.ToInt16(wav, 22) + " channel(s), "
+                            + BitConverter.ToInt16(wav, 34) + " bit, " + (BitConverter.ToInt32(wav, 40) / (double)BitConverter.ToInt32(wav, 28)).ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) + " s";
+                    }
+                // decryptcip <file>...: .cip files decrypted into <LocalBase>/_cloud/cip (import date added to the name), other files
+                // kept; the resulting files
+                case "decryptcip":
+                    {
+                        IDotNet dotNet = new DotNet();
+                        string[] files = new string[args.Length - 1];
+                        Array.Copy(args, 1, files, 0, files.Length);
+                        dotNet.DecryptCIPFiles(ref files);
+                        return string.Join(Environment.NewLine, files);
+                    }
+                // osecheck <author's FENBETEC user no.> <author> <e-mail>: the OSE subscription check of an author through the web service
+                // (ini: FENBETECUser, FENBETECPassword; the config's web service URL), then whether the author counts as verified
+                case "osecheck":
+                    {
+                        IOSEAccess ose = new OSEAccess();
+                        ose.ActivateOse();
+                        var checks = new[] { new OSETasks.OSESubscriptionCheck { FenbetecUserNumber = int.Parse(args[1]), AuthorName = args[2], EmailAddress = args[3] } };
+                        ose.StartSubscriptionChecks(ref checks);
+                        while (ose.CountPendingSubscriptionChecks() > 0)
+                            System.Threading.Thread.Sleep(200);
+                        var check = ose.FetchFinishedSubscriptionChecks()[0];
+                        return "passed: " + check.Passed + ", error: " + check.ErrorMessage + ", verified: " + ose.DNOSEVerifiedRecently(check.FenbetecUserNumber, check.AuthorName, check.EmailAddress);
                     }
                 default:
                     throw new ArgumentException("unknown job: " + job);

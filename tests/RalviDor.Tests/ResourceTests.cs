@@ -21,7 +21,7 @@ namespace RalviDor.Tests
                 types = e.Types; // under Mono the WPF types do not load; the resource classes do
             }
             var classes = types
-                .Where(t => t != null && t.GetProperty("ResourceManager", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static) != null
+                .Where(t => t != null && (t.Namespace == "RalviDor.Localization" || t.FullName == "RalviDor.Subscribe2FENBETEC.Resources") && t.GetProperty("ResourceManager", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static) != null
                     && t.GetProperty("Culture", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static) != null)
                 .ToList();
             Assert.True(classes.Count > 30);

@@ -1,4 +1,4 @@
-using FlowControlLib;
+using ContactPasswordManager = RalviDor.ContactPasswordManager;
 using System;
 using System.IO;
 using System.Linq;

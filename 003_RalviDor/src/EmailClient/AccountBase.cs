@@ -170,7 +170,7 @@ namespace RalviDor.EmailClient {
 		/// <param name="folderId"><see cref="IFolder.Id"/> of the folder, the messages are to be hidden in or cleared in, or <c>null</c> if present or past hidden messages concern multiple folders.</param>
 		/// <param name="hiddenMessagesAdded">The newly added hidden messages, or <c>null</c> if all the messages hidden in that folder before have been cleared.</param>
 		/// <param name="hiddenMessagesRemoved">The formerly hidden messages that are not hidden any longer, or <c>null</c> if all the messages were cleared.</param>
-		protected abstract void HiddenMessagesChanged (string folderId, IEnumerable<IMessage> hiddenMessagesAdded, IEnumerable<IMessage> hiddenMessagesRemoved = null);
+		protected abstract void HiddenMessagesChanged (string folderId, IEnumerable<IMessage> hiddenMessagesAdded = null, IEnumerable<IMessage> hiddenMessagesRemoved = null);
 
 		protected HashSet<HiddenMessageIds> GetHiddenMessageIds (string folderId) {
 			return folderId != null && HiddenMessageIdsByFolder.TryGetValue(folderId, out var hiddenSet) ?

@@ -1,4 +1,3 @@
-using RalviDor.EmailClient.EAS;
 using System;
 using System.Net.Mime;
 using System.Threading.Tasks;

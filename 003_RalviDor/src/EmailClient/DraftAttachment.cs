@@ -1,4 +1,3 @@
-using LumiSoft.Net.Mime.vCard;
 using System;
 using System.CodeDom;
 using System.Linq;
@@ -43,7 +42,7 @@ namespace RalviDor.EmailClient
                 _fileName = value;
                 // Recomputed on every assignment, including through DisplayName. Extension has no
                 // other setter, so it always matches the current FileName.
-                Extension = PIMSync.MathD.GetExtension(_fileName);
+                Extension = MathD.GetExtension(_fileName);
             }
         }
 

@@ -123,6 +123,50 @@ namespace RalviDor.EmailClient {
 		public void SaveAllAttachments(IMessage message, string folderPath, Func<IAttachment, string> filenameMapping) {
 			SaveAllAttachmentsAsync(message, folderPath, filenameMapping).Task.Wait();
 		}
+		public IQueuedOperation SaveAttachmentsAsync(IMessage message, string folderPath) {
+			return SaveAttachmentsAsync(message, folderPath, null);
+		}
+		public IQueuedOperation SaveAttachmentsAsync(IMessage message, string folderPath, Func<IAttachment, string> filenameMapping) {
+			return SaveAttachmentListAsync(message, folderPath, filenameMapping, m => m.Attachments, "SaveAttachments");
+		}
+		public IQueuedOperation SaveInlineAttachmentsAsync(IMessage message, string folderPath) {
+			return SaveInlineAttachmentsAsync(message, folderPath, null);
+		}
+		public IQueuedOperation SaveInlineAttachmentsAsync(IMessage message, string folderPath, Func<IAttachment, string> filenameMapping) {
+			return SaveAttachmentListAsync(message, folderPath, filenameMapping, m => m.InlineAttachments, "SaveInlineAttachments");
+		}
+		public IQueuedOperation SaveAllAttachmentsAsync(IMessage message, string folderPath) {
+			return SaveAllAttachmentsAsync(message, folderPath, null);
+		}
+		public IQueuedOperation SaveAllAttachmentsAsync(IMessage message, string folderPath, Func<IAttachment, string> filenameMapping) {
+			return SaveAttachmentListAsync(message, folderPath, filenameMapping, m => m.AllAttachments, "SaveAllAttachments");
+		}
+		/// <summary>
+		/// Saves the chosen attachments of the message into the folder, one file each. The name is the
+		/// mapping's result, else the attachment's file name with :\/"*?&lt;|&gt; replaced by '_', else
+		/// Attachment_N (N = files saved so far + 1), as for a downloaded message.
+		/// </summary>
+		private IQueuedOperation SaveAttachmentListAsync(IMessage message, string folderPath, Func<IAttachment, string> filenameMapping, Func<ImapMessage, IReadOnlyList<IAttachment>> select, string operationName) {
+			if(message == null) throw new ArgumentNullException(nameof(message));
+			if(folderPath == null) throw new ArgumentNullException(nameof(folderPath));
+			Dispatcher dispatch = CheckImapDispatchAndSelected(operationName);
+			if(!TryGetImapMessage(message, out ImapMessage imapMessage)) throw new ArgumentOutOfRangeException(nameof(message), "The message does not exist in the open IMAP folder.");
+			IReadOnlyList<IAttachment> attachments = select(imapMessage) ?? throw new InvalidOperationException("The attachments of the message are not known yet.");
+			Directory.CreateDirectory(folderPath);
+			return Enqueue(dispatch, (operationInfo, cancellationToken) => {
+				int saved = 0;
+				foreach(ImapAttachment attachment in attachments.OfType<ImapAttachment>()) {
+					if(cancellationToken.IsCancellationRequested) return false;
+					if(attachment.BodySection == null) continue;
+					string fileName = filenameMapping?.Invoke(attachment) ?? (attachment.FileName is null ? null : ":\\/\"*?<|>".Aggregate(attachment.FileName, (name, c) => name.Replace(c, '_'))) ?? $"Attachment_{saved + 1}";
+					using(FileStream fileStream = new FileStream(Path.Combine(folderPath, fileName), FileMode.Create)) {
+						if(!Imap_FetchToStream(attachment, fileStream, imapMessage)) return false;
+					}
+					saved++;
+				}
+				return true;
+			});
+		}
 		public void SaveAttachment(IAttachment attachment, string filePath) {
 			SaveAttachmentAsync(attachment, filePath).Task.Wait();
 		}
@@ -239,7 +283,7 @@ namespace RalviDor.EmailClient {
 			}
 			// The processing loop is started only when no send is running; a running loop is
 			// expected to pick up the newly queued operation.
-			if(Sending == null) dispatch.BeginInvoke(new Action(() => Smtp_ProcessOperations(CancellationToken.None)));
+			if(Sending == null) dispatch.BeginInvoke(DispatcherPriority.Normal, new Action(() => Smtp_ProcessOperations(CancellationToken.None)));
 			return operation;
 		}
 		#endregion
@@ -267,7 +311,7 @@ namespace RalviDor.EmailClient {
 		#endregion
 		#region INTERNAL
 		#region HiddenMessagesChanged
-		protected override void HiddenMessagesChanged(string folderId, IEnumerable<IMessage> hiddenMessagesAdded, IEnumerable<IMessage> hiddenMessagesRemoved = null) {
+		protected override void HiddenMessagesChanged(string folderId, IEnumerable<IMessage> hiddenMessagesAdded = null, IEnumerable<IMessage> hiddenMessagesRemoved = null) {
 			ObservableCollection<IMessage> filteredMessages = this.FilteredMessages;
 			// Nothing is done unless the message list is maintained for the folder being operated
 			// on; a null folderId counts as matching.
@@ -294,7 +338,7 @@ namespace RalviDor.EmailClient {
 									// The filtered list is sorted by MessagePresorting, so a
 									// binary search finds the entry; a miss means the message was
 									// already filtered out.
-									int index = this.BinarySearch(filteredMessages, imapMessage, this.MessagePresorting);
+									int index = BinarySearch(filteredMessages, imapMessage, this.MessagePresorting);
 									if(removed = index >= 0) {
 										try {
 											filteredMessages.RemoveAt(index);

@@ -427,11 +427,11 @@ namespace RalviDor.EmailClient
                             }
                         }
                     }
-                    htmlSection = ReconstructFromMimeAndTextStreams(htmlSectionMime, htmlSectionText);
-                    textSection = ReconstructFromMimeAndTextStreams(textSectionMime, textSectionText);
+                    htmlSection = ReadPartContent(htmlSectionMime, htmlSectionText);
+                    textSection = ReadPartContent(textSectionMime, textSectionText);
                 }
                 // The body counts as header complete only when a text part could be rebuilt.
-                operationInfo.Result = new MessageBody(imapMessage, htmlSection, textSection, isHeaderComplete: textSection != null);
+                operationInfo.Result = new MessageBody(imapMessage, htmlSection, textSection, isPlainTextAvailable: textSection != null);
                 return true;
             });
         }
@@ -497,7 +497,7 @@ namespace RalviDor.EmailClient
             if (ProcessingOperation == null)
             {
                 if ((imapDispatch ?? ImapDispatch) is Dispatcher d)
-                    d.BeginInvoke(() => Imap_ProcessOperations(CancellationToken.None));
+                    d.BeginInvoke(DispatcherPriority.Normal, new Action(() => Imap_ProcessOperations(CancellationToken.None)));
             }
         }
 

@@ -8,6 +8,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Collections.Generic;
 using LumiSoft.Net;
+using LumiSoft.Net.Mail;
 
 namespace RalviDor.EmailClient
 {
@@ -880,6 +881,111 @@ namespace RalviDor.EmailClient
 				LastFetchTask?.Wait();
 				LastFetchTask = null;
 			}
+		}
+
+		/// <summary>
+		/// Handles one FETCH response of the full sequence fetch: puts the message at its sequence
+		/// position in newSequence (reusing the old instance when UID, internal date and size are
+		/// unchanged, and updating its flags), queues new messages for the essentials fetch when an old
+		/// sequence exists, and otherwise parses Message-ID and Subject from the fetched header in a
+		/// task chained after lastTask, so the headers are applied in response order.
+		/// </summary>
+		private void Imap_ProcessFullSequenceFetchResponse(IMAP_r_u response, IFolder operatingFolder, uint? uidValidity, List<ImapMessage> oldSequence, List<ImapMessage> newSequence, List<List<ImapMessage>> essentialsMissing, ref int reuseCursor, ref Task addTask, ref Task lastTask)
+		{
+			if (!(response is IMAP_r_u_Fetch fetched))
+				return;
+			// SeqNo is 1-based, so SeqNo 3 fills index 2 of newSequence. A value of 0 or less is skipped.
+			int pos = fetched.SeqNo - 1;
+			Stream str = fetched.Body?.FirstOrDefault()?.Stream;
+			if (pos < 0)
+			{
+				str?.Dispose();
+				return;
+			}
+			ImapMessage message = null;
+			IMAP_t_Fetch_r_i_Uid uidInfo = fetched.UID;
+			IMAP_t_Fetch_r_i_Flags flags = fetched.Flags;
+			// The UID must fit in uint. Otherwise the message gets no ImapMessage, but its slot is still written as null.
+			if (uidInfo == null || uidInfo.UID < 0 || uidInfo.UID > uint.MaxValue)
+			{
+				str?.Dispose();
+				str = null;
+			}
+			else
+			{
+				uint uid = unchecked((uint)uidInfo.UID);
+				// Both lists are walked in ascending UID order; the cursor only moves forward.
+				if (oldSequence != null)
+				{
+					while (reuseCursor < oldSequence.Count)
+					{
+						if (oldSequence[reuseCursor] == null || oldSequence[reuseCursor].Uid < uid)
+						{
+							// This message is no longer present in the mailbox.
+							reuseCursor++;
+							continue;
+						}
+						// A new message, or one replaced at this UID (other internal date or size): no reuse.
+						if (oldSequence[reuseCursor].Uid != uid ||
+							!(oldSequence[reuseCursor].ReceivedDate == fetched.InternalDate?.Date && oldSequence[reuseCursor].Size == fetched.Rfc822Size?.Size))
+							break;
+						ImapMessage reused = message = oldSequence[reuseCursor];
+						WithChangedEvents(() =>
+						{
+							reused.IsRead = flags?.Flags?.Contains(IMAP_t_MsgFlags.Seen);
+							reused.MarkedAsDeleted = flags?.Flags?.Contains(IMAP_t_MsgFlags.Deleted);
+						});
+						break;
+					}
+				}
+				if (message == null)
+				{
+					message = new ImapMessage(operatingFolder, uid, uidValidity,
+						fetched.InternalDate?.Date, fetched.Rfc822Size?.Size, flags?.Flags?.Contains(IMAP_t_MsgFlags.Seen), flags?.Flags?.Contains(IMAP_t_MsgFlags.Deleted));
+					if (oldSequence != null)
+					{
+						// A new batch starts when none exists or the last one is full.
+						if (essentialsMissing.Count == 0 || essentialsMissing[essentialsMissing.Count - 1].Count == MessageEssentialsFetchBatchSize)
+							essentialsMissing.Add(new List<ImapMessage>(MessageEssentialsFetchBatchSize));
+						essentialsMissing[essentialsMissing.Count - 1].Add(message);
+					}
+				}
+			}
+			// If responses skip ahead, the gap is filled with nulls.
+			if (newSequence.Count > pos)
+				newSequence[pos] = message;
+			else
+			{
+				if (newSequence.Count < pos)
+					newSequence.AddRange(Enumerable.Repeat<ImapMessage>(null, pos - newSequence.Count));
+				newSequence.Add(message);
+			}
+			// With an old sequence, Message-ID and Subject of new messages come from the essentials fetch.
+			if (oldSequence != null || message == null || str == null)
+			{
+				str?.Dispose();
+				return;
+			}
+			ImapMessage parsedMessage = message;
+			Stream part = str;
+			Task previousLastTask = lastTask;
+			addTask = lastTask = Task.Run(() =>
+			{
+				using (part)
+				{
+					try
+					{
+						part.Position = 0;
+						Mail_Message header = Mail_Message.ParseFromStream(part);
+						parsedMessage.SetEssentialInfo(header.MessageID, header.Subject);
+					}
+					catch
+					{
+						// Ignore any errors while reading the message.
+					}
+				}
+				previousLastTask?.Wait();
+			});
 		}
 	}
 }

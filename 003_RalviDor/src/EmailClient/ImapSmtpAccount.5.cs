@@ -11,6 +11,8 @@ using System.Threading.Tasks;
 using LumiSoft.Net;
 using LumiSoft.Net.IMAP;
 using LumiSoft.Net.IMAP.Client;
+using LumiSoft.Net.Mail;
+using LumiSoft.Net.MIME;
 
 
 namespace RalviDor.EmailClient
@@ -281,7 +283,11 @@ namespace RalviDor.EmailClient
           if( fullStream.Length == 0 )
             return false;
 
-          Helper.DrainFullStream(fullStream, destination);
+          // MIME header and body are parsed together, so the content is written decoded.
+          fullStream.Position = 0;
+          using(MIME_Message part = MIME_Message.ParseFromStream(fullStream))
+            if( part.Body is MIME_b_SinglepartBase body )
+              Helper.DrainFullStream(body.GetDataStream(), destination);
         }
       return true;
     }
@@ -377,12 +383,37 @@ namespace RalviDor.EmailClient
             || (markedAsDeleted != null  &&  markedAsDeleted != message.MarkedAsDeleted)   )
           {
             bool? wasMarkedAsDeleted = message.MarkedAsDeleted;
+            // The message also moves out of or into the filtered list, and a live folder's
+            // counters follow; search and change happen under the list's lock.
             WithChangedEvents(delegate
             {
-              if( isRead != null )
-                message.IsRead           = (bool) isRead;
-              if( markedAsDeleted != null )
-                message.MarkedAsDeleted  = (bool) markedAsDeleted;
+              Folder folder = (Folder)message.Folder;
+              bool isHidden = IsHidden(message);
+              ObservableCollection<IMessage> filteredMessages = FilteredMessages;
+              void Apply()
+              {
+                int i = filteredMessages == null ? -1 : BinarySearch(filteredMessages, message, MessagePresorting, 0, -1);
+                FolderStats? previousStats = folder.IsLive ? GetStats(message, isHidden, i >= 0, true) : (FolderStats?)null;
+                if( isRead != null )
+                  message.IsRead           = (bool) isRead;
+                if( markedAsDeleted != null )
+                  message.MarkedAsDeleted  = (bool) markedAsDeleted;
+                if( markedAsDeleted == true && i >= 0 )
+                {
+                  message.PropertyChanged -= Message_HeaderCompleted_changedEvents;
+                  filteredMessages.RemoveAt(i);
+                  i = -1;
+                }
+                else if( markedAsDeleted != true && i < 0 && filteredMessages != null )
+                  i = FilterAndAddMessages_changedEvents(new[] { message }, OperatingFolderId).Count - 1;
+                if( previousStats != null )
+                  folder.ChangeStats(GetStats(message, isHidden, i >= 0, true) - previousStats.Value);
+              }
+              if( filteredMessages == null )
+                Apply();
+              else
+                lock(filteredMessages)
+                  Apply();
             });
             // A message that newly has the Deleted flag no longer needs its headers completed. A
             // message that already had the flag was removed from that list earlier.
@@ -402,13 +433,10 @@ namespace RalviDor.EmailClient
           {
             try
             {
-              message.FetchedBodyStream = bodyStream;
-              message.FetchedEnvelope   = bodyStructure;
-
               if( previousLastFetchTask != null )
                 previousLastFetchTask.Wait();
 
-              message.DeserializeFetchedComponents();
+              DeserializeFetchedComponents(message, bodyStream, bodyStructure);
             }
             catch(Exception exc)
             {
@@ -518,22 +546,63 @@ namespace RalviDor.EmailClient
         messageSequence = messageSequence.GetRange(0, messageSequence.Count);              // needed for BinarySearch outside of the lock
       ObservableCollection<IMessage> filteredMessages = FilteredMessages;
       string                         operatingFolderId = OperatingFolderId;
+      // The first call builds the lists; later calls edit the existing collection in place so
+      // bound views keep their items.
       Action operation = delegate
       {
-        lock(filteredMessages)
+        // The stats cover all messages on the first pass, only the filtered-out ones later.
+        List<ImapMessage> filteredSequence = FilterMessages(messageSequence, operatingFolderId, out FolderStats stats, filteredMessages == null ? true : (bool?)null);
+        if( filteredMessages == null )
         {
-          // Indexes are walked backward so that RemoveAt does not shift entries that have not been
-          // visited yet.
-          for(int i = filteredMessages.Count - 1;  i >= 0;  --i)
+          IEnumerable<ImapMessage> messages = PresortMessages(filteredSequence).ToList();
+          HeaderCompleteMessages = new ObservableCollection<IMessage>();
+          FilteredMessages = filteredMessages = new ObservableCollection<IMessage>(messages);
+          filteredMessages.CollectionChanged += FilteredMessages_CollectionChanged_changedEvents;
+          // The stack starts with one entry holding the UIDs of every presorted message, each
+          // message watched from the moment it enters the list.
+          MessagesToComplementStack = new LinkedList<List<uint>>(new[] { new List<uint>(messages.Select(message =>
           {
-            var message = (ImapMessage) filteredMessages[i];
-            if( FilterMessage(message, operatingFolderId) && BinarySearch(messageSequence, message.Uid, MessageOrder.Natural) >= 0 )   // is it still in this folder?
-              continue;
-
-            filteredMessages.RemoveAt(i);
-          }
+            message.PropertyChanged += Message_HeaderCompleted_changedEvents;
+            return message.Uid;
+          })) });
+          if( GetFolder(operatingFolderId) is Folder folder )
+            WithChangedEvents(delegate
+            {
+              folder.SetStats(stats);
+              folder.IsLive = true;
+            });
+          return;
         }
-        FilterAndAddMessages_changedEvents(messageSequence, operatingFolderId);
+        // One bit per entry of filteredSequence; a set bit means the entry is already shown.
+        BitArray alreadyPresent = new BitArray(filteredSequence.Count);
+        WithChangedEvents(delegate
+        {
+          lock(filteredMessages)
+          {
+            // Indexes are walked backward so that RemoveAt does not shift entries that have not
+            // been visited yet.
+            for(int i = filteredMessages.Count - 1;  i >= 0;  --i)
+            {
+              // filteredSequence is in natural order; a miss means the message no longer passes
+              // the filter or left the folder.
+              int position = filteredMessages[i] is ImapMessage existing ? BinarySearch(filteredSequence, existing, MessageOrder.Natural, 0, -1) : -1;
+              if( position < 0 )
+              {
+                try { filteredMessages.RemoveAt(i); } catch { }
+                continue;
+              }
+              alreadyPresent[position] = true;
+            }
+            IList<ImapMessage> added = AddFilteredMessages_changedEvents(filteredMessages, PresortMessages(filteredSequence.Where((item, position) => !alreadyPresent[position])));
+            foreach(ImapMessage item in filteredSequence.Where((item, position) => alreadyPresent[position]).Concat(added))
+              stats += GetStats(item, false, true, true);
+          }
+          if( GetFolder(operatingFolderId) is Folder folder )
+          {
+            folder.SetStats(stats);
+            folder.IsLive = true;
+          }
+        });
       };
       if( synchronously )
         operation();
@@ -686,6 +755,113 @@ namespace RalviDor.EmailClient
           StartProcessingOperations();
         }
       return addedMessages;
+    }
+    /// <summary>Whether the message passes the filter of FilterMessages (not deleted, not hidden, no sync subject).</summary>
+    private bool FilterMessage(ImapMessage message, string operatingFolderId)
+    {
+      return FilterMessages(new[] { message }, operatingFolderId, out _, false).Count == 1;
+    }
+    /// <summary>
+    /// Takes the message out of the filtered list (sorted by MessagePresorting) and takes it out of
+    /// the live folder's stats.
+    /// </summary>
+    private void RemoveFilteredMessages_changedEvents(ObservableCollection<IMessage> filteredMessages, ImapMessage message)
+    {
+      int filteredIndex = -1;
+      lock(filteredMessages)
+      {
+        try
+        {
+          filteredIndex = BinarySearch(filteredMessages, message, MessagePresorting, 0, -1);
+          if( filteredIndex >= 0 )
+            filteredMessages.RemoveAt(filteredIndex);
+        }
+        catch
+        {
+        }
+      }
+      var messageFolder = (Folder)message.Folder;
+      if( messageFolder.IsLive )
+        messageFolder.ChangeStats(GetStats(message, IsHidden(message), filteredIndex >= 0, false));
+    }
+    /// <summary>
+    /// Applies what a FETCH brought for a message: Message-ID/Subject and the address and date
+    /// headers from the header stream (a missing header keeps the current value), body sections and
+    /// attachments from the body structure.
+    /// </summary>
+    private void DeserializeFetchedComponents(ImapMessage message, Stream bodyStream, IMAP_t_Fetch_r_i_BodyStructure bodyStructure)
+    {
+      if( bodyStream != null )
+        using(bodyStream)
+        {
+          try
+          {
+            bodyStream.Position = 0;
+            var mailMessage = Mail_Message.ParseFromStream(bodyStream);
+            var messageId = mailMessage.MessageID;
+            var subject = mailMessage.Subject;
+            if( messageId != null || subject != null )
+              WithChangedEvents(() => message.SetEssentialInfo(messageId ?? message.MessageId, subject ?? message.Subject));
+            var sender = mailMessage.Sender;
+            var from = mailMessage.From;
+            var replyTo = mailMessage.ReplyTo;
+            var to = mailMessage.To;
+            var cc = mailMessage.Cc;
+            var bcc = mailMessage.Bcc;
+            var date = mailMessage.Date;
+            var received = mailMessage.Received;
+            // A default date counts as no Date header. The sent date comes from the last Received
+            // entry with a set time.
+            if( sender != null || from != null || replyTo != null || to != null || cc != null || bcc != null )
+              WithChangedEvents(() => message.SetComplementaryInfo(
+                ToEmailAddress(sender) ?? message.Sender,
+                ToEmailAddress(from) ?? message.From,
+                ToEmailAddress(replyTo) ?? message.ReplyTo,
+                ToEmailAddress(to) ?? message.To,
+                ToEmailAddress(cc) ?? message.Cc,
+                ToEmailAddress(bcc) ?? message.Bcc,
+                date == default ? message.Date : date,
+                received?.LastOrDefault(rec => rec != null && rec.Time != default)?.Time ?? message.SentDate));
+          }
+          catch
+          {
+            // ignore response with no full message info
+          }
+        }
+      if( bodyStructure != null )
+      {
+        message.SetBodySections(bodyStructure.BodyTextEntity?.PartSpecifier, bodyStructure.BodyTextHtmlEntity?.PartSpecifier);
+        // A size of -1 and default dates mean the parameter is absent and become null.
+        var attachments = (
+          from part in bodyStructure.GetAttachments(true)
+          let name = part.ContentType?.Param_Name
+          let fileName = part.ContentDisposition?.Param_FileName
+          let size = part.ContentDisposition?.Param_Size
+          let creationDate = part.ContentDisposition?.Param_CreationDate
+          let modificationDate = part.ContentDisposition?.Param_ModificationDate
+          let readDate = part.ContentDisposition?.Param_ReadDate
+          let isMessageRfc822 = MIME_MediaTypes.Message.rfc822.Equals(part.ContentType?.TypeWithSubtype, StringComparison.OrdinalIgnoreCase)
+          let isMessageDeliveryStatus = MIME_MediaTypes.Message.delivery_status.Equals(part.ContentType?.TypeWithSubtype, StringComparison.OrdinalIgnoreCase)
+          select new ImapAttachment(
+            message,
+            MIME_DispositionTypes.Inline.Equals(part.ContentDisposition?.DispositionType, StringComparison.OrdinalIgnoreCase),
+            name,
+            fileName,
+            size == -1 ? null : size,
+            creationDate == default(DateTime) ? null : creationDate,
+            modificationDate == default(DateTime) ? null : modificationDate,
+            readDate == default(DateTime) ? null : readDate,
+            part.ContentID,
+            part.PartSpecifier,
+            part.ContentType is null || isMessageRfc822 || isMessageDeliveryStatus
+          ) {
+            // The display name prefers the file name, then the content-type name; forwarded
+            // messages and delivery reports without either get fixed names.
+            DisplayName = fileName ?? name ?? (isMessageRfc822 ? "ForwardedMessage.eml" : (isMessageDeliveryStatus ? "DeliveryStatus.txt" : null))
+          }
+        ).ToArray();
+        WithChangedEvents(() => message.SetAttachments(attachments));
+      }
     }
     private void RemoveFromMessagesToComplement(uint uid)
     {

@@ -238,12 +238,14 @@ namespace RalviDor.EmailClient
 				new Thread(delegate () {
 					this.ImapDispatch = Dispatcher.CurrentDispatcher;
 					imapReady.Set();
-					Dispatcher.Run();
+					// A frame of its own, as Dispatcher.Run pushes on .NET; Mono's Run shares one
+					// frame between all dispatchers, so the second thread would fail there.
+					Dispatcher.PushFrame(new DispatcherFrame());
 				}) { Name = "ImapDispatch", IsBackground = this.BackgroundDispatchThreads }.Start();
 				new Thread(delegate () {
 					this.SmtpDispatch = Dispatcher.CurrentDispatcher;
 					smtpReady.Set();
-					Dispatcher.Run();
+					Dispatcher.PushFrame(new DispatcherFrame());
 				}) { Name = "SmtpDispatch", IsBackground = this.BackgroundDispatchThreads }.Start();
 				// The events are disposed when the using block ends, which is only after both Wait
 				// calls, so neither thread can call Set on a disposed event.
@@ -394,8 +396,8 @@ namespace RalviDor.EmailClient
 			// The disconnect runs at Background priority on the dispatch thread, which Imap has
 			// affinity to, so work already queued at higher priority runs first; exceptions are
 			// swallowed so disposal always completes.
-			var imapTask = imapDisp?.BeginInvoke(delegate () { try { this.Imap_Disconnect(); } catch { } }, DispatcherPriority.Background)?.Task;
-			var smtpTask = smtpDisp?.BeginInvoke(delegate () { try { this.Smtp_Disconnect(); } catch { } }, DispatcherPriority.Background)?.Task;
+			var imapTask = RunAtBackground(imapDisp, delegate () { try { this.Imap_Disconnect(); } catch { } });
+			var smtpTask = RunAtBackground(smtpDisp, delegate () { try { this.Smtp_Disconnect(); } catch { } });
 			// If only one dispatcher was still set, only its task is used, since Task.WhenAll
 			// cannot take a null task.
 			this.DisposingTask = imapTask == null ? smtpTask : smtpTask == null ? imapTask : Task.WhenAll(imapTask, smtpTask);
@@ -407,12 +409,26 @@ namespace RalviDor.EmailClient
 			}
 			// Shutdown is queued at the same Background priority after the disconnect calls, so
 			// the dispatcher runs them before its loop ends.
-			try { imapDisp?.BeginInvokeShutdown(DispatcherPriority.Background); } catch { }
-			try { smtpDisp?.BeginInvokeShutdown(DispatcherPriority.Background); } catch { }
+			// Where the dispatcher cannot shut down (Mono), its thread leaves its frame instead.
+			try { imapDisp?.BeginInvokeShutdown(DispatcherPriority.Background); } catch { RunAtBackground(imapDisp, Dispatcher.ExitAllFrames); }
+			try { smtpDisp?.BeginInvokeShutdown(DispatcherPriority.Background); } catch { RunAtBackground(smtpDisp, Dispatcher.ExitAllFrames); }
 			// Both threads are shut down here, so the finalizer's shutdown calls are no longer
 			// needed.
 			GC.SuppressFinalize(this);
 			return this.DisposingTask;
+		}
+
+		/// <summary>
+		/// Queues the action at Background priority on the dispatcher; the task completes after it ran.
+		/// Null for no dispatcher.
+		/// </summary>
+		private static Task RunAtBackground(Dispatcher dispatcher, Action action)
+		{
+			if (dispatcher == null)
+				return null;
+			var done = new TaskCompletionSource<bool>();
+			dispatcher.BeginInvoke(DispatcherPriority.Background, new Action(delegate () { action(); done.TrySetResult(true); }));
+			return done.Task;
 		}
 
 		// IMAP specific methods
@@ -730,14 +746,14 @@ namespace RalviDor.EmailClient
 		{
 			return this.Enqueue<IMAP_r_u_Fetch>(this.CheckImapDispatchAndSelected(nameof(this.Debug_FetchBodyPartsAsync)), new QueuedOperationBase.Core(delegate(IOperationInfo operationInfo, CancellationToken cancellationToken) {
 				// An unknown message finishes successfully with a null result.
-				if (!this.TryGetMessage(uniqueId, out ImapMessage message))
+				if (!this.TryGetImapMessage(uniqueId, out ImapMessage message))
 					return true;
 				this.FetchingMessageContentsOfUid = message.Uid;
 				try
 				{
 					IMAP_t_Fetch_i[] fetchItems = new IMAP_t_Fetch_i[bodySections.Length];
 					for (int i = 0; i < bodySections.Length; i++)
-						fetchItems[i] = new IMAP_t_Fetch_i_BodySection(bodySections[i], -1, -1);
+						fetchItems[i] = new IMAP_t_Fetch_i_Body(bodySections[i], -1, -1);
 					IMAP_r_u_Fetch fetchResponse = null;
 					this.Imap.Fetch(true, IMAP_t_SeqSet.Parse(message.Uid.ToString()), fetchItems, delegate(object s, EventArgs<IMAP_r_u> e) {
 						// If more than one FETCH response arrives, only the last one is kept as

@@ -1,5 +1,4 @@
 using RalviDor.Localization;
-using RalviDor.NetUtils.Cryptography;
 using HtmlAgilityPack;
 using System;
 using System.Collections.Generic;
@@ -126,21 +125,21 @@ namespace RalviDor.EmailClient
                 }
                 if (Received.Sender != null)
                 {
-                    replyInfo.Add(string.Join(" ", new string[] { PARA_START, MailWindow.From + ":", MailConverter.HtmlEncode(Received.Sender.ToString()), PARA_END }));
+                    replyInfo.Add(string.Join(" ", new string[] { PARA_START, Localization.MailWindow.From + ":", MailConverter.HtmlEncode(Received.Sender.ToString()), PARA_END }));
                 }
                 // The sent date is preferred, and the received date is used when it is missing.
                 DateTime? sendDate = Received.SentDate ?? Received.ReceivedDate;
                 if (sendDate != null)
                 {
-                    replyInfo.Add(string.Join(" ", new string[] { PARA_START, MailWindow.Sent + ":", MathD.FormatDateTime(sendDate.Value, "dd.MM.yyyy HH:mm"), PARA_END }));
+                    replyInfo.Add(string.Join(" ", new string[] { PARA_START, Localization.MailWindow.Sent + ":", MathD.FormatDateTime(sendDate.Value, "dd.MM.yyyy HH:mm"), PARA_END }));
                 }
                 if (Received.To != null && Received.To.Count > 0)
                 {
-                    replyInfo.Add(PARA_START + MailWindow.To + ":" + " " + string.Join(", ", Received.To.Select((j) => MailConverter.HtmlEncode(j.ToString()))) + " </p>");
+                    replyInfo.Add(PARA_START + Localization.MailWindow.To + ":" + " " + string.Join(", ", Received.To.Select((j) => MailConverter.HtmlEncode(j.ToString()))) + " </p>");
                 }
                 if (Received.Cc != null && Received.Cc.Count > 0)
                 {
-                    replyInfo.Add(PARA_START + MailWindow.CC + ":" + " " + string.Join(", ", Received.Cc.Select((j) => MailConverter.HtmlEncode(j.ToString()))) + " </p>");
+                    replyInfo.Add(PARA_START + Localization.MailWindow.CC + ":" + " " + string.Join(", ", Received.Cc.Select((j) => MailConverter.HtmlEncode(j.ToString()))) + " </p>");
                 }
                 replyInfo.Add(SEPARATOR);
                 replyInfo.Add(BREAK);

@@ -7,7 +7,7 @@ using System.Windows.Threading;
 
 using RalviDor;
 
-using Ionic.Utils;
+using FolderBrowserDialogEx = System.Windows.Forms.FolderBrowserDialog;
 
 using LumiSoft.Net.IMAP.Client;
 
@@ -198,7 +198,7 @@ namespace RalviDor.EmailClient
                     {
                         bool overwrite =
                             new MessageDialog().ShowMessage(Localization.MailWindow.AskOverwriteFile.Replace("#", Path.GetFileName(path)),
-                            Localization.MailWindow.AskOverwriteFileTitle, false, 24, null, MathD.MessageButtons.YES_NO) == "YesButton";
+                            Localization.MailWindow.AskOverwriteFileTitle, false, (int)MessageWindow.MainButtons.YesNo, null) == "YesButton";
                         if (!overwrite)
                             path = null;
                     }
@@ -408,7 +408,7 @@ namespace RalviDor.EmailClient
                     {
                         bool overwrite =
                             new MessageDialog().ShowMessage(Localization.MailWindow.AskOverwriteAllFiles.Replace("#", path),
-                            Localization.MailWindow.AskOverwriteAllFilesTitle, false, 24, null, MathD.MessageButtons.YES_NO) == "YesButton";
+                            Localization.MailWindow.AskOverwriteAllFilesTitle, false, (int)MessageWindow.MainButtons.YesNo, null) == "YesButton";
                         if (!overwrite)
                             path = null;
                     }
@@ -467,7 +467,7 @@ namespace RalviDor.EmailClient
             bool ok = MailManager.Options.IgnoreLinkWarnings;
             if (!ok)
                 ok = new MessageDialog().ShowMessage(Localization.MailWindow.DialogOpenExternalLink.Replace("#", uri.ToString()),
-                    Localization.MailWindow.DialogOpenExternalLinkTitle, false, 24, null, MathD.MessageButtons.YES_NO) == "YesButton";
+                    Localization.MailWindow.DialogOpenExternalLinkTitle, false, (int)MessageWindow.MainButtons.YesNo, null) == "YesButton";
 
             if (ok)
             {
@@ -625,7 +625,7 @@ namespace RalviDor.EmailClient
             if (!open)
                 if (executable)
                     open = new MessageDialog().ShowMessage(Localization.MailWindow.AskOpenFile.Replace("#", Path.GetFileName(path)),
-                    Localization.MailWindow.AskOpenFileTitle, false, 24, null, MathD.MessageButtons.YES_NO) == "YesButton";
+                    Localization.MailWindow.AskOpenFileTitle, false, (int)MessageWindow.MainButtons.YesNo, null) == "YesButton";
                 else
                     open = true;
 
@@ -644,7 +644,7 @@ namespace RalviDor.EmailClient
         private bool AskOpenExecutable(string path)
         {
             return new MessageDialog().ShowMessage(Localization.MailWindow.AskOpenExecutable.Replace("#", Path.GetFileName(path)),
-                Localization.MailWindow.AskOpenExecutableTitle, false, 24, null, MathD.MessageButtons.YES_NO) == "YesButton";
+                Localization.MailWindow.AskOpenExecutableTitle, false, (int)MessageWindow.MainButtons.YesNo, null) == "YesButton";
         }
 
         private async System.Threading.Tasks.Task<AttachmentInfo> Save(IAttachment attachment, string path, bool asTemp)

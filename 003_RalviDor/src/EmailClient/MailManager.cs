@@ -1,5 +1,3 @@
-using ValreRia.Mail;
-using Infragistics.DataPresenter;
 using LumiSoft.Net.MIME;
 using System;
 using System.Collections.Generic;
@@ -8,12 +6,8 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Threading;
-using DNRemoteDevice;
 using HtmlAgilityPack;
 using Smith.WPF.HtmlEditor;
-using RalviDor.Exchange;
-using ValreRia.Utilities;
-using RalviDor.EmailClient.Pages;
 using System.Windows.Controls;
 using static RalviDor.EmailClient.MailOptions;
 

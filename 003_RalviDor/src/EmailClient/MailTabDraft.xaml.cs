@@ -92,7 +92,7 @@ namespace RalviDor.EmailClient
             if (!CanSend())
             {
                 MessageDialog messageDialog = new MessageDialog();
-                messageDialog.ShowMessage(Localization.MailWindow.MessageIncompleteDraft, Localization.MailWindow.MessageIncompleteDraftTitle, false, iTextWrapping: MessageDialog.WrappingMode.Max, hOverwrite: MessageDialog.OwnerOverwrite.NoOverwrite);
+                messageDialog.ShowMessage(Localization.MailWindow.MessageIncompleteDraft, Localization.MailWindow.MessageIncompleteDraftTitle, false);
                 return;
             }
 
@@ -135,7 +135,7 @@ namespace RalviDor.EmailClient
             catch (Exception e)
             {
                 MessageDialog messageDialog = new MessageDialog();
-                messageDialog.ShowMessage(Localization.MailWindow.MessageSendMailError.Replace("#", e.Message), Localization.MailWindow.MessageSendMailErrorTitle, false, iTextWrapping: MessageDialog.WrappingMode.Max, hOverwrite: MessageDialog.OwnerOverwrite.NoOverwrite);
+                messageDialog.ShowMessage(Localization.MailWindow.MessageSendMailError.Replace("#", e.Message), Localization.MailWindow.MessageSendMailErrorTitle, false);
                 DebugFile.SetDebugText("EmailClient", 1024, "MailTabDraftSendMail", e.Message, false);
             }
         }

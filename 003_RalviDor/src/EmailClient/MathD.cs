@@ -30,7 +30,7 @@ namespace RalviDor.EmailClient
 			else if (DateTime.Today.AddDays(-1) == date.Date)
 			{
 				//Yesterday
-				text = MailWindow.Yesterday + ", ";
+				text = Localization.MailWindow.Yesterday + ", ";
 				format = SHORT_TIME_FORMAT;
 			}
 			else

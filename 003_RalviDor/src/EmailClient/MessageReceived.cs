@@ -209,7 +209,7 @@ public class MessageReceived : IEquatable<MessageReceived>
 			}
 			if (text != null && MathD.CreateDirectories(Path.GetDirectoryName(text)) != null)
 			{
-				AttachmentInfo attachmentInfo = MailManager.FileManager.AddAttachmentInfo(attachment, text, isTemp: true);
+				AttachmentInfo attachmentInfo = MailManager.FileManager.AddAttachmentInfo(attachment, text, temporary: true);
 				if (!Content.TempAttachments.Contains(attachmentInfo))
 				{
 					Content.TempAttachments.Add(attachmentInfo);

@@ -161,7 +161,7 @@ namespace RalviDor.EmailClient
 
       if (Attachment != null)
       {
-        MailManager.FileManager.SaveOpenAttachment(Dispatcher, Attachment, MailFileManager.KnownFolders.Temp);
+        MailManager.FileManager.SaveOpenAttachment(Dispatcher, Attachment, MailFileManager.KnownFolders.Temp, true);
       }
       else if (DraftAttachment != null)
       {
@@ -343,7 +343,7 @@ namespace RalviDor.EmailClient
         }
         else
         {
-          MailManager.FileManager.AddAttachmentInfo(DraftAttachment.ContentId, DraftAttachment.DisplayName, DraftAttachment.FilePath);
+          MailManager.FileManager.AddAttachmentInfo(DraftAttachment.ContentId, DraftAttachment.DisplayName, DraftAttachment.FilePath, false);
         }
       }
     }

@@ -33,6 +33,7 @@ namespace Infragistics.Windows.DataPresenter.Events
         }
         public Cell Cell { get; }
         public bool ChangesAccepted { get; }
+        public bool Handled { get; set; }
     }
 
     public class FieldChooserOpeningEventArgs : EventArgs

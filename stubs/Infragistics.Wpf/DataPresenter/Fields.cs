@@ -238,5 +238,6 @@ namespace Infragistics.Windows.DataPresenter
         public ObservableCollection<FieldChooserFilter> FieldFilters { get; } = new ObservableCollection<FieldChooserFilter>();
         public ObservableCollection<FieldChooserGroup> FieldGroups { get; } = new ObservableCollection<FieldChooserGroup>();
         public FieldChooserGroup CurrentFieldGroup { get; set; }
+        public event EventHandler<System.Windows.Data.DataTransferEventArgs> TargetUpdated;
     }
 }

@@ -24,6 +24,7 @@ namespace Infragistics.Windows.DataPresenter
 
         public XamDataPresenter DataPresenter { get; }
         public abstract RecordType RecordType { get; }
+        public bool IsDataRecord => this is DataRecord;
         public Record ParentRecord { get; internal set; }
         public FieldLayout FieldLayout => DataPresenter?.DefaultFieldLayout;
 
@@ -158,6 +159,11 @@ namespace Infragistics.Windows.DataPresenter
         internal void Clear() => Items.Clear();
     }
 
+    /// <summary>The top-level records while a field is grouped (the stand-in keeps one RecordCollection).</summary>
+    public class GroupByRecordCollection : RecordCollection
+    {
+    }
+
     public class Cell : ISelectableItem, INotifyPropertyChanged
     {
         private bool isSelected;
@@ -245,6 +251,13 @@ namespace Infragistics.Windows.DataPresenter
 
     public class SelectedRecordCollection : ObservableCollection<Record>
     {
+        /// <summary>Selects the records too; with clearExisting the earlier selection goes first.</summary>
+        public void AddRange(Record[] records, bool clearExisting, bool select)
+        {
+            if (clearExisting) Clear();
+            foreach (Record record in records)
+                if (!Contains(record)) Add(record);
+        }
     }
 
     public class SelectedCellCollection : ObservableCollection<Cell>

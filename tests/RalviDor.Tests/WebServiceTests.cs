@@ -1,0 +1,208 @@
+using System;
+using System.Configuration;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using System.Windows.Forms;
+using System.Xml.Linq;
+using AboFuncsServer;
+using RalviDor;
+using Xunit;
+
+namespace RalviDor.Tests
+{
+    // The web service stand-in on a free port of this machine, with one customer; the web service
+    // URL setting of RalviDor is pointed at it.
+    public sealed class AboStandIn : IDisposable
+    {
+        public const string StartData = @"<STARTDATEN><IMAGE_PATH>http://127.0.0.1/bilder/</IMAGE_PATH>
+  <KUNDE><KDNR>10/001</KDNR>
+    <BENUTZER><BENUTZERNR>7</BENUTZERNR><PASSWORT>geheim</PASSWORT><BENUTZERNAME>anna</BENUTZERNAME><EMAIL>anna@kanzlei.example</EMAIL>
+      <EMAILDESYNC>10-001_7_anna@desync.example</EMAILDESYNC><DESYNC>true</DESYNC><ADMIN>true</ADMIN></BENUTZER>
+    <BENUTZER><BENUTZERNR>8</BENUTZERNR><PASSWORT>b</PASSWORT><BENUTZERNAME>bert</BENUTZERNAME><DESYNC>false</DESYNC></BENUTZER>
+    <BENUTZER><BENUTZERNR>9</BENUTZERNR><PASSWORT>c</PASSWORT><BENUTZERNAME>carl</BENUTZERNAME>
+      <EMAILDESYNC>10-001_9_carl@desync.example</EMAILDESYNC><DESYNC>true</DESYNC></BENUTZER>
+    <BENUTZER><BENUTZERNR>10</BENUTZERNR><PASSWORT>d</PASSWORT><BENUTZERNAME>dora</BENUTZERNAME><DESYNC>true</DESYNC></BENUTZER>
+  </KUNDE></STARTDATEN>";
+
+        private readonly Server server;
+
+        public AboStandIn()
+        {
+            server = new Server(new StartData(XElement.Parse(StartData)), FreePort());
+            server.Start();
+            PointAt(server.Url);
+        }
+
+        public string Url => server.Url;
+
+        public static int FreePort()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            return port;
+        }
+
+        // Sets RalviDor's web service URL setting.
+        public void PointAt(string url)
+        {
+            var settings = (ApplicationSettingsBase)typeof(Contact).Assembly.GetType("RalviDor.Properties.Settings").GetProperty("Default").GetValue(null);
+            settings["RalviDor_raeWebService_abo_funcs"] = url;
+        }
+
+        public void Dispose()
+        {
+            server.Dispose();
+        }
+    }
+
+    // Jobs on the FENBETEC web service, run against the stand-in (WinForms under Xvfb).
+    public class WebServiceTests : IClassFixture<AboStandIn>
+    {
+        private readonly AboStandIn standIn;
+
+        public WebServiceTests(AboStandIn standIn)
+        {
+            this.standIn = standIn;
+        }
+
+        // Mono's WinForms keeps to one UI thread per process: every job runs on this one STA thread.
+        private static readonly Lazy<Control> uiThread = new Lazy<Control>(() =>
+        {
+            Control anchor = null;
+            var ready = new ManualResetEvent(false);
+            var thread = new Thread(() =>
+            {
+                anchor = new Control();
+                anchor.CreateControl();
+                ready.Set();
+                Application.Run();
+            }) { IsBackground = true };
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+            ready.WaitOne();
+            return anchor;
+        });
+
+        private static T OnSta<T>(Func<T> job)
+        {
+            T result = default(T);
+            Exception error = null;
+            var done = new ManualResetEvent(false);
+            uiThread.Value.BeginInvoke((Action)(() =>
+            {
+                try { result = job(); }
+                catch (Exception e) { error = e; }
+                done.Set();
+            }));
+            Assert.True(done.WaitOne(TimeSpan.FromSeconds(60)), "the dialog did not close");
+            if (error != null)
+                throw new Exception("job failed", error);
+            return result;
+        }
+
+        // Does what the user does while a modal form runs: step is called every 100 ms until it returns true.
+        private static void WhileModal(Func<bool> step)
+        {
+            var timer = new System.Windows.Forms.Timer { Interval = 100 };
+            timer.Tick += (s, e) =>
+            {
+                timer.Stop();
+                if (!step())
+                    timer.Start();
+            };
+            timer.Start();
+        }
+
+        private static T Control<T>(Form form, string name) where T : Control
+        {
+            return (T)form.Controls.Find(name, true).Single();
+        }
+
+        [Fact]
+        public void DeSyncUserPickerListsTheCustomersDeSyncUsersAndReturnsThePickedOne()
+        {
+            string[] listed = null;
+            Contact picked = OnSta(() =>
+            {
+                IDESyncUsers users = new DeSyncUsers();
+                string[] hide = { "CARL" };
+                users.HideUsers(ref hide);
+                WhileModal(() =>
+                {
+                    Form form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Name == "frmDeSyncUsers");
+                    if (form == null || !Control<ListView>(form, "lvDeSyncUsers").Visible)
+                        return false;
+                    ListView list = Control<ListView>(form, "lvDeSyncUsers");
+                    listed = list.Items.Cast<ListViewItem>().Select(i => i.Text).ToArray();
+                    list.Items[0].Selected = true;
+                    Control<Button>(form, "btnOk").PerformClick();
+                    return true;
+                });
+                return users.Show(7, "geheim");
+            });
+
+            // bert has no DeSync, dora no DeSync mailbox, carl is hidden
+            Assert.Equal(new[] { "anna" }, listed);
+            Assert.Equal("anna", picked.ShortName);
+            Assert.Equal(7, picked.FENBETECUserNumber);
+            Assert.Equal("10/001", picked.FENBETECCustomerNumber);
+            Assert.Equal("anna@kanzlei.example", picked.EMailAddress);
+            Assert.Equal("10-001_7_anna@desync.example", picked.RMOEMailAddress);
+        }
+
+        [Fact]
+        public void DeSyncUserPickerShowsTheNetworkErrorAndReturnsNothingWhenTheServiceIsUnreachable()
+        {
+            bool errorShown = false;
+            standIn.PointAt("http://127.0.0.1:" + AboStandIn.FreePort() + "/abo_funcs.asmx");
+            try
+            {
+                Contact picked = OnSta(() =>
+                {
+                    WhileModal(() =>
+                    {
+                        Form form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Name == "frmDeSyncUsers");
+                        if (form == null || Control<Label>(form, "lblMessage").ForeColor != System.Drawing.Color.Red)
+                            return false;
+                        errorShown = Control<Label>(form, "lblMessage").Visible && !Control<ListView>(form, "lvDeSyncUsers").Visible;
+                        return true;
+                    });
+                    return new DeSyncUsers().Show(7, "geheim");
+                });
+                Assert.Null(picked);
+                Assert.True(errorShown);
+            }
+            finally
+            {
+                standIn.PointAt(standIn.Url);
+            }
+        }
+
+        [Fact]
+        public void NewDeSyncContactIsTakenWhenTheServiceKnowsItsMailbox()
+        {
+            Contact contact = OnSta<Contact>(() =>
+            {
+                var form = new frmNewDeSyncContact();
+                form.Shown += (sender, e) =>
+                {
+                    Control<TextBox>(form, "txtCustomerNr").Text = "10/001";
+                    Control<TextBox>(form, "txtUserNumber").Text = "7";
+                    Control<TextBox>(form, "txtUserName").Text = "anna";
+                    Control<Button>(form, "btnOk").PerformClick();
+                };
+                return form.ShowDialog() == DialogResult.OK ? form.DeSyncUser : null;
+            });
+
+            Assert.NotNull(contact);
+            Assert.Equal("anna", contact.ShortName);
+            Assert.Equal(7, contact.FENBETECUserNumber);
+            Assert.Equal("10/001", contact.FENBETECCustomerNumber);
+            Assert.StartsWith("10-001_7_anna@", contact.EMailAddress);
+        }
+    }
+}
