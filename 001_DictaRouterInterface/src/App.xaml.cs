@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Linq;
 using System.Windows;
 
 namespace DictaRouterInterface
@@ -33,24 +32,13 @@ namespace DictaRouterInterface
         }
 
         /// <summary>
-        /// The Language of section [DN2000] in the user's ValreRia.ini: 1 is English, anything else German.
+        /// The language chosen in ValreRia (RalviDor's ValreRiaIni, section [DN2000] Language): 1 is English, anything else German.
         /// </summary>
         private static int ReadValreRiaLanguage()
         {
             try
             {
-                string ini = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "ValreRia.ini");
-                if (!File.Exists(ini))
-                    return 0;
-                string section = string.Empty;
-                foreach (string raw in File.ReadAllLines(ini))
-                {
-                    string line = raw.Trim();
-                    if (line.StartsWith("["))
-                        section = line.Trim('[', ']');
-                    else if (section.Equals("DN2000", StringComparison.OrdinalIgnoreCase) && line.StartsWith("Language=", StringComparison.OrdinalIgnoreCase))
-                        return line.Substring("Language=".Length).Trim() == "1" ? 1 : 0;
-                }
+                return RalviDor.ValreRiaIni.Language == 1 ? 1 : 0;
             }
             catch (Exception ex)
             {

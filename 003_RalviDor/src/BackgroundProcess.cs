@@ -3820,41 +3820,8 @@ namespace RalviDor
         /// <returns>one when i/o error occur</returns>
         public static bool IsFileLocked(FileInfo file)
         {
-            FileStream stream = null;
-            try
-            {
-                // A read-only file counts as locked without trying to open it.
-                if (file.IsReadOnly != true)
-                {
-                    // Opening for read and write with FileShare.None fails with an IOException
-                    // while any other handle is open. That failure is taken as "locked".
-                    stream = file.Open(FileMode.Open, FileAccess.ReadWrite, FileShare.None);
-
-                }
-                else
-                {
-                    return true;
-                }
-            }
-            catch (IOException)
-            {
-                //the file is unavailable because it is:
-                //still being written to
-                //or being processed by another thread
-                //or does not exist (has already been processed)
-                return true;
-            }
-            finally
-            {
-                if (stream != null)
-                {
-                    stream.Close();
-                }
-
-            }
-
-            //file is not locked
-            return false;
+            // the check is kept in GridViewHelper, whose callers (DebugFile among them) need no WPF type
+            return GridViewHelper.IsFileLocked(file);
         }
 
         /// <summary>

@@ -33,6 +33,13 @@ namespace RalviDor {
 		}
 
 		/// <summary>
+		/// Debug numbers by kind of caller; the option tabs log with 16.
+		/// </summary>
+		internal enum Levels {
+			TabUserControl = 16
+		}
+
+		/// <summary>
 		/// Old logs are deleted before the new file name is built, so the file this run creates is
 		/// never a deletion candidate.
 		/// </summary>

@@ -376,27 +376,51 @@ namespace RalviDor
         /// </summary>
         public static bool IsFileLocked(string fileName)
         {
+            return IsFileLocked(new FileInfo(fileName));
+        }
+
+        /// <summary>
+        /// Check if file property readonly set and file is locked than show first IsReadOnly and then IsLocked || if both false return false
+        /// (BackgroundProcess.IsFileLocked calls this).
+        /// </summary>
+        /// <param name="file">input is a file info</param>
+        /// <returns>one when i/o error occur</returns>
+        public static bool IsFileLocked(FileInfo file)
+        {
             FileStream stream = null;
             try
             {
-                var file = new FileInfo(fileName);
-                if (file.IsReadOnly)
+                // A read-only file counts as locked without trying to open it.
+                if (file.IsReadOnly != true)
+                {
+                    // Opening for read and write with FileShare.None fails with an IOException
+                    // while any other handle is open. That failure is taken as "locked".
+                    stream = file.Open(FileMode.Open, FileAccess.ReadWrite, FileShare.None);
+
+                }
+                else
+                {
                     return true;
-                stream = file.Open(FileMode.Open, FileAccess.ReadWrite, FileShare.None);
+                }
             }
             catch (IOException)
             {
-                return true;
-            }
-            catch (UnauthorizedAccessException)
-            {
+                //the file is unavailable because it is:
+                //still being written to
+                //or being processed by another thread
+                //or does not exist (has already been processed)
                 return true;
             }
             finally
             {
                 if (stream != null)
+                {
                     stream.Close();
+                }
+
             }
+
+            //file is not locked
             return false;
         }
 

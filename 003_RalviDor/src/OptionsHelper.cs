@@ -1872,7 +1872,7 @@ namespace RalviDor
 
             try
             {
-                var registryKeyHiveLocalMachine64 = RegistryKey.OpenRemoteBaseKey(Microsoft.Win32.RegistryHive.CurrentUser, System.Environment.MachineName, RegistryView.Registry64);
+                var registryKeyHiveLocalMachine64 = RegistryKey.OpenBaseKey(Microsoft.Win32.RegistryHive.CurrentUser, RegistryView.Registry64);
                 var key = registryKeyHiveLocalMachine64.OpenSubKey(@"SOFTWARE\SELVOLIO\SELVOLIO\Global");
                 var value = key.GetValue("Datpath");
                 datPath = value.ToString();

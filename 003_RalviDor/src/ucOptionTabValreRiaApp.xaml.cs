@@ -224,8 +224,8 @@ namespace RalviDor
             }
             // The e-mail address is passed only when the e-mail channel is active.
             if (enableQrCode && !ValreRiaIni.ContactWindow)
-                Helper.LaunchValreRiaQRCodeConnection(user: ownUserName,
-                                                      mail: ValreRiaIni.ChannelEMailActivated ? ValreRiaIni.DeSyncYourEMailAdress : "",
+                Helper.LaunchValreRiaQRCodeConnection(userName: ownUserName,
+                                                      channelID: ValreRiaIni.ChannelEMailActivated ? ValreRiaIni.DeSyncYourEMailAdress : "",
                                                       productCode: OptionsHelper.GetProductCode());
         }
         #endregion

@@ -1,6 +1,5 @@
 using RalviDor;
 using RalviDor.Localization;
-using Infragistics.Windows.Controls;
 using Infragistics.Windows.DataPresenter;
 using Infragistics.Windows.DataPresenter.Events;
 using Infragistics.Windows.Editors;

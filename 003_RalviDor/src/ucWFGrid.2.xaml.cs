@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Controls;
-using Infragistics.Windows.Controls;
 using Infragistics.Windows.DataPresenter.Events;
 using Infragistics;
 using Infragistics.Windows.DataPresenter;

@@ -13,7 +13,7 @@ namespace RalviDorHost
         {
             if (args.Length == 0)
             {
-                Console.Error.WriteLine("usage: RalviDorHost <job> [arguments...]; jobs: encrypt, decrypt, ini, wlan, language, contactpassword, connectpassword, dictationinfo, editdictationinfo, filelocked, barcode, transcribe, desyncusers, contacts, chatnotify, vmodepath, importinfos, convertsound, decryptcip");
+                Console.Error.WriteLine("usage: RalviDorHost <job> [arguments...]; jobs: encrypt, decrypt, ini, wlan, language, contactpassword, connectpassword, dictationinfo, editdictationinfo, filelocked, fieldlist, barcode, transcribe, desyncusers, contacts, chatnotify, vmodepath, importinfos, convertsound, decryptcip, chunks, device, mailtest, inbox");
                 return 2;
             }
             try
@@ -101,6 +101,13 @@ namespace RalviDorHost
                 // filelocked <file>: whether the grid treats the file as locked (read-only, open elsewhere or missing)
                 case "filelocked":
                     return GridViewHelper.IsFileLocked(args[1]).ToString();
+                // fieldlist <list>: a field list (AuthorList, TypistList, Column1List, ...) as the host reads it from
+                // <LocalBasePath>\_DNData\dn<list>.dn through DotNet.ReadFromDataFile, one entry a line
+                case "fieldlist":
+                    {
+                        IDotNet dotNet = new DotNet();
+                        return string.Join(Environment.NewLine, dotNet.ReadFromDataFile(args[1]));
+                    }
                 // barcode <code>: initialises the DPM barcode scanner (stand-in) and scans a code on it
                 case "barcode":
                     {
@@ -215,6 +222,135 @@ namespace RalviDorHost
                             System.Threading.Thread.Sleep(200);
                         var check = ose.FetchFinishedSubscriptionChecks()[0];
                         return "passed: " + check.Passed + ", error: " + check.ErrorMessage + ", verified: " + ose.DNOSEVerifiedRecently(check.FenbetecUserNumber, check.AuthorName, check.EmailAddress);
+                    }
+                // chunks <WAV file> [tag=text | n=text ...]: opens the dictation file as the host does (SoundOpenFile makes a new one with
+                // the dictation chunks; it answers 255 where Windows audio is missing, after the file is made), writes the texts into the
+                // file's chunks by path (a number n is the info chunk i00n; a tag the file lacks is inserted before the audio), reads them back
+                case "chunks":
+                    {
+                        IDotNet dotNet = new DotNet();
+                        var lines = new System.Collections.Generic.List<string> { "open: " + dotNet.SoundOpenFile(args[1]) };
+                        var tags = new System.Collections.Generic.List<string> { "lang", "dvid", "dvna", "auto", "coor", "labl", "time", "guid", "akte" };
+                        for (int i = 2; i < args.Length; i++)
+                        {
+                            string tag = args[i].Substring(0, args[i].IndexOf('=')), text = args[i].Substring(tag.Length + 1);
+                            int result = int.TryParse(tag, out int index) ? dotNet.SoundSetInfoChunkText(index, text, args[1]) : dotNet.SoundSetChunkTextData(tag, text, args[1]);
+                            lines.Add("set " + tag + ": " + result);
+                            if (index == 0 && !tags.Contains(tag))
+                                tags.Add(tag);
+                        }
+                        foreach (string tag in tags)
+                            lines.Add(tag + ": " + dotNet.SoundGetChunkTextData(tag, args[1]));
+                        for (int i = 1; i <= 3; i++)
+                            lines.Add("i00" + i + ": " + dotNet.SoundGetInfoChunkText(i, args[1]));
+                        dotNet.SoundCloseFile();
+                        return string.Join(Environment.NewLine, lines);
+                    }
+                // device <ext. device id> <button>...: opens the dictation device (device stand-in) as the host does, presses its buttons
+                // (DNDeviceMessageID names) and lists the texts the model's adapter sends to the host window (WM_SETTEXT; here read from
+                // the device log, LocalBasePath\_DNData\DNFramework.log). A console host pumps no window messages, so the device runs
+                // synchronously meanwhile (ini DNFrameworkDevices=3).
+                case "device":
+                    {
+                        IDNFrameworkDevice device = new DNFrameworkDevice();
+                        string log = System.IO.Path.Combine(ValreRiaIni.LocalBasePath, "_DNData");
+                        ValreRia.Core.Device.Logging.SetLogging(log, ValreRia.Core.Device.Logging.Level.Diagnostic, ValreRia.Core.Device.Logging.Topic.Info, null, null);
+                        log = System.IO.Path.Combine(log, "DNFramework.log");
+                        string mode = ValreRiaIni.DNFrameworkDevices_Value;
+                        ValreRiaIni.DNFrameworkDevices_Value = "3";
+                        try
+                        {
+                            if (!device.Open(int.Parse(args[1]), "", 1, 0))
+                                return "not opened";
+                            var lines = new System.Collections.Generic.List<string> { "opened: " + device.OpenDevice + " (" + ValreRia.Core.Device.DNDevice.Opened.UsedDevice + ")" };
+                            for (int i = 2; i < args.Length; i++)
+                            {
+                                long from = System.IO.File.Exists(log) ? new System.IO.FileInfo(log).Length : 0;
+                                ValreRia.Core.Device.DNDevice.Opened.Raise((ValreRia.Core.Device.DNDeviceMessageID)Enum.Parse(typeof(ValreRia.Core.Device.DNDeviceMessageID), args[i]));
+                                string added = System.IO.File.Exists(log) ? System.IO.File.ReadAllText(log).Substring((int)from) : "";
+                                var sent = System.Text.RegularExpressions.Regex.Matches(added, "Sending \"([^\"]*)\"");
+                                lines.Add(args[i] + " -> " + string.Join(", ", System.Linq.Enumerable.Select(System.Linq.Enumerable.Cast<System.Text.RegularExpressions.Match>(sent), m => m.Groups[1].Value)));
+                            }
+                            try { device.Close(); } catch (NotImplementedException) { }    // Mono: the LED thread's dispatcher cannot shut down
+                            return string.Join(Environment.NewLine, lines);
+                        }
+                        finally
+                        {
+                            ValreRiaIni.DNFrameworkDevices_Value = mode;
+                        }
+                    }
+                // mailtest <address> <password> <imap host> <imap port> <smtp host> <smtp port>: the IMAP/SMTP account test (a test mail sent by SMTP with AUTH, found in the IMAP inbox)
+                case "mailtest":
+                    {
+                        var test = new ImapSmtpTest(args[1], args[2], args[3], int.Parse(args[4]), null, args[5], int.Parse(args[6]), null, null, TimeSpan.FromMinutes(2));
+                        using (var done = new System.Threading.ManualResetEventSlim())
+                        {
+                            test.Completed += t => done.Set();
+                            test.Start();
+                            done.Wait();
+                        }
+                        return test.Progress + " smtp=" + test.SMTPEncryption + "/" + test.SMTPUsedAuthMethod + " imap=" + test.IMAPEncryption
+                            + (test.Error == null ? "" : " error=" + test.Error.Message) + (test.FetchDifferences == null ? "" : " differences=" + test.FetchDifferences);
+                    }
+                // inbox <address> <password> <host> <imap port> <smtp port>: the inbox as the mail client lists it (STARTTLS), one line per mail: unique id, read, sender, subject, attachments
+                case "inbox":
+                    {
+                        var account = new RalviDor.EmailClient.ImapSmtpAccount(args[1], args[2], null, args[3], ushort.Parse(args[4]), IMAPEncryption.TLS, null,
+                            args[3], ushort.Parse(args[5]), SMTPEncryption.TLS, null, "", null, true);
+                        try
+                        {
+                            account.Connect();
+                            account.SetOpenFolderAsync(System.Linq.Enumerable.First(account.GetFolders(RalviDor.EmailClient.WellKnownFolder.Inbox)));
+                            RalviDor.EmailClient.MessageLists lists = account.GetAllMessagesAsync().Task.Result;
+                            // Header completion runs after the list arrives; waits until every listed mail is complete.
+                            for (int i = 0; i < 100 && lists.HeaderCompleteMessages.Count < lists.FilteredMessages.Count; i++)
+                                System.Threading.Thread.Sleep(100);
+                            var lines = new System.Text.StringBuilder();
+                            foreach (RalviDor.EmailClient.IMessage m in lists.HeaderCompleteMessages)
+                                lines.AppendLine(m.UniqueId + "\t" + (m.IsRead == true ? "read" : "unread") + "\t" + m.DeFactoSender + "\t" + m.Subject + "\t"
+                                    + string.Join(", ", System.Linq.Enumerable.Select(m.Attachments, a => a.DisplayName)));
+                            return lines.ToString() + lists.HeaderCompleteMessages.Count + " mail(s)";
+                        }
+                        finally
+                        {
+                            account.Dispose();
+                        }
+                    }
+                // encryptfile <password> <source> <target>: encrypts a dictation file (source kept)
+                case "encryptfile":
+                    return new FileEncryption().EncryptFile(args[2], args[1], args[3], false) ? "encrypted: " + args[3] : "failed";
+                // decryptfile <password> <source> <target>: decrypts it (source kept)
+                case "decryptfile":
+                    return new FileEncryption().DecryptFile(args[2], args[1], args[3], false) ? "decrypted: " + args[3] : "wrong password or no encrypted file";
+                // folderencrypt <folder> <password>: makes the folder encrypted, then reads its password back
+                case "folderencrypt":
+                    {
+                        IFolderPasswordManager folders = new FolderPasswordManager();
+                        bool made = folders.MakeFolderEncrypted(args[1], args[2]);
+                        return "made: " + made + ", encrypted: " + folders.IsFolderEncrypted(args[1]) + ", known: " + folders.FolderPasswordKnown(args[1]) + ", password: " + folders.GetFolderPassword(args[1]);
+                    }
+                // userlist <FENBETEC user no.> <password>: the complete user list of the user's customer (web service; the config's URL)
+                case "userlist":
+                    {
+                        IRMOUsers users = new FENBETECUsers();
+                        var lines = new System.Collections.Generic.List<string>();
+                        foreach (Contact user in users.GetCompleteUserList(int.Parse(args[1]), args[2]))
+                            lines.Add(user.FENBETECCustomerNumber + "/" + user.FENBETECUserNumber + " " + user.ShortName + (user.Subscriptions == 2 ? " (DeSync)" : "") + (user.FENBETECImageURL == "" ? "" : " " + user.FENBETECImageURL));
+                        return string.Join(Environment.NewLine, lines);
+                    }
+                // abocheck <FENBETEC user no.> <password>: the subscription check as the host runs it (web service: the config's URL):
+                // whether a check is due (ini TitleCheck), the DNOffice check (device registration of this PC), whether the service
+                // lists the user with the DNOFFICE product, the Dragon seats; then whether a check is still due
+                case "abocheck":
+                    {
+                        IRMOAboServices abo = new FENBETECAboServices();
+                        bool due = abo.GetCheckAboDate();
+                        CentralFENBETECStoreProducts? subscribed = FENBETECAboServices.DNOfficeSubscriptionsCheck(args[1], args[2]);
+                        Contact contact = new Contact();
+                        bool hasProduct = abo.CheckIfUserHasProduct(int.Parse(args[1]), args[2], DevicesRegistry.ProductIdDNOffice, args[1], ref contact);
+                        int seats = FENBETECAboServices.CountDragonSeats(int.Parse(args[1]), args[2]);
+                        return "check due: " + due + ", subscribed: " + (subscribed == null ? "(not checked)" : subscribed.ToString()) + ", has DNOFFICE: " + hasProduct
+                            + ", Dragon seats: " + seats + ", check due now: " + abo.GetCheckAboDate();
                     }
                 default:
                     throw new ArgumentException("unknown job: " + job);

@@ -83,7 +83,8 @@ namespace AboFuncsServer
                 using (var reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))
                     request = XElement.Parse(reader.ReadToEnd()).Element(Soap + "Body").Elements().First();
                 string operation = request.Name.LocalName;
-                Func<string, string> arg = name => (string)request.Elements().FirstOrDefault(e => e.Name.LocalName == name) ?? "";
+                // the client's parameter names differ in case between operations (Nutzerkennung, nutzerkennung)
+                Func<string, string> arg = name => (string)request.Elements().FirstOrDefault(e => string.Equals(e.Name.LocalName, name, StringComparison.OrdinalIgnoreCase)) ?? "";
                 Func<string[], string> firstArg = names => names.Select(arg).FirstOrDefault(v => v != "") ?? "";
                 string result = Answer(operation, arg, firstArg(UserKeys), firstArg(PasswordKeys));
                 body = new XElement(Soap + "Envelope", new XAttribute(XNamespace.Xmlns + "soap", Soap),

@@ -3,7 +3,11 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Threading;
+using System.Xml.Linq;
+using DictaRouterInterface.garreRen;
 using DictaRouterInterface.Lib;
 using Xunit;
 
@@ -169,6 +173,26 @@ namespace DictaRouterInterface.Tests
             Assert.Equal(42, loaded.FENBETECUserNumber);
             Assert.Equal("abo-secret", Encryption.ValreRiaIniEncryption.Decrypt(loaded.FENBETECUserPassword));
             Assert.Equal(0, loaded.AutoUpdate);
+        }
+
+        [Fact]
+        public void SubscriptionCheckIsRefusedByTheLicenceService()
+        {
+            // The editor's start check (SubscriptionWin): IstProduktAktivErweitert through zenvotor, then FEHLER_CODE and
+            // PRODUKT_AKTIV read with Global; only PRODUKT_AKTIV "true" shows the rules. The stand-in refuses.
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            using (var server = new AboFuncsServer.Server(new AboFuncsServer.StartData(XElement.Parse(
+                "<STARTDATEN><KUNDE><KDNR>12345/67</KDNR><BENUTZER><BENUTZERNR>42</BENUTZERNR><PASSWORT>abo-secret</PASSWORT></BENUTZER></KUNDE></STARTDATEN>")), port))
+            {
+                server.Start();
+                string answer = new zenvotor { Url = server.Url }.IstProduktAktivErweitert("DNFLOWSRV", 42, "abo-secret", "", "12345/67");
+
+                Assert.Equal("0", Global.GetXmlElementsTextByTagName(answer, "<FEHLER_CODE>"));
+                Assert.NotEqual("true", Global.GetXmlElementsTextByTagName(answer, "<PRODUKT_AKTIV>"));
+            }
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using RalviDor;
 using Xunit;
 
@@ -30,6 +31,19 @@ namespace RalviDor.Tests
 
             Ini.WriteValue("DN2000", "DelSendedDicInMonths", "6", Path.Combine(folder, "ValreRia.ini"));
             Assert.Equal("4", RalviDorHost.Program.Run("ini", new[] { "ini", "DelSendedDicInMonths" }));
+        }
+
+        [Fact]
+        public void DebugFileWritesTheMessagesItsDebugModeLetsThrough()
+        {
+            string id = Guid.NewGuid().ToString("N");
+            DebugFile.SetDebugText("Test", 8, "FoundationTests", "shown " + id);
+            DebugFile.SetDebugText("Test", 4, "FoundationTests", "hidden " + id);
+
+            string debugFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "ValreRia", "Debug");
+            string log = File.ReadAllText(new DirectoryInfo(debugFolder).GetFiles("ValreRiaDebug*.txt").OrderBy(f => f.LastWriteTimeUtc).Last().FullName);
+            Assert.Contains("[8] #FoundationTests# shown " + id, log);
+            Assert.DoesNotContain("hidden " + id, log);
         }
 
         [Fact]

@@ -19,6 +19,16 @@ namespace RalviDor.Tests
         public ImportTests()
         {
             HostEnvironment.Folder.ToString();
+            // The import code looks for the converter files in dpb/ beside RalviDor.dll, which the test runner may have
+            // shadow-copied away from the build output.
+            string dpb = Path.Combine(Path.GetDirectoryName(typeof(ImportHelper).Assembly.Location), "dpb");
+            string built = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "dpb");
+            if (Path.GetFullPath(dpb) != Path.GetFullPath(built))
+            {
+                Directory.CreateDirectory(dpb);
+                foreach (string file in Directory.GetFiles(built))
+                    File.Copy(file, Path.Combine(dpb, Path.GetFileName(file)), true);
+            }
             folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "RalviDorImport" + Guid.NewGuid().ToString("N"))).FullName;
         }
 

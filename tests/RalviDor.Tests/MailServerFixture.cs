@@ -109,7 +109,8 @@ class Handler:
         os.rename(os.path.join(d, 'tmp', name), os.path.join(d, 'new', name))
         return '250 OK'
 def auth(server, session, envelope, mechanism, data):
-    return AuthResult(success=isinstance(data, LoginPassword) and data.login.decode() == user and data.password.decode() == password)
+    ok = isinstance(data, LoginPassword) and data.login.decode() == user and data.password.decode() == password
+    return AuthResult(success=ok, handled=False)
 c = Controller(Handler(), hostname='127.0.0.1', port=port, tls_context=ctx, require_starttls=True, authenticator=auth, auth_required=True, auth_require_tls=True)
 c.start()
 sys.stdin.read()

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using Microsoft.Win32;
 using BgndTranscriptionServer;
 using PIA.DpmCtrlLib;
 using RalviDor;
@@ -55,6 +56,26 @@ namespace RalviDor.Tests
                 Assert.True(client.StartQueue());
             }
             File.Delete(wav);
+        }
+
+        [Fact]
+        public void DragonCountsAsInstalledOnlyWhileItsRegisteredEngineServerExists()
+        {
+            const string key = @"CLSID\{dd100002-6205-11cf-ae61-0000e8a28647}";
+            var server = Path.GetTempFileName();
+            try
+            {
+                Assert.False(Dragon.IsDragonInstalled());
+                using (var serverKey = Registry.ClassesRoot.CreateSubKey(key + @"\LocalServer32"))
+                    serverKey.SetValue("", server);
+                Assert.True(Dragon.IsDragonInstalled());
+                File.Delete(server);
+                Assert.False(Dragon.IsDragonInstalled());
+            }
+            finally
+            {
+                Registry.ClassesRoot.DeleteSubKeyTree(key, false);
+            }
         }
     }
 }

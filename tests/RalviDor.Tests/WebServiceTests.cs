@@ -92,16 +92,48 @@ namespace RalviDor.Tests
             T result = default(T);
             Exception error = null;
             var done = new ManualResetEvent(false);
-            uiThread.Value.BeginInvoke((Action)(() =>
+            Control anchor = uiThread.Value;
+            anchor.BeginInvoke((Action)(() =>
             {
+                // Mono posts the WindowsFormsSynchronizationContext callbacks (the web service's completed
+                // events) to the thread of the process's first control, which may be another test's thread
+                // that pumps no messages: while the job runs, they are posted to this thread.
+                WindowsFormsSynchronizationContext.AutoInstall = false;
+                SynchronizationContext.SetSynchronizationContext(new AnchorContext(anchor));
                 try { result = job(); }
                 catch (Exception e) { error = e; }
+                finally { WindowsFormsSynchronizationContext.AutoInstall = true; }
                 done.Set();
             }));
             Assert.True(done.WaitOne(TimeSpan.FromSeconds(60)), "the dialog did not close");
             if (error != null)
                 throw new Exception("job failed", error);
             return result;
+        }
+
+        private sealed class AnchorContext : SynchronizationContext
+        {
+            private readonly Control anchor;
+
+            public AnchorContext(Control anchor)
+            {
+                this.anchor = anchor;
+            }
+
+            public override void Post(SendOrPostCallback d, object state)
+            {
+                anchor.BeginInvoke(d, state);
+            }
+
+            public override void Send(SendOrPostCallback d, object state)
+            {
+                anchor.Invoke(d, state);
+            }
+
+            public override SynchronizationContext CreateCopy()
+            {
+                return this;
+            }
         }
 
         // Does what the user does while a modal form runs: step is called every 100 ms until it returns true.
@@ -179,6 +211,47 @@ namespace RalviDor.Tests
             finally
             {
                 standIn.PointAt(standIn.Url);
+            }
+        }
+
+        // The user-list control offers the users that hold a Player or Recorder subscription; the stand-in
+        // gives nobody one. The service's list is kept in LocalBasePath\rmouserlist.xml and read from there later.
+        [Fact]
+        public void UserListControlOffersNoUserWithoutASubscriptionAndKeepsTheServiceList()
+        {
+            string cache = System.IO.Path.Combine(ValreRiaIni.LocalBasePath, "rmouserlist.xml");
+            System.IO.File.Delete(cache);
+            try
+            {
+                string[] listed = OnSta(() =>
+                {
+                    var form = new Form { Width = 600, Height = 400 };
+                    var userList = new FENBETECUserList { Dock = DockStyle.Fill, FENBETECUserNumber = "7", FENBETECPwd = "geheim" };
+                    form.Controls.Add(userList);
+                    string[] names = null;
+                    form.Shown += (sender, e) =>
+                    {
+                        userList.LoadLocalUserList();
+                        userList.LoadFENBETECWebServiceUserList();
+                        WhileModal(() =>
+                        {
+                            if (userList.ViewModeInfo != (int)FENBETECUserList.eViewMode.FENBETECWebServiceUserList)
+                                return false;
+                            names = Control<ListView>(form, "lvFENBETECUsers").Items.Cast<ListViewItem>().Select(i => ((Contact)i.Tag).ShortName).ToArray();
+                            form.Close();
+                            return true;
+                        });
+                    };
+                    form.ShowDialog();
+                    return names;
+                });
+
+                Assert.Equal(new[] { "GoBack" }, listed);
+                Assert.Equal(new[] { "anna", "bert", "carl", "dora" }, XElement.Load(cache).Descendants("BENUTZERNAME").Select(n => n.Value));
+            }
+            finally
+            {
+                System.IO.File.Delete(cache);
             }
         }
 

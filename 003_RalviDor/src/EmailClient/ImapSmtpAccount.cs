@@ -836,19 +836,18 @@ namespace RalviDor.EmailClient
 		/// <inheritdoc/>
 		public void DeleteMessages(IEnumerable<string> uniqueIds)
 		{
-			// The Deleted flag is added and Expunge then runs; Expunge is read from the current
-			// client when this line runs, so the client must exist.
-			this.SetDeleted(this.AlterMessageFlags(uniqueIds, this.Imap.Expunge, IMAP_Flags_SetType.Add, IMAP_t_MsgFlags.Deleted));
+			// The Deleted flag is added and Expunge then runs on the client connected at that time.
+			this.SetDeleted(this.AlterMessageFlags(uniqueIds, () => this.Imap.Expunge(), IMAP_Flags_SetType.Add, IMAP_t_MsgFlags.Deleted));
 		}
 		/// <inheritdoc/>
 		public void DeleteMessages(IEnumerable<IMessage> messages)
 		{
-			this.SetDeleted(this.AlterMessageFlags(messages, this.Imap.Expunge, IMAP_Flags_SetType.Add, IMAP_t_MsgFlags.Deleted));
+			this.SetDeleted(this.AlterMessageFlags(messages, () => this.Imap.Expunge(), IMAP_Flags_SetType.Add, IMAP_t_MsgFlags.Deleted));
 		}
 		/// <inheritdoc/>
 		public IQueuedOperation DeleteMessagesAsync(IEnumerable<string> uniqueIds)
 		{
-			var uniqueIdQueue = this.AlterMessageFlagsAsync(uniqueIds, this.Imap.Expunge, IMAP_Flags_SetType.Add, IMAP_t_MsgFlags.Deleted);
+			var uniqueIdQueue = this.AlterMessageFlagsAsync(uniqueIds, () => this.Imap.Expunge(), IMAP_Flags_SetType.Add, IMAP_t_MsgFlags.Deleted);
 			// Local deleted state is updated only after the server operation has finished, using
 			// the IDs it returns.
 			uniqueIdQueue.Task.ContinueWith(task => this.SetDeleted(task.Result));
@@ -857,7 +856,7 @@ namespace RalviDor.EmailClient
 		/// <inheritdoc/>
 		public IQueuedOperation DeleteMessagesAsync(IEnumerable<IMessage> messages)
 		{
-			var messageQueue = this.AlterMessageFlagsAsync(messages, this.Imap.Expunge, IMAP_Flags_SetType.Add, IMAP_t_MsgFlags.Deleted);
+			var messageQueue = this.AlterMessageFlagsAsync(messages, () => this.Imap.Expunge(), IMAP_Flags_SetType.Add, IMAP_t_MsgFlags.Deleted);
 			messageQueue.Task.ContinueWith(task => this.SetDeleted(task.Result));
 			return messageQueue;
 		}

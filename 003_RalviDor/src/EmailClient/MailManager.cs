@@ -109,7 +109,7 @@ namespace RalviDor.EmailClient
         public static event Action<IMessage> RecordClicked;
         public static void TriggerRecordClicked(IMessage message)
         {
-            RecordClicked(message);
+            RecordClicked?.Invoke(message);
         }
 
         public static void Dispose()

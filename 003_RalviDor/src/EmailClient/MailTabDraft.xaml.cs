@@ -262,7 +262,7 @@ namespace RalviDor.EmailClient
             {
                 if (attachment.FilePath != null)
                 {
-                    editDocument.SetValues("img", "src", j => j.Contains(attachment.FilePath) || j.Contains(attachment.FilePath.Replace('\\', '/')), attachment.ContentId);
+                    editDocument.SetValues("img", "src", j => j.Contains(attachment.FilePath) || j.Contains(attachment.FilePath.Replace('\\', '/')), "cid:" + attachment.ContentId?.Trim('<', '>'));
                 }
             }
 

@@ -183,7 +183,7 @@ public class MessageReceived : IEquatable<MessageReceived>
 		}
 		// Skips attachments already in TempAttachments. Only .eml files and allowed extensions are
 		// saved, unless all extensions are allowed.
-		IEnumerable<IAttachment> attachments = from j in InlineAttachments.Where((IAttachment j) => Content.TempAttachments.FirstOrDefault((AttachmentInfo k) => k == j) == null)
+		IEnumerable<IAttachment> attachments = from j in InlineAttachments.Where((IAttachment j) => Content.TempAttachments.FirstOrDefault((AttachmentInfo k) => k.Equals(j)) == null)
 			where MailManager.Options.AllowAllTempAttachmentExtensions || j.Extension.Equals(".eml", StringComparison.OrdinalIgnoreCase) || MailManager.Options.AllowedTempAttachmentExtensions.Contains(j.Extension)
 			select j;
 		if (attachments.Count() == 0)

@@ -379,6 +379,9 @@ namespace RalviDor.SoundSystem {
 
             //Remember where the audio data begins
             this.DataPosition=this.Stream.Position;
+
+            //Fill in the sizes left open above, so the file parses again before any audio is written
+            this.UpdateHeader();
         }
 
         #region Playback

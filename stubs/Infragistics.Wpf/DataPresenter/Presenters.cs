@@ -138,8 +138,14 @@ namespace Infragistics.Windows.DataPresenter
         }
     }
 
+    /// <summary>Base of the presenters that show one field of a data item.</summary>
+    public abstract class DataItemPresenter : ContentControl
+    {
+        public abstract Field Field { get; }
+    }
+
     /// <summary>Shows one cell; its DataContext is the record, so templates bind DataItem.*.</summary>
-    public class CellValuePresenter : ContentControl
+    public class CellValuePresenter : DataItemPresenter
     {
         public static readonly DependencyProperty ValueProperty = DependencyProperty.Register(nameof(Value), typeof(object), typeof(CellValuePresenter));
         public static readonly DependencyProperty IsActiveProperty = DependencyProperty.Register(nameof(IsActive), typeof(bool), typeof(CellValuePresenter));
@@ -164,7 +170,7 @@ namespace Infragistics.Windows.DataPresenter
         }
 
         public Cell Cell { get; }
-        public Field Field => Cell?.Field;
+        public override Field Field => Cell?.Field;
         public DataRecord Record => Cell?.Record;
         public object Value { get => GetValue(ValueProperty); set => SetValue(ValueProperty, value); }
         public bool IsActive { get => (bool)GetValue(IsActiveProperty); set => SetValue(IsActiveProperty, value); }
