@@ -207,6 +207,33 @@ namespace RalviDor
             return MessageWindow.ShowMessage(ShowMessageOwnerHwnd, message ?? "", title ?? "", topmost, (MessageWindow.MainButtons)buttons, imagePath, ConvertTextAlignment(messageAlignment, TextAlignment.Justify));
         }
 
+        /// <summary>
+        /// The button sets by name, as the grid's callers pass them (values of MessageWindow.MainButtons).
+        /// </summary>
+        public enum MessageDialogButton
+        {
+            Ok = MessageWindow.MainButtons.OK,
+        }
+
+        /// <summary>
+        /// The kind of a plain OK message, as the tree's callers pass it; an information is the message window
+        /// as it is, without the red-hat warning icon.
+        /// </summary>
+        public enum MessageIcon
+        {
+            Information,
+        }
+
+        public String ShowMessage(String message, String title, Boolean topmost, MessageDialogButton buttons)
+        {
+            return ShowMessage(message, title, topmost, (Int32)buttons);
+        }
+
+        public String ShowMessage(String message, String title, Boolean topmost, MessageIcon icon)
+        {
+            return ShowMessage(message, title, topmost, (Int32)MessageWindow.MainButtons.OK);
+        }
+
         public String ShowMessageWithTextBox(String message, String title, String overlayCaption = null, String text = null, Int32 maxTextLength = 0, Double textBoxWidth = 1.0, Double textBoxHeight = 48.0, Boolean topmost = false, Boolean showCancel = true, int messageAlignment = (int)TextAlignment.Justify)
         {
             return MessageWindow.ShowMessageWithTextBox(ShowMessageOwnerHwnd, message ?? "", title ?? "", overlayCaption, text, maxTextLength, textBoxWidth, textBoxHeight, topmost, showCancel, ConvertTextAlignment(messageAlignment, TextAlignment.Justify));

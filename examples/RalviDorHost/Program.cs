@@ -13,7 +13,7 @@ namespace RalviDorHost
         {
             if (args.Length == 0)
             {
-                Console.Error.WriteLine("usage: RalviDorHost <job> [arguments...]; jobs: encrypt, decrypt, ini, wlan, language, contactpassword, connectpassword, dictationinfo, editdictationinfo, filelocked, fieldlist, barcode, transcribe, desyncusers, contacts, chatnotify, vmodepath, importinfos, convertsound, decryptcip, chunks, device, mailtest, inbox");
+                Console.Error.WriteLine("usage: RalviDorHost <job> [arguments...]; jobs: encrypt, decrypt, ini, wlan, language, contactpassword, connectpassword, dictationinfo, editdictationinfo, filelocked, fieldlist, barcode, transcribe, desyncusers, contacts, chatnotify, vmodepath, importinfos, convertsound, decryptcip, chunks, device, mailtest, inbox, encryptfile, decryptfile, folderencrypt, userlist, abocheck");
                 return 2;
             }
             try
