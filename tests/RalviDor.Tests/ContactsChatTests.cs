@@ -123,8 +123,7 @@ namespace RalviDor.Tests
             // The address book: pictures named "display name^mail" in the users' folders.
             File.WriteAllBytes(Path.Combine(net, "BO", "Bob^bob@kanzlei.example.jpg"), new byte[] { 1 });
             File.WriteAllBytes(Path.Combine(net, "_DNData", "Hidden^x@kanzlei.example.jpg"), new byte[] { 1 });
-            ValreRiaIni.NetBasePath = net;
-            ValreRiaIni.LocalBasePath = local;
+            using var folders = HostEnvironment.BaseFolders(net, local);
             ValreRiaIni.FENBETECCustomer = "10-001";
             ValreRiaIni.FENBETECUser = "7";
             ValreRiaIni.TypistShortcut = "AB";
@@ -233,8 +232,8 @@ namespace RalviDor.Tests
         public void AutoWriteChatNotifiesTheRecipientOnce()
         {
             string net = Path.Combine(irc.Root, "chat");
-            Directory.CreateDirectory(net);
-            ValreRiaIni.NetBasePath = net;
+            Directory.CreateDirectory(Path.Combine(net, "_DNData"));
+            using var folders = HostEnvironment.BaseFolders(net);
             ValreRiaIni.AWChatNewMessage = false;
             string index = Path.Combine(net, "_DNData", "chmsginfo.xml");
 

@@ -26,9 +26,36 @@ namespace RalviDor.Tests
             string path = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "ralvidor-host-" + Guid.NewGuid().ToString("N"))).FullName;
             Environment.CurrentDirectory = path;
             RalviDorHost.HostSetup.Prepare();
+            netBasePath = RalviDor.ValreRiaIni.NetBasePath;
+            localBasePath = RalviDor.ValreRiaIni.LocalBasePath_unaltered;
             return path;
         });
 
+        private static string netBasePath, localBasePath;
+
         internal static string Folder => folder.Value;
+
+        /// <summary>
+        /// Points the dictation folders at a test's own folders (leaving the off-line mode) until disposed, then back at
+        /// the setup's, so that no later test finds a deleted folder in ValreRia.ini.
+        /// </summary>
+        internal static IDisposable BaseFolders(string net, string local = null)
+        {
+            RalviDor.ValreRiaIni.SetOffMode = "";
+            RalviDor.ValreRiaIni.NetBasePath = net;
+            if (local != null)
+                RalviDor.ValreRiaIni.LocalBasePath = local;
+            return new Restore();
+        }
+
+        private sealed class Restore : IDisposable
+        {
+            public void Dispose()
+            {
+                RalviDor.ValreRiaIni.SetOffMode = "";
+                RalviDor.ValreRiaIni.NetBasePath = netBasePath;
+                RalviDor.ValreRiaIni.LocalBasePath = localBasePath;
+            }
+        }
     }
 }

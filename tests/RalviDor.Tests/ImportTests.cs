@@ -107,6 +107,29 @@ namespace RalviDor.Tests
         }
 
         [Fact]
+        public void AddDictationInfosReadsTheAmrIniOfAFindentityRecording()
+        {
+            // the ini is looked for by the recording's name, in the current folder; its section is the imported WAV's name
+            string ini = Path.Combine(Environment.CurrentDirectory, "rec7.amramr.ini");
+            File.WriteAllText(ini, "[other.wav]\r\nauthor=Nobody\r\n[dn_rec7.wav]\r\nauthor=Klein\r\nprior=high\r\ninfo=Bitte schnell\r\n[rec7.amr]\r\nauthor=Later\r\n");
+            string wav = Path.Combine(folder, "dn_rec7.wav");
+            File.WriteAllBytes(wav, Wav());
+            string[] sources = { Path.Combine(folder, "rec7.amr") };
+            string[] wavs = { wav };
+            try
+            {
+                // DotNet passes device code 8 as Findentity
+                ImportHelper.AddDictationInfos(ImportDeviceType.Findentity, ref sources, ref wavs, new ImportValues());
+            }
+            finally
+            {
+                File.Delete(ini);
+            }
+
+            Assert.Equal("##@#1000$importinfos@@2$wav@@3$Klein@@5$hoch@@11$Bitte schnell@@47$1@@.wav", Trailer(wav));
+        }
+
+        [Fact]
         public void ConvertSoundFileMakesSixteenKilohertzMonoWavFromMp3AndWav()
         {
             string mp3 = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ImportData", "tone.mp3");

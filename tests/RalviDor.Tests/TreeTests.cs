@@ -70,18 +70,18 @@ namespace RalviDor.Tests
             string local = Path.Combine(root, "local", "MEIER");
             Directory.CreateDirectory(local);
             Directory.CreateDirectory(net);
-            ValreRiaIni.SetOffMode = "";
-            ValreRiaIni.NetBasePath = net;
             string routeFile = Path.Combine(net, "_routes", "MEIER.rt");
+            using (HostEnvironment.BaseFolders(net))
+            {
+                VModeHelper.CreateDNWorkflowManagerRTFile(Path.Combine(net, "MEIER"), local, "MEIER");
+                VModeHelper.CreateDNWorkflowManagerRTFile(Path.Combine(net, "OTHER"), local, "MEIER");
+                VModeHelper.CreateDNWorkflowManagerRTFile(Path.Combine(net, "MUELLER"), Path.Combine(root, "local", "MUELLER"), "MUELLER");
 
-            VModeHelper.CreateDNWorkflowManagerRTFile(Path.Combine(net, "MEIER"), local, "MEIER");
-            VModeHelper.CreateDNWorkflowManagerRTFile(Path.Combine(net, "OTHER"), local, "MEIER");
-            VModeHelper.CreateDNWorkflowManagerRTFile(Path.Combine(net, "MUELLER"), Path.Combine(root, "local", "MUELLER"), "MUELLER");
-
-            Assert.Equal(new[] { Path.Combine(net, "MEIER", "erl"), Path.Combine(local, "erl"), "3$ ist \"MEIER\"" }, File.ReadAllLines(routeFile));
-            Assert.False(File.Exists(Path.Combine(net, "_routes", "MUELLER.rt")));
-            VModeHelper.DeleteDNWorkflowManagerRTFile("MEIER");
-            Assert.False(File.Exists(routeFile));
+                Assert.Equal(new[] { Path.Combine(net, "MEIER", "erl"), Path.Combine(local, "erl"), "3$ ist \"MEIER\"" }, File.ReadAllLines(routeFile));
+                Assert.False(File.Exists(Path.Combine(net, "_routes", "MUELLER.rt")));
+                VModeHelper.DeleteDNWorkflowManagerRTFile("MEIER");
+                Assert.False(File.Exists(routeFile));
+            }
         }
 
         [Fact]
@@ -89,10 +89,10 @@ namespace RalviDor.Tests
         {
             string local = Path.Combine(root, "local");
             string net = Path.Combine(root, "net", "pool");
-            ValreRiaIni.LocalBasePath = local;
             ValreRiaIni.NetTypistPath = @"N:\dictations\typ1\";
             ValreRiaIni.TypistShortcut = "MEIER";
             ValreRiaIni.VModus = true;
+            using (HostEnvironment.BaseFolders(ValreRiaIni.NetBasePath, local))
             try
             {
                 // the typist folder named like the network one is missing: the shortcut folder is made
