@@ -83,6 +83,9 @@ namespace BririTia
                         if (download.IsCompleted || download.IsCanceled || download.Exception != null)
                             break;
                     }
+                    // The 100% progress event is raised on another thread and may arrive after the download has completed.
+                    if (download.Status == TaskStatus.RanToCompletion)
+                        finishedDownloading = true;
                     if (!download.IsCompleted && download.Exception == null)
                     {
                         wcl.CancelAsync();
