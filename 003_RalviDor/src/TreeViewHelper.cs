@@ -224,11 +224,11 @@ namespace RalviDor
         internal static bool SetSendType(bool lastChecked, string userName, string pathName, bool isAutoSend)
         {
             // A box that was already checked comes back unchanged and no dialog is shown.
-            // Otherwise the result becomes true either when DontShowSendAutomaticallyMsgAgain is
-            // set or when the user confirms the usage note.
+            // Otherwise the result becomes true either when the note of the chosen send type is
+            // switched off (DontShowSendAutomatically/ManuallyMsgAgain) or when the user confirms it.
             if (lastChecked==false)
             {
-                if (ValreRiaIni.DontShowSendAutomaticallyMsgAgain == false)
+                if ((isAutoSend ? ValreRiaIni.DontShowSendAutomaticallyMsgAgain : ValreRiaIni.DontShowSendManuallyMsgAgain) == false)
                 {
                     // DontShowSendMsgAgain fills the chosen text through its [FolderName] and
                     // [UserName] placeholders.

@@ -13,7 +13,7 @@ namespace RalviDorHost
         {
             if (args.Length == 0)
             {
-                Console.Error.WriteLine("usage: RalviDorHost <job> [arguments...]; jobs: encrypt, decrypt, ini, wlan, language, contactpassword, connectpassword, dictationinfo, editdictationinfo, filelocked, fieldlist, barcode, transcribe, desyncusers, contacts, chatnotify, vmodepath, importinfos, convertsound, decryptcip, chunks, device, mailtest, inbox, encryptfile, decryptfile, folderencrypt, userlist, abocheck");
+                Console.Error.WriteLine("usage: RalviDorHost <job> [arguments...]; jobs: encrypt, decrypt, ini, wlan, language, contactpassword, connectpassword, dictationinfo, editdictationinfo, filelocked, fieldlist, barcode, transcribe, desyncusers, contacts, chatnotify, vmodepath, importinfos, convertsound, decryptcip, chunks, device, mailtest, inbox, encryptfile, decryptfile, folderencrypt, userlist, abocheck, processes, decryption, progress, sendmail, downloadmail, ownuser, dpi, silhouette, cleanupcloud, deletesent, logdelete, logmove, exists, stereocheck, channelmessage, samepath");
                 return 2;
             }
             try
@@ -351,6 +351,154 @@ namespace RalviDorHost
                         int seats = FENBETECAboServices.CountDragonSeats(int.Parse(args[1]), args[2]);
                         return "check due: " + due + ", subscribed: " + (subscribed == null ? "(not checked)" : subscribed.ToString()) + ", has DNOFFICE: " + hasProduct
                             + ", Dragon seats: " + seats + ", check due now: " + abo.GetCheckAboDate();
+                    }
+                // processes <name>: the host's process check: DotNet.GetUserNameOfExe ("pid#*#session#+#" of the caller's
+                // session) and FileEncryption.IsProcessRunning
+                case "processes":
+                    {
+                        IDotNet dotNet = new DotNet();
+                        IFileEncryption files = new FileEncryption();
+                        return "same session: " + dotNet.GetUserNameOfExe(args[1], "", 0) + ", running: " + files.IsProcessRunning(args[1]);
+                    }
+                // decryption <encrypted file> <from contact> [to contact]: a received file decrypted with the password the
+                // contact's store knows (the prompt for an unknown password is WPF); the file written beside it
+                case "decryption":
+                    {
+                        IFileEncryption files = new FileEncryption();
+                        bool done = files.Decryption(System.IO.Path.GetFullPath(args[1]), args[2], args.Length > 3 ? args[3] : null);
+                        string target = System.IO.Path.GetFullPath(args[1]).EndsWith(".enc", StringComparison.OrdinalIgnoreCase) ? System.IO.Path.GetFullPath(args[1]).Substring(0, System.IO.Path.GetFullPath(args[1]).Length - 4) : null;
+                        return "decrypted: " + done + (target != null && System.IO.File.Exists(target) ? ", " + target + ": " + System.IO.File.ReadAllText(target) : "");
+                    }
+                // progress <title> <files>: the import progress window driven by its keys as the host does (initialize,
+                // setcancelbutton, addMainTitle, show, addprogress/addfilecount per file, getiscanceled, close); the window's texts
+                case "progress":
+                    {
+                        IDotNet dotNet = new DotNet();
+                        int count = int.Parse(args[2]);
+                        dotNet.ProgressBarWindow("initialize", args[1], 0, count);
+                        dotNet.ProgressBarWindow("setcancelbutton", "1", 0, 0);
+                        dotNet.ProgressBarWindow("addMainTitle", "Import", 0, 0);
+                        dotNet.ProgressBarWindow("show", "", 0, 0);
+                        for (int i = 1; i <= count; i++)
+                        {
+                            dotNet.ProgressBarWindow("addprogress", "file" + i + ".wav", i, count);
+                            dotNet.ProgressBarWindow("addfilecount", i + "/" + count, i, count);
+                        }
+                        bool canceled = dotNet.ProgressBarWindow("getiscanceled", "", 0, 0);
+                        var texts = new System.Collections.Generic.List<string>();
+                        foreach (System.Windows.Forms.Form form in System.Windows.Forms.Application.OpenForms)
+                        {
+                            texts.Add("window: " + form.Text);
+                            foreach (System.Windows.Forms.Control control in form.Controls)
+                                if (control.Visible)
+                                    texts.Add(control is System.Windows.Forms.ProgressBar bar ? bar.Value + "%" : control.Text);
+                        }
+                        dotNet.ProgressBarWindow("close", "", 0, 0);
+                        return string.Join(" | ", texts) + " | canceled: " + canceled + ", open after close: " + System.Windows.Forms.Application.OpenForms.Count;
+                    }
+                // sendmail <subject> <note> <recipient> [file=attachment name ...]: the mail handed to the Outlook Redemption tool:
+                // the XML written to LocalBasePath\_sndredemp (the tool, dpb\MailRedemption.exe, is started when installed)
+                case "sendmail":
+                    {
+                        IDotNet dotNet = new DotNet();
+                        string[] attachments = new string[args.Length - 4];
+                        for (int i = 4; i < args.Length; i++)
+                            attachments[i - 4] = args[i].Replace('=', '\0');
+                        string folder = System.IO.Path.Combine(ValreRiaIni.LocalBasePath, "_sndredemp");
+                        var before = new System.Collections.Generic.HashSet<string>(System.IO.Directory.GetFiles(folder));
+                        dotNet.SendMailRedemption(args[1], args[2], args[3], ref attachments);
+                        foreach (string xml in System.IO.Directory.GetFiles(folder))
+                            if (!before.Contains(xml))
+                                return xml + Environment.NewLine + System.IO.File.ReadAllText(xml);
+                        return "(no XML)";
+                    }
+                // downloadmail <folder>: the attachments of the selected Outlook mail, downloaded by the Redemption tool into
+                // the folder (its XML answer in LocalBasePath\_dwnredemp); false where the tool is not installed
+                case "downloadmail":
+                    {
+                        IDotNet dotNet = new DotNet();
+                        string[] files = new string[0];
+                        string senders = "";
+                        bool got = dotNet.DownloadEMailRedemption(ref files, ref senders, System.IO.Path.GetFullPath(args[1]));
+                        return "downloaded: " + got + (got ? ", from: " + senders + ", files: " + string.Join(", ", files) : "");
+                    }
+                // ownuser: the own user's picture in LocalBasePath\_dnsclip (name *@@*@@98$ownuser@@*.jpg/png/bmp)
+                case "ownuser":
+                    return new DotNet().GetOwnUser();
+                // dpi <VB6 screen ratio>: the host's DPI set-up, the DPI-unaware switch (Shcore.dll, Windows 8.1+) and the
+                // working-area width of all screens
+                case "dpi":
+                    {
+                        IDotNet dotNet = new DotNet();
+                        dotNet.SetupDPI(float.Parse(args[1], System.Globalization.CultureInfo.InvariantCulture));
+                        return "VB6ScreenMod: " + DotNetStatic.VB6ScreenMod.ToString(System.Globalization.CultureInfo.InvariantCulture) + ", ScreenMod: " + DotNetStatic.ScreenMod.ToString(System.Globalization.CultureInfo.InvariantCulture)
+                            + ", DPI unaware: " + dotNet.TurnOffDpiAwareness() + ", screens width: " + dotNet.GetAllScreenWidth();
+                    }
+                // silhouette <image>: 1 when the image's metadata names it a silhouette (the blank contact picture), 0 if not, -1 on error
+                case "silhouette":
+                    return new DotNet().IsImageSilhouette(args[1]).ToString();
+                // cleanupcloud: empties LocalBasePath\_cloud (only for a Windows-style base path: drive or UNC; under Mono with
+                // MONO_IOMAP=all the UNC form \\tmp\... of a local folder); what is left in it
+                case "cleanupcloud":
+                    {
+                        new DotNet().CleanUpCloudFolder();
+                        string cloud = System.IO.Path.Combine(ValreRiaIni.LocalBasePath, "_cloud");
+                        return "left in " + cloud + ": " + string.Join(", ", System.Linq.Enumerable.Select(System.IO.Directory.GetFileSystemEntries(cloud), System.IO.Path.GetFileName));
+                    }
+                // deletesent: deletes the sent dictations (NetBasePath\<folder>\send) older than ini DelSendedDicInMonths months,
+                // once a day (ini ProvedDeleteSendedDate); the sent dictations left
+                case "deletesent":
+                    {
+                        new DotNet().DeleteSendedFilesInMonths();
+                        var left = new System.Collections.Generic.List<string>();
+                        foreach (string folder in System.IO.Directory.GetDirectories(ValreRiaIni.NetBasePath))
+                            if (System.IO.Directory.Exists(System.IO.Path.Combine(folder, "send")))
+                                left.AddRange(System.Linq.Enumerable.Select(System.IO.Directory.GetFiles(System.IO.Path.Combine(folder, "send")), System.IO.Path.GetFileName));
+                        return "months: " + ValreRiaIni.DelSendedDicInMonths + ", checked on day: " + ValreRiaIni.ProvedDeleteSendedDate + ", left: " + string.Join(", ", left);
+                    }
+                // logdelete <path> <routine> <caller> [text] / logmove <path> <routine> <caller> <destination> [text]: the removal
+                // log line (Net/Loc by the path; <base>\_DNData\RemovalsLog yyyy-MM.txt); the logger's error or the line written
+                case "logdelete":
+                case "logmove":
+                    {
+                        IDotNet dotNet = new DotNet();
+                        string error = job == "logdelete" ? dotNet.LogDeletion(args[1], args[2], args[3], args.Length > 4 ? args[4] : null)
+                            : dotNet.LogMove(args[1], args[2], args[3], args[4], args.Length > 5 ? args[5] : null);
+                        if (error != null)
+                            return "error: " + error;
+                        string log = null;
+                        foreach (string basePath in new[] { ValreRiaIni.NetBasePath, ValreRiaIni.LocalBasePath })
+                        {
+                            string file = System.IO.Path.Combine(basePath, "_DNData", "RemovalsLog " + DateTime.Now.ToString("yyyy\\-MM") + ".txt");
+                            if (System.IO.File.Exists(file) && (log == null || System.IO.File.GetLastWriteTime(file) > System.IO.File.GetLastWriteTime(log)))
+                                log = file;
+                        }
+                        return log + ": " + System.Linq.Enumerable.Last(System.IO.File.ReadAllLines(log));
+                    }
+                // exists <path>: the timed (2 s) existence checks: file (wildcards allowed), file by pattern, folder, drive
+                case "exists":
+                    {
+                        IDotNet dotNet = new DotNet();
+                        return "file: " + dotNet.FileExists(args[1]) + ", specific file: " + dotNet.SpecificFileExists(args[1]) + ", folder: " + dotNet.DirectoryExists(args[1]) + ", drive: " + dotNet.DriveExists(args[1]);
+                    }
+                // stereocheck: reverts the stereo conference recording settings (ini StereoConferenceMode "previous ...") when the
+                // recording device is not stereo; the recording settings after
+                case "stereocheck":
+                    {
+                        string before = ValreRiaIni.StereoConferenceMode;
+                        new DotNet().CheckRevertStereoConferenceMode();
+                        return "was: \"" + before + "\", now: \"" + ValreRiaIni.StereoConferenceMode + "\", RecFormat=" + ValreRiaIni.RecFormat + " ConferenceRecord=" + ValreRiaIni.ConferenceRecord + " ConferenceSplitingTime=" + ValreRiaIni.ConferenceSplitingTime;
+                    }
+                // channelmessage <last checked> <user> <folder> <auto send>: the send-mode box of a folder; the usage note
+                // (WPF) is shown unless ini DontShowSendAutomaticallyMsgAgain/DontShowSendManuallyMsgAgain suppresses it
+                case "channelmessage":
+                    return new DotNet().SetChannelMessage(bool.Parse(args[1]), args[2], args[3], bool.Parse(args[4])).ToString();
+                // samepath <path 1> <path 2>: path identity as the host asks it, and the ini's base folders compared
+                case "samepath":
+                    {
+                        IDotNet dotNet = new DotNet();
+                        return "identical: " + dotNet.ArePathsIdentical(args[1], args[2]) + ", local=net: " + dotNet.IsLocalNetPathIdentical
+                            + ", local=normal net: " + dotNet.IsLocalNormalNetPathIdentical + ", net=normal net: " + dotNet.IsNetNormalNetPathIdentical;
                     }
                 default:
                     throw new ArgumentException("unknown job: " + job);
