@@ -620,36 +620,17 @@ namespace RalviDor
         #region Folder check
 
         /// <summary>
-        /// Switches the host's folder check off while the action (usually a modal dialog) runs.
+        /// Switches the host's folder check off while the action (usually a modal dialog) runs: OptionsHelper's rule,
+        /// for the grid's key event.
         /// </summary>
         public static void WithoutFolderCheck(ProcessingGridKeyDel processingKeyEvent, Action action)
         {
-            if (action == null)
-                return;
-            var pauseWholeTime = PauseFolderCheck(processingKeyEvent);
-            try
-            {
-                action();
-            }
-            finally
-            {
-                ResumeFolderCheck(processingKeyEvent, pauseWholeTime);
-            }
+            OptionsHelper.WithoutFolderCheck(FolderCheckKey(processingKeyEvent), action);
         }
 
         public static T WithoutFolderCheck<T>(ProcessingGridKeyDel processingKeyEvent, Func<T> expression)
         {
-            if (expression == null)
-                return default(T);
-            var pauseWholeTime = PauseFolderCheck(processingKeyEvent);
-            try
-            {
-                return expression();
-            }
-            finally
-            {
-                ResumeFolderCheck(processingKeyEvent, pauseWholeTime);
-            }
+            return OptionsHelper.WithoutFolderCheck(FolderCheckKey(processingKeyEvent), expression);
         }
 
         /// <summary>
@@ -657,15 +638,18 @@ namespace RalviDor
         /// </summary>
         public static bool PauseFolderCheck(ProcessingGridKeyDel processingKeyEvent)
         {
-            return (processingKeyEvent?.Invoke(ProcessingWFGridKeys.FolderCheckEnabled, false) as bool? == true);
+            return OptionsHelper.PauseFolderCheck(FolderCheckKey(processingKeyEvent));
         }
 
         public static void ResumeFolderCheck(ProcessingGridKeyDel processingKeyEvent, bool butOnlyIfTrue = true)
         {
-            if (butOnlyIfTrue && processingKeyEvent != null)
-            {
-                processingKeyEvent(ProcessingWFGridKeys.FolderCheckEnabled, true);
-            }
+            OptionsHelper.ResumeFolderCheck(FolderCheckKey(processingKeyEvent), butOnlyIfTrue);
+        }
+
+        // The folder-check key of the grid's event, in the form OptionsHelper sends it.
+        private static ProcessingKeyDel FolderCheckKey(ProcessingGridKeyDel processingKeyEvent)
+        {
+            return processingKeyEvent == null ? null : new ProcessingKeyDel((key, value) => processingKeyEvent(ProcessingWFGridKeys.FolderCheckEnabled, value));
         }
 
         #endregion
