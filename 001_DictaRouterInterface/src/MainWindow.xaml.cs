@@ -3924,7 +3924,7 @@ namespace DictaRouterInterface
             if (!string.IsNullOrEmpty(filepath))
             {
                 // The rename dialog gets the display name, in which "²2" has already become "/",
-                // while filepath still holds "²2".
+                // while filepath still holds "²2": the rename works on the "²2" forms.
                 DefaultJobNamer djn = new DefaultJobNamer(filename, true);
                 djn.lblTitle.Content = (string)TryFindResource("renamerule");
                 djn.btnOk.Click += (sender, e) =>
@@ -3937,9 +3937,8 @@ namespace DictaRouterInterface
                         {
                             if (filename != newname)
                             {
-                                // The new path replaces every occurrence of the old name in the
-                                // whole path. It is not limited to the file name.
-                                string newfilepath = filepath.Replace(filename, newname);
+                                // Only the file name changes, not the folders above it.
+                                string newfilepath = Path.Combine(fileinfo.DirectoryName, fileinfo.Name.Replace(filename.Replace("/", "²2"), newname.Replace("/", "²2")));
                                 fileinfo.MoveTo(newfilepath);
                                 Logger.Log(Logger.SeverityLevel.Info, $"Rule {filename} has been renamed to {newname}");
                             }

@@ -49,11 +49,12 @@ public class Utils
     }
 
     /// <summary>
-    /// The folder of the rule files, dnflow.cfg and the flag files: TorsaLioService's routes folder.
+    /// The folder of the rule files, dnflow.cfg and the flag files: TorsaLioService's routes folder, <base>\_routes,
+    /// where RalviDor looks for the rules and the flags.
     /// </summary>
     public string GetRoutesBasePath()
     {
-        string routes = Path.Combine(GetBasePath(), "_DNData", "DNFlow");
+        string routes = Path.Combine(GetBasePath(), "_routes");
         Directory.CreateDirectory(routes);
         return routes;
     }

@@ -46,9 +46,10 @@ namespace DictaRouterInterface.Tests
         [Fact]
         public void RuleSavedWithEditorWordsIsRoutedByTheService()
         {
-            // The editor's routes folder is the folder the service reads.
+            // The editor's routes folder is the folder the service reads: <base>\_routes, where RalviDor looks for rules.
             DictaRouter.Utils.ValreRiaBasePath = util.GetBasePath();
             string routes = util.GetRoutesBasePath();
+            Assert.Equal(Path.Combine(util.GetBasePath(), "_routes"), routes);
             Assert.Equal(Path.GetFullPath(DictaRouter.Utils.GetRoutesFolder), Path.GetFullPath(routes));
 
             string source = Directory.CreateDirectory(Path.Combine(work, "src")).FullName;

@@ -22,6 +22,7 @@ namespace DictaRouterInterface.QRcode
         private Utils util = new Utils();
         private const string _qrDataSeperator = "^";
         private string Recipient { get; set; }
+        private System.Drawing.Bitmap _qrCodeImage;  // the last QR code, sent by mail
         public QRDisplay(string recipient)
         {
             InitializeComponent();
@@ -56,7 +57,7 @@ namespace DictaRouterInterface.QRcode
                     QRCodeGenerator qrGenerator = new QRCodeGenerator();
                     QRCodeData qrCodeData = qrGenerator.CreateQrCode(slicedData, QRCodeGenerator.ECCLevel.Q, false);// quartile error correction
                     QRCode qrCode = new QRCode(qrCodeData);
-                    System.Drawing.Bitmap qrCodeImage = qrCode.GetGraphic(20);
+                    System.Drawing.Bitmap qrCodeImage = _qrCodeImage = qrCode.GetGraphic(20);
                     imgContactQRCodeModal.Source = WFormsImageToWPFImage(qrCodeImage);
                     imgContactQRCodeModal.Visibility = Visibility.Visible;
                     if (_closeQRTimer == null)
@@ -162,7 +163,8 @@ namespace DictaRouterInterface.QRcode
         }
         private void btnsendmail_Click(object sender, RoutedEventArgs e)
         {
-            string physicalFilePath = @"C:\qr\QRDictaRouter.jpg";
+            string physicalFilePath = Path.Combine(Path.GetTempPath(), "QRDictaRouter.jpg");
+            SaveQRImageAsFile(_qrCodeImage, physicalFilePath);
 
             ConfigManager cm = new ConfigManager();
             cm.LoadConfig();
@@ -173,9 +175,9 @@ namespace DictaRouterInterface.QRcode
             string emailHost = cm.SMTPHost;
             string emailHostPort = cm.SMTPPort;
 
-            string senderAddress = "qr-sender@mail.example";
-            string recipient = "qr-recipient@mail.example";
-            string Password = "<SMTP_PASSWORD>";
+            string senderAddress = senderEmail;
+            string recipient = tbReceiverEmail.Text;
+            string Password = decryptedEmailPass;
 
             MailMessage message = new MailMessage();
             message.From = new MailAddress(senderAddress);
@@ -185,7 +187,7 @@ namespace DictaRouterInterface.QRcode
             string templateFile = "Scan the QR code with the ValreRia app." + "<br/>" +
                                                    "<img src=cid:companylogo>";
             LinkedResource inline = new LinkedResource(physicalFilePath, "image/jpg");
-            inline.ContentId = "imgqrcodes";
+            inline.ContentId = "imgqrcode";
             inline.ContentType = new System.Net.Mime.ContentType("image/jpeg");
 
             AlternateView plainView = AlternateView.CreateAlternateViewFromString(templateFile
@@ -196,9 +198,9 @@ namespace DictaRouterInterface.QRcode
 
             SmtpClient smtp = new SmtpClient
             {
-                Host = "smtp.gmail.com",
-                Port = 587,
-                Credentials = new System.Net.NetworkCredential(recipient, Password),
+                Host = emailHost,
+                Port = int.Parse(emailHostPort),
+                Credentials = new System.Net.NetworkCredential(senderAddress, Password),
                 EnableSsl = true
             };
             smtp.Send(message);

@@ -54,9 +54,10 @@ namespace DictaRouter
         }
 
         /// <summary>
-        /// The folder of the rule files (*.rt active, *.rtp paused), dnflow.cfg and the flag files.
+        /// The folder of the rule files (*.rt active, *.rtp paused), dnflow.cfg and the flag files: <base>\_routes, as
+        /// the editor and RalviDor name it.
         /// </summary>
-        internal static string GetRoutesFolder => Path.Combine(ValreRiaBasePath, "_DNData", "DNFlow");
+        internal static string GetRoutesFolder => Path.Combine(ValreRiaBasePath, "_routes");
 
         internal static string GetLogFolder => Path.Combine(ValreRiaBasePath, "_log");
 
