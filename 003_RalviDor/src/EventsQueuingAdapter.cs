@@ -74,8 +74,8 @@ namespace RalviDor
         }
 
         /// <summary>
-        /// Replays every buffered event on the target in order; the queue is iterated, not drained,
-        /// so calling this twice replays the same events twice.
+        /// Replays every buffered event on the target in order and drains the queue, so calling this
+        /// twice replays each event once.
         /// </summary>
         public void ApplyTo(DeviceAdapter adapter)
         {

@@ -528,7 +528,6 @@ namespace RalviDor
         public static void AddDictationInfos(ImportDeviceType deviceType, ref string[] sDictation, ref string[] sFiles, ImportValues importValues)
         {
             int dMode = ValreRiaIni.DebugModeLong;
-            ImportDeviceType callerDeviceType = deviceType;
             DictationList tmpDictationInfo = new DictationList();
 
             string itemFileName = "";
@@ -608,8 +607,8 @@ namespace RalviDor
                                     }
                                 }
 
-                                // DeviceType bestimmen: the caller's type, or from the extension when the caller has none
-                                deviceType = callerDeviceType != ImportDeviceType.MultiConvertSystem ? callerDeviceType : GetDeviceType("." + itemFileExtension);
+                                // DeviceType bestimmen
+                                deviceType = GetDeviceType("." + itemFileExtension);
                                 if (sDest.IndexOf("\\") > -1)
                                     itemFileName = sDest.Substring(sDest.LastIndexOf("\\") + 1);
 

@@ -67,7 +67,60 @@ namespace RalviDor
                 case ProcessingWFEOLMenuKeys.SaveDictation:
 
                     // A keyValue of any other type makes this cast throw.
-                    strCommandKey = DictationInfoString((GridViewHelper.DictationInfos)keyValue, ucWFEOLMenu1.printGroupList);
+                    GridViewHelper.DictationInfos dictInfo = (GridViewHelper.DictationInfos)keyValue;
+                    
+                    string strInfo = "";
+                    if ((dictInfo.DictationStatus != null) && (dictInfo.DictationStatus != ""))
+                    {
+                        strInfo = "2$" + dictInfo.DictationStatus + "@@";                        
+                    }
+
+                    // With no status the format falls back to "wav", so every record starts with
+                    // tag 2.
+                    if (strInfo == "") strInfo = "2$wav@@";
+                    if ((dictInfo.AuthorName != null) && (dictInfo.AuthorName != ""))
+                        strInfo += "3$" + dictInfo.AuthorName + "@@";
+                    strInfo += "4$" + dictInfo.ScheduleTime.ToString("dd-MM-yyyy") + "@@";
+                    if ((dictInfo.Priority != null))
+                        strInfo += "5$" + dictInfo.Priority + "@@";
+
+                    // Length and Priority are checked only for null, so an empty value still
+                    // writes its tag, as in "6$@@". Colons become "$", so "01:30" is sent as
+                    // "6$01$30@@".
+                    if ((dictInfo.Length != null))
+                        strInfo += "6$" + dictInfo.Length.Replace(":", "$") + "@@";
+
+                    // A create date before 2015, the DateTime default included, is replaced by the
+                    // current time, so tag 7 is always written.
+                    if (dictInfo.CreateDate.Year < 2015) strInfo += "7$" + DateTime.Now.ToString("dd-MM-yyyy HH:mm:ss") + "@@";
+                    else strInfo += "7$" + dictInfo.CreateDate.ToString("dd-MM-yyyy HH:mm:ss") + "@@";
+                    if ((dictInfo.File != null) && (dictInfo.File != ""))
+                        strInfo += "8$" + dictInfo.File + "@@";
+                    if ((dictInfo.Column1 != null) && (dictInfo.Column1 != ""))
+                        strInfo += "9$" + dictInfo.Column1 + "@@";
+                    if ((dictInfo.Column2 != null) && (dictInfo.Column2 != ""))
+                        strInfo += "10$" + dictInfo.Column2 + "@@";
+                    if ((dictInfo.Notes != null) && (dictInfo.Notes != ""))
+                        strInfo += "11$" + dictInfo.Notes + "@@";
+                    if ((dictInfo.Number != null) && (dictInfo.Number != ""))
+                        strInfo += "12$" + dictInfo.Number + "@@";
+                    if ((dictInfo.Title != null) && (dictInfo.Title != ""))
+                        strInfo += "14$" + dictInfo.Title + "@@";
+                    if ((dictInfo.Typist != null) && (dictInfo.Typist != ""))
+                        strInfo += "16$" + dictInfo.Typist + "@@";
+                    
+                    if ((dictInfo.DictationID != null) && (dictInfo.DictationID != ""))
+                        strInfo += "91$" + dictInfo.DictationID + "@@";
+                    if ((dictInfo.BGSRID != null) && (dictInfo.BGSRID != ""))
+                        strInfo += "92$" + dictInfo.BGSRID + "@@";
+                    if ((dictInfo.DictationStateDocument != null) && (dictInfo.DictationStateDocument != ""))
+                        strInfo += "98$" + dictInfo.DictationStateDocument + "@@";
+
+                    // The print-group flag goes first, then "#!#", then the tagged fields, and
+                    // ".wav" goes after the last "@@". An example is "0#!#2$wav@@4$<date>@@7$<date
+                    // time>@@.wav".
+                    strInfo = (ucWFEOLMenu1.printGroupList ? "1" : "0") + "#!#" + strInfo;
+                    strCommandKey = strInfo + ".wav";
 
                     // The host's reply to SaveDictation is not returned, because strEventKeyValue
                     // stays null for this key.
@@ -78,36 +131,45 @@ namespace RalviDor
                     OnProcessingKey("GetVB6Parameter", "", ref strCommandKey);
                     string strParameter = strCommandKey;
 
-                    // The host's answer is applied only if it contains at least one "@#@".
-                    // Names match in any case, unknown names are skipped, and a flag is set only
-                    // by the exact value "1".
-                    foreach (var para in SplitParameters(strParameter))
+                    // The host's answer is applied only if it contains at least one "@#@". A
+                    // single "name@!@value" with no separator is ignored. Names match in any case,
+                    // unknown names are skipped, and a flag is set only by the exact value "1".
+                    if (strParameter.IndexOf("@#@") > -1)
                     {
-                        switch (para.Key)
+                        string[] arrParaList = System.Text.RegularExpressions.Regex.Split(strParameter, "@#@");
+                        foreach (string strParaList in arrParaList)
                         {
-                            case "iseolconference":
-                                ucWFEOLMenu1.isEOLConference = (para.Value == "1" ? true : false);
-                                break;
+                            if (strParaList.IndexOf("@!@") > -1)
+                            {
+                                string[] arrPara = System.Text.RegularExpressions.Regex.Split(strParaList, "@!@");
 
-                            case "rewriteeol":
-                                ucWFEOLMenu1.rewriteEOL = (para.Value == "1" ? true : false);
-                                break;
+                                switch (arrPara[0].ToLower())
+                                {
+                                    case "iseolconference":
+                                        ucWFEOLMenu1.isEOLConference = (arrPara[1] == "1" ? true : false);
+                                        break;
 
-                            case "isclonedictation":
-                                ucWFEOLMenu1.isCloneDictation = (para.Value == "1" ? true : false);
-                                break;
+                                    case "rewriteeol":
+                                        ucWFEOLMenu1.rewriteEOL = (arrPara[1] == "1" ? true : false);
+                                        break;
+                                    
+                                    case "isclonedictation":
+                                        ucWFEOLMenu1.isCloneDictation = (arrPara[1] == "1" ? true : false);
+                                        break;
 
-                            case "isbarcodescan":
-                                ucWFEOLMenu1.isBarcodeScan = (para.Value == "1" ? true : false);
-                                break;
+                                    case "isbarcodescan":
+                                        ucWFEOLMenu1.isBarcodeScan = (arrPara[1] == "1" ? true : false);
+                                        break;
 
-                            case "externalcall":
-                                ucWFEOLMenu1.ExternalCall = para.Value;
-                                break;
+                                    case "externalcall":
+                                        ucWFEOLMenu1.ExternalCall = arrPara[1];
+                                        break;
 
-                            case "printgrouplist":
-                                ucWFEOLMenu1.printGroupList = (para.Value == "1" ? true : false);
-                                break;
+                                    case "printgrouplist":
+                                        ucWFEOLMenu1.printGroupList = (arrPara[1] == "1" ? true : false);
+                                        break;
+                                }
+                            }
                         }
                     }
                     break;
@@ -190,28 +252,34 @@ namespace RalviDor
                         string akte = "";
                         string datei = "";
 
-                        foreach (var para in SplitParameters(strPreperateInfo))
+                        string[] arrParaList = System.Text.RegularExpressions.Regex.Split(strPreperateInfo, "@#@");
+                        foreach (string strParaList in arrParaList)
                         {
-                            switch (para.Key)
+                            if (strParaList.IndexOf("@!@") > -1)
                             {
-                                case "datei":
-                                    datei = para.Value;
-                                    break;
-                                case "akte":
-                                    akte = para.Value;
-                                    break;
-                                case "eolnoreset":
-                                    eolNoReset = para.Value == "1" ? true : false;
-                                    break;
-                                case "isnewfilename":
-                                    isNewFileName = para.Value == "1" ? true : false;
-                                    break;
-                                case "isplayer":
-                                    isPlayer = para.Value == "1" ? true : false;
-                                    break;
-                                case "dontchangeexterninfo":
-                                    dontChangeExterninfo = para.Value == "1" ? true : false;
-                                    break;
+                                string[] arrPara = System.Text.RegularExpressions.Regex.Split(strParaList, "@!@");
+
+                                switch (arrPara[0].ToLower())
+                                {
+                                    case "datei":
+                                        datei = arrPara[1];
+                                        break;
+                                    case "akte":
+                                        akte = arrPara[1];
+                                        break;
+                                    case "eolnoreset":
+                                        eolNoReset = arrPara[1] == "1" ? true : false;
+                                        break;
+                                    case "isnewfilename":
+                                        isNewFileName = arrPara[1] == "1" ? true : false;
+                                        break;
+                                    case "isplayer":
+                                        isPlayer = arrPara[1] == "1" ? true : false;
+                                        break;
+                                    case "dontchangeexterninfo":
+                                        dontChangeExterninfo = arrPara[1] == "1" ? true : false;
+                                        break;
+                                }
                             }
                         }
 

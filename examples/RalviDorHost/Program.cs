@@ -13,7 +13,7 @@ namespace RalviDorHost
         {
             if (args.Length == 0)
             {
-                Console.Error.WriteLine("usage: RalviDorHost <job> [arguments...]; jobs: encrypt, decrypt, ini, wlan, language, contactpassword, connectpassword, dictationinfo, editdictationinfo, filelocked, fieldlist, barcode, transcribe, desyncusers, contacts, chatnotify, vmodepath, importinfos, convertsound, decryptcip, chunks, device, mailtest, inbox, encryptfile, decryptfile, folderencrypt, userlist, abocheck, processes, decryption, progress, sendmail, downloadmail, ownuser, dpi, silhouette, cleanupcloud, deletesent, logdelete, logmove, exists, stereocheck, channelmessage, samepath");
+                Console.Error.WriteLine("usage: RalviDorHost <job> [arguments...]; jobs: encrypt, decrypt, ini, wlan, language, contactpassword, connectpassword, dictationinfo, editdictationinfo, filelocked, fieldlist, barcode, transcribe, desyncusers, contacts, chatnotify, vmodepath, importinfos, convertsound, decryptcip, osecheck, chunks, device, mailtest, inbox, encryptfile, decryptfile, folderencrypt, userlist, abocheck, processes, decryption, progress, sendmail, downloadmail, ownuser, dpi, silhouette, cleanupcloud, deletesent, logdelete, logmove, exists, stereocheck, channelmessage, samepath");
                 return 2;
             }
             try
@@ -176,7 +176,7 @@ namespace RalviDorHost
                         return dotNet.SetVModePath(args[1], args[2]);
                     }
                 // importinfos <device code> <source file> <imported WAV> [author]: adds the dictation infos (RIFF chunks, DSS
-                // header, <source>.xml sidecar, <name>amr.ini) to the imported WAV; the info trailer written to it
+                // header, <source>.xml sidecar) to the imported WAV; the info trailer written to it
                 case "importinfos":
                     {
                         IDotNet dotNet = new DotNet();

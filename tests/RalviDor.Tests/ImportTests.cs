@@ -74,7 +74,8 @@ namespace RalviDor.Tests
             string wav = Path.Combine(folder, "dnsnd_1.wav");
             File.WriteAllBytes(wav, Wav(Chunk("LIST", new byte[26]), Chunk("auto", Text("Meier")), Chunk("labl", Text("1234/21-x")), Chunk("prio", BitConverter.GetBytes(1))));
             string[] sources = { Path.Combine(folder, "1.m4a") };
-            string[] wavs = { wav };
+            // a Windows path (MONO_IOMAP=all maps it): the "dnsnd_" name of the converted WAV makes it an iPhone recording
+            string[] wavs = { wav.Replace('/', '\\') };
 
             ImportHelper.AddDictationInfos(ImportDeviceType.iPhone, ref sources, ref wavs, new ImportValues());
 
@@ -104,29 +105,6 @@ namespace RalviDor.Tests
             // an author given by the host wins over the header's
             ImportHelper.AddDictationInfos(ImportDeviceType.DSS, ref sources, ref wavs, new ImportValues { Author = "Host" });
             Assert.StartsWith("##@#1000$importinfos@@2$wav@@3$Host@@5$hoch@@", Trailer(wav));
-        }
-
-        [Fact]
-        public void AddDictationInfosReadsTheAmrIniOfAFindentityRecording()
-        {
-            // the ini is looked for by the recording's name, in the current folder; its section is the imported WAV's name
-            string ini = Path.Combine(Environment.CurrentDirectory, "rec7.amramr.ini");
-            File.WriteAllText(ini, "[other.wav]\r\nauthor=Nobody\r\n[dn_rec7.wav]\r\nauthor=Klein\r\nprior=high\r\ninfo=Bitte schnell\r\n[rec7.amr]\r\nauthor=Later\r\n");
-            string wav = Path.Combine(folder, "dn_rec7.wav");
-            File.WriteAllBytes(wav, Wav());
-            string[] sources = { Path.Combine(folder, "rec7.amr") };
-            string[] wavs = { wav };
-            try
-            {
-                // DotNet passes device code 8 as Findentity
-                ImportHelper.AddDictationInfos(ImportDeviceType.Findentity, ref sources, ref wavs, new ImportValues());
-            }
-            finally
-            {
-                File.Delete(ini);
-            }
-
-            Assert.Equal("##@#1000$importinfos@@2$wav@@3$Klein@@5$hoch@@11$Bitte schnell@@47$1@@.wav", Trailer(wav));
         }
 
         [Fact]

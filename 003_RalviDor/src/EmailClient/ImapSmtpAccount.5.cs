@@ -756,11 +756,6 @@ namespace RalviDor.EmailClient
         }
       return addedMessages;
     }
-    /// <summary>Whether the message passes the filter of FilterMessages (not deleted, not hidden, no sync subject).</summary>
-    private bool FilterMessage(ImapMessage message, string operatingFolderId)
-    {
-      return FilterMessages(new[] { message }, operatingFolderId, out _, false).Count == 1;
-    }
     /// <summary>
     /// Takes the message out of the filtered list (sorted by MessagePresorting) and takes it out of
     /// the live folder's stats.
