@@ -1,14 +1,10 @@
-using System.Diagnostics;
-using System.IO;
-using System.Linq;
 using System.Windows;
-using System.Windows.Input;
 
 namespace RalviDor
 {
     /// <summary>
-    /// "All worklists" (WorkFlowListDialog.ShowDialog): the files of the worklist directory, newest
-    /// first; a double click opens one with its program.
+    /// "All worklists" (WorkFlowListDialog.ShowDialog): the dictation grid in its work-list mode
+    /// over the worklist directory; "Create Worklist" prints that list through the grid.
     /// </summary>
     public partial class WorkListView : Window
     {
@@ -19,26 +15,12 @@ namespace RalviDor
 
         public void InitializeWorkList(string workListDirectory)
         {
-            lstWorkLists.Items.Clear();
-            if (string.IsNullOrEmpty(workListDirectory) || !Directory.Exists(workListDirectory))
-                return;
-            foreach (FileInfo file in new DirectoryInfo(workListDirectory).GetFiles().OrderByDescending(f => f.LastWriteTime))
-                lstWorkLists.Items.Add(file);
+            ucWFGrid1.InitializeGridView(GridViewHelper.GridViewType.GridViewWorkList, workListDirectory ?? "");
         }
 
-        private void lstWorkLists_MouseDoubleClick(object sender, MouseButtonEventArgs e)
+        private void btnCreateWorklist_Click(object sender, RoutedEventArgs e)
         {
-            FileInfo file = lstWorkLists.SelectedItem as FileInfo;
-            if (file == null)
-                return;
-            try
-            {
-                Process.Start(file.FullName);
-            }
-            catch
-            {
-                // no program for this kind of file
-            }
+            ucWFGrid1.SetSpecificOption(SetGridViewOptions.PrintListView, "");
         }
 
         private void btnClose_Click(object sender, RoutedEventArgs e)
