@@ -11,13 +11,18 @@ namespace RalviDor
     /// FENBETEC customer and user number and the send mode; the Show*/…Optional properties choose the
     /// fields. Contact is the edited copy after OK and null after cancel. Opened with the own user,
     /// e-mail address and product code (LaunchModalWithQRCodeConnect) it offers to connect the app by
-    /// QR code with the entered password.
+    /// QR code with the entered password. Opened with the own subscriptions and FENBETEC account
+    /// (LaunchModal), FENBETEC numbers entered or changed make the contact a DeSync contact, which
+    /// OK checks with the web service.
     /// </summary>
     public partial class NewContactWindow : Window
     {
         private Contact originalContact;
         private string ownUserName, ownEmailAddress, productCode;
         private bool withQRCodeConnect;
+        private FENBETECSubscriptions ownSubscriptions;
+        private string ownFENBETECCustNo, ownFENBETECPassword;
+        private int ownFENBETECUserNo = -1;
 
         public string ImageDownloadDirPath { get; set; }
         public bool DisplayAsOwner { get; set; }
@@ -39,6 +44,10 @@ namespace RalviDor
 
         public void Initialize(FENBETECSubscriptions ownSubscriptions, string ownFENBETECCustNo, int ownFENBETECUserNo, string ownFENBETECPassword, bool isPlayer, string mailAppExePath, Contact contact)
         {
+            this.ownSubscriptions = ownSubscriptions;
+            this.ownFENBETECCustNo = ownFENBETECCustNo;
+            this.ownFENBETECUserNo = ownFENBETECUserNo;
+            this.ownFENBETECPassword = ownFENBETECPassword;
             Initialize(contact);
         }
 
@@ -81,6 +90,7 @@ namespace RalviDor
                 lblName.Content = Localization.NewContact.UserNameLabel;
                 lblEMail.Content = EmailOptional ? Localization.NewContact.UserEmailOptionalLabel : Localization.NewContact.UserEmailLabel;
                 lblPassword.Content = Localization.NewContact.UserFilePasswordLabel;
+                tblCaptionDeSync.Visibility = Visibility.Collapsed;
             }
             else if (EmailOptional)
                 lblEMail.Content = Localization.NewContact.EmailOptionalLabel;
@@ -107,6 +117,38 @@ namespace RalviDor
             return null;
         }
 
+        /// <summary>
+        /// FENBETEC numbers entered or changed for a contact (not the own user, DisplayAsOwner) make
+        /// a DeSync contact: that needs the own DeSync subscription, the own customer number, and
+        /// the contact's user having DeSync in the own FENBETEC account, as the web service tells.
+        /// The contact then takes that user's data (DeSync address, picture, products), keeping a
+        /// name and e-mail address typed here. The first error, or null.
+        /// </summary>
+        private string CheckDeSyncContact(ref Contact c)
+        {
+            if (DisplayAsOwner || !c.HasFENBETECData() || (originalContact != null && originalContact.FENBETECCustomerNumber == c.FENBETECCustomerNumber && originalContact.FENBETECUserNumber == c.FENBETECUserNumber))
+                return null;
+            if (!ownSubscriptions.HasFlag(FENBETECSubscriptions.DeSync) || ownFENBETECUserNo < 0)
+                return Localization.NewContact.ErrorDeSyncNeeded;
+            if (c.FENBETECCustomerNumber != ownFENBETECCustNo)
+                return Localization.NewContact.ErrorFENBETECDetailsInvalid;
+            string name = c.ShortName, eMail = c.EMailAddress;
+            try
+            {
+                if (!new FENBETECAboServices().CheckIfUserHasProduct(ownFENBETECUserNo, ownFENBETECPassword, "DESYNC", c.FENBETECUserNumber.ToString(), ref c))
+                    return Localization.NewContact.ErrorDeSyncNeeded;
+            }
+            catch (Exception)
+            {
+                return Localization.DeSyncUsers.ErrorNetworkConnection;
+            }
+            if (name != "")
+                c.ShortName = name;
+            if (eMail != "")
+                c.EMailAddress = eMail;
+            return null;
+        }
+
         private Contact ReadEntries()
         {
             Contact c = Contact.Copy();
@@ -124,7 +166,7 @@ namespace RalviDor
         private void btnOK_Click(object sender, RoutedEventArgs e)
         {
             Contact c = ReadEntries();
-            string error = Validate(c);
+            string error = Validate(c) ?? CheckDeSyncContact(ref c);
             if (error != null)
             {
                 MessageWindow.ShowMessage(this, error, Title);
