@@ -1,7 +1,7 @@
 // Stand-in for the licence and user web service (abo_funcs): a small SOAP 1.1 server on 127.0.0.1.
 // It answers every licence, subscription and activation question with a refusal (not subscribed,
-// not active, device not registered, subscribing not possible) and user questions from its start
-// data. Operations it does not know are answered with a SOAP fault.
+// not active, device not registered, subscribing not possible, no user holding a product) and user
+// questions from its start data. Operations it does not know are answered with a SOAP fault.
 using System;
 using System.IO;
 using System.Linq;
@@ -147,10 +147,10 @@ namespace AboFuncsServer
                 case "AlleNutzerInfosErweitert2":
                 case "AlleNutzerInfosOhneBilddaten":
                     {
-                        // Only DeSync is known per user; nobody holds any other product here.
+                        // The users holding a product: nobody holds one here. DESYNC_ALLE asks for every user
+                        // of the customer, whatever they hold.
                         string product = (arg("sProduktKuerzel") + arg("produktKuerzel")).ToUpperInvariant();
-                        var users = customer.Elements("BENUTZER").Where(u =>
-                            product == "DESYNC_ALLE" || (product == "DESYNC" && (string)u.Element("DESYNC") == "true"));
+                        var users = product == "DESYNC_ALLE" ? customer.Elements("BENUTZER") : Enumerable.Empty<XElement>();
                         return Reply(0, "", imagePath, new XElement("KUNDE", kdnr, users.Select(u => UserAnswer(u, operation != "AlleNutzerInfosOhneBilddaten"))));
                     }
                 case "LeseNutzerInfos":

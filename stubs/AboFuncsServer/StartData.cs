@@ -10,7 +10,7 @@ namespace AboFuncsServer
     /// &lt;STARTDATEN&gt;&lt;IMAGE_PATH&gt;url/&lt;/IMAGE_PATH&gt;
     ///   &lt;KUNDE&gt;&lt;KDNR&gt;10/001&lt;/KDNR&gt;
     ///     &lt;BENUTZER&gt;&lt;BENUTZERNR&gt;7&lt;/BENUTZERNR&gt;&lt;PASSWORT&gt;..&lt;/PASSWORT&gt;&lt;BENUTZERNAME&gt;..&lt;/BENUTZERNAME&gt;
-    ///       (VORNAME, NACHNAME, EMAIL, EMAILDESYNC, DESYNC true/false, ADMIN true/false, IMAGENAME, IMAGE base64)&lt;/BENUTZER&gt;
+    ///       (VORNAME, NACHNAME, EMAIL, EMAILDESYNC, ADMIN true/false, IMAGENAME, IMAGE base64)&lt;/BENUTZER&gt;
     ///   &lt;/KUNDE&gt;&lt;/STARTDATEN&gt;
     /// </summary>
     public class StartData

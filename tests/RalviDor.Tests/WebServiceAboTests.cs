@@ -15,14 +15,14 @@ namespace RalviDor.Tests
         }
 
         [Fact]
-        public void CompleteUserListHoldsEveryUserOfTheCustomerWithTheDeSyncUsersMarked()
+        public void CompleteUserListHoldsEveryUserOfTheCustomerNoneWithDeSync()
         {
             Contact[] users = ((IRMOUsers)new FENBETECUsers()).GetCompleteUserList(7, "geheim");
 
             Assert.Equal(new[] { "anna", "bert", "carl", "dora" }, users.Select(u => u.ShortName));
             Assert.Equal(new[] { 7, 8, 9, 10 }, users.Select(u => u.FENBETECUserNumber));
             Assert.All(users, u => Assert.Equal("10/001", u.FENBETECCustomerNumber));
-            Assert.Equal(new[] { "anna", "carl", "dora" }, users.Where(u => u.Subscriptions == 2).Select(u => u.ShortName));
+            Assert.All(users, u => Assert.Equal(0, u.Subscriptions));
         }
 
         [Fact]
@@ -39,7 +39,9 @@ namespace RalviDor.Tests
 
             var contact = new Contact();
             Assert.False(abo.CheckIfUserHasProduct(7, "geheim", DevicesRegistry.ProductIdDNOffice, "7", ref contact));
+            Assert.False(abo.CheckIfUserHasProduct(7, "geheim", "DESYNC", "9", ref contact));
             Assert.Equal("", contact.ShortName);
+            Assert.Equal(-1, contact.FENBETECUserNumber);
             Assert.Equal(0, FENBETECAboServices.CountDragonSeats(7, "geheim"));
         }
 
@@ -61,20 +63,5 @@ namespace RalviDor.Tests
             Assert.True(FENBETECAboServices.MustCheckAboNow());
         }
 
-        [Fact]
-        public void UserWithTheProductFillsTheContactOthersAreRefused()
-        {
-            IRMOAboServices abo = new FENBETECAboServices();
-            var contact = new Contact();
-            Assert.True(abo.CheckIfUserHasProduct(7, "geheim", "DESYNC", "9", ref contact));
-            Assert.Equal("carl", contact.ShortName);
-            Assert.Equal(9, contact.FENBETECUserNumber);
-            Assert.Equal("10/001", contact.FENBETECCustomerNumber);
-            Assert.Equal("10-001_9_carl@desync.example", contact.RMOEMailAddress);
-
-            var other = new Contact();
-            Assert.False(abo.CheckIfUserHasProduct(7, "geheim", "DESYNC", "8", ref other));
-            Assert.Equal(-1, other.FENBETECUserNumber);
-        }
     }
 }

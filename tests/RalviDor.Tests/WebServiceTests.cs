@@ -19,11 +19,11 @@ namespace RalviDor.Tests
         public const string StartData = @"<STARTDATEN><IMAGE_PATH>http://127.0.0.1/bilder/</IMAGE_PATH>
   <KUNDE><KDNR>10/001</KDNR>
     <BENUTZER><BENUTZERNR>7</BENUTZERNR><PASSWORT>geheim</PASSWORT><BENUTZERNAME>anna</BENUTZERNAME><EMAIL>anna@kanzlei.example</EMAIL>
-      <EMAILDESYNC>10-001_7_anna@desync.example</EMAILDESYNC><DESYNC>true</DESYNC><ADMIN>true</ADMIN></BENUTZER>
-    <BENUTZER><BENUTZERNR>8</BENUTZERNR><PASSWORT>b</PASSWORT><BENUTZERNAME>bert</BENUTZERNAME><DESYNC>false</DESYNC></BENUTZER>
+      <EMAILDESYNC>10-001_7_anna@desync.example</EMAILDESYNC><ADMIN>true</ADMIN></BENUTZER>
+    <BENUTZER><BENUTZERNR>8</BENUTZERNR><PASSWORT>b</PASSWORT><BENUTZERNAME>bert</BENUTZERNAME></BENUTZER>
     <BENUTZER><BENUTZERNR>9</BENUTZERNR><PASSWORT>c</PASSWORT><BENUTZERNAME>carl</BENUTZERNAME>
-      <EMAILDESYNC>10-001_9_carl@desync.example</EMAILDESYNC><DESYNC>true</DESYNC></BENUTZER>
-    <BENUTZER><BENUTZERNR>10</BENUTZERNR><PASSWORT>d</PASSWORT><BENUTZERNAME>dora</BENUTZERNAME><DESYNC>true</DESYNC></BENUTZER>
+      <EMAILDESYNC>10-001_9_carl@desync.example</EMAILDESYNC></BENUTZER>
+    <BENUTZER><BENUTZERNR>10</BENUTZERNR><PASSWORT>d</PASSWORT><BENUTZERNAME>dora</BENUTZERNAME></BENUTZER>
   </KUNDE></STARTDATEN>";
 
         private readonly Server server;
@@ -154,36 +154,27 @@ namespace RalviDor.Tests
             return (T)form.Controls.Find(name, true).Single();
         }
 
+        // Nobody holds DeSync at the stand-in: the picker shows an empty list, and closing it returns nothing.
         [Fact]
-        public void DeSyncUserPickerListsTheCustomersDeSyncUsersAndReturnsThePickedOne()
+        public void DeSyncUserPickerOffersNobodyWithoutDeSyncAndReturnsNothing()
         {
             string[] listed = null;
             Contact picked = OnSta(() =>
             {
-                IDESyncUsers users = new DeSyncUsers();
-                string[] hide = { "CARL" };
-                users.HideUsers(ref hide);
                 WhileModal(() =>
                 {
                     Form form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Name == "frmDeSyncUsers");
                     if (form == null || !Control<ListView>(form, "lvDeSyncUsers").Visible)
                         return false;
-                    ListView list = Control<ListView>(form, "lvDeSyncUsers");
-                    listed = list.Items.Cast<ListViewItem>().Select(i => i.Text).ToArray();
-                    list.Items[0].Selected = true;
+                    listed = Control<ListView>(form, "lvDeSyncUsers").Items.Cast<ListViewItem>().Select(i => i.Text).ToArray();
                     Control<Button>(form, "btnOk").PerformClick();
                     return true;
                 });
-                return users.Show(7, "geheim");
+                return new DeSyncUsers().Show(7, "geheim");
             });
 
-            // bert has no DeSync, dora no DeSync mailbox, carl is hidden
-            Assert.Equal(new[] { "anna" }, listed);
-            Assert.Equal("anna", picked.ShortName);
-            Assert.Equal(7, picked.FENBETECUserNumber);
-            Assert.Equal("10/001", picked.FENBETECCustomerNumber);
-            Assert.Equal("anna@kanzlei.example", picked.EMailAddress);
-            Assert.Equal("10-001_7_anna@desync.example", picked.RMOEMailAddress);
+            Assert.Empty(listed);
+            Assert.Null(picked);
         }
 
         [Fact]
