@@ -196,9 +196,9 @@ namespace RalviDorHost
                         bool error = dotNet.ConvertSoundFile(args[1], args[2]);
                         if (error || !System.IO.File.Exists(args[2]))
                             return "error: " + error;
-                        byte[] wav = System.IO.File.ReadAllBytes(args[2]);
-                        return "error: False, " + BitConverter.ToInt32(wav, 24) + " Hz, " + BitConverter.ToInt16(wav, 22) + " channel(s), "
-                            + BitConverter.ToInt16(wav, 34) + " bit, " + (BitConverter.ToInt32(wav, 40) / (double)BitConverter.ToInt32(wav, 28)).ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) + " s";
+                        using (var wav = new NAudio.Wave.WaveFileReader(args[2]))
+                            return "error: False, " + wav.WaveFormat.SampleRate + " Hz, " + wav.WaveFormat.Channels + " channel(s), "
+                                + wav.WaveFormat.BitsPerSample + " bit, " + wav.TotalTime.TotalSeconds.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) + " s";
                     }
                 // decryptcip <file>...: .cip files decrypted into <LocalBase>/_cloud/cip (import date added to the name), other files
                 // kept; the resulting files

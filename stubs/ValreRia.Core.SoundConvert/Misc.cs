@@ -13,23 +13,15 @@ namespace ValreRia.Core.SoundConvert.Misc
         MMR_WRITE_FILE,
     }
 
-    /// <summary>Sample rate of the output, in Hz; 0 keeps the input's.</summary>
+    /// <summary>Sample rate of the output, in Hz (any rate may be given); 0 keeps the input's.</summary>
     public enum mmSampleRate
     {
-        mmsr_Source = 0,
-        mmsr_8000 = 8000,
-        mmsr_11025 = 11025,
         mmsr_16000 = 16000,
-        mmsr_22050 = 22050,
-        mmsr_44100 = 44100,
-        mmsr_48000 = 48000,
     }
 
-    /// <summary>Bits per sample of the output; 0 gives 16.</summary>
+    /// <summary>Bits per sample of the output: the stand-in writes 16 whatever is set.</summary>
     public enum mmBitsPerSample
     {
-        mmbps_Source = 0,
-        mmbps_8 = 8,
         mmbps_16 = 16,
     }
 
@@ -38,11 +30,9 @@ namespace ValreRia.Core.SoundConvert.Misc
         mmwf_PCM = 1,
     }
 
-    /// <summary>Channels of the output; 0 keeps the input's.</summary>
+    /// <summary>Channels of the output (any count may be given); 0 keeps the input's.</summary>
     public enum mmChannels
     {
-        mmc_Source = 0,
         mmc_Mono = 1,
-        mmc_Stereo = 2,
     }
 }

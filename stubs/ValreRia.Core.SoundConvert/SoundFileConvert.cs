@@ -1,11 +1,12 @@
 // Stand-in for ValreRia.Core.SoundConvert, the wrapper over the native converter DLLs (not here). It converts
-// to PCM WAV what managed code can read: WAV (PCM 8/16/24/32 bit, float) and MP3 (through NLayer), with
-// resampling and channel mixing. DSS/DS2, DVR, VMO and AMR, and any other target than WAV, give
+// to 16-bit PCM WAV what managed code can read: WAV (PCM 8/16/24/32 bit, float; NAudio) and MP3 (NLayer), with
+// NAudio's resampling and channel mixing. DSS/DS2, DVR, VMO and AMR, and any other target than WAV, give
 // MMR_CONVERT_FILE. Its DSS header reading (advanced.GetSoundFileProperties) is a plain stand-in that
 // takes the author field only.
 using System;
 using System.IO;
 using System.Text;
+using NAudio.Wave;
 using ValreRia.Core.SoundConvert.Misc;
 
 namespace ValreRia.Core.SoundConvert
@@ -13,14 +14,13 @@ namespace ValreRia.Core.SoundConvert
     public enum ConvertType
     {
         DSSTOWAV,
-        DSSTOMP3,
         MP3TODSS,
         DVRTOWAV,
         VMOTODSS,
         AMRCONVERT,
     }
 
-    /// <summary>Properties of the output file; a member left at 0 keeps the input's value.</summary>
+    /// <summary>Properties of the output file; a rate or channel count left at 0 keeps the input's value.</summary>
     public class TConvertProperty
     {
         public mmSampleRate OutSampleRate { get; set; }
@@ -61,33 +61,30 @@ namespace ValreRia.Core.SoundConvert
             if (!TargetIsWav())
                 return mmReturns.MMR_CONVERT_FILE;
 
-            float[][] channels;
-            int sampleRate;
+            IDisposable source;
+            ISampleProvider samples;
             try
             {
-                if (!AudioReader.Read(InFileName, out channels, out sampleRate))
-                    return mmReturns.MMR_CONVERT_FILE;
+                samples = AudioReader.Open(InFileName, out source);
             }
             catch (IOException)
             {
                 return mmReturns.MMR_OPEN_FILE;
             }
+            if (samples == null)
+                return mmReturns.MMR_CONVERT_FILE;
 
-            TConvertProperty properties = OutfileProperties ?? new TConvertProperty();
-            int outRate = properties.OutSampleRate == mmSampleRate.mmsr_Source ? sampleRate : (int)properties.OutSampleRate;
-            int outChannels = properties.OutChannels == mmChannels.mmc_Source ? channels.Length : (int)properties.OutChannels;
-            int outBits = properties.OutBitsPerSample == mmBitsPerSample.mmbps_8 ? 8 : 16;
-
-            float[][] mixed = AudioReader.Mix(channels, outChannels);
-            for (int c = 0; c < mixed.Length; c++)
-                mixed[c] = AudioReader.Resample(mixed[c], sampleRate, outRate);
-            try
+            using (source)
             {
-                AudioReader.WriteWav(OutFileName, mixed, outRate, outBits);
-            }
-            catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
-            {
-                return mmReturns.MMR_WRITE_FILE;
+                TConvertProperty properties = OutfileProperties ?? new TConvertProperty();
+                try
+                {
+                    WaveFileWriter.CreateWaveFile16(OutFileName, AudioReader.To(samples, (int)properties.OutSampleRate, (int)properties.OutChannels));
+                }
+                catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
+                {
+                    return mmReturns.MMR_WRITE_FILE;
+                }
             }
             return mmReturns.MMR_SUCCESS;
         }

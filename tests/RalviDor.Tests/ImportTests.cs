@@ -126,11 +126,11 @@ namespace RalviDor.Tests
             {
                 string output = Path.Combine(folder, Path.GetFileName(input) + ".wav");
                 Assert.False(ImportHelper.ConvertSoundFile(input, output));
-                byte[] result = File.ReadAllBytes(output);
-                Assert.Equal(1, BitConverter.ToInt16(result, 22));
-                Assert.Equal(16000, BitConverter.ToInt32(result, 24));
-                Assert.Equal(16, BitConverter.ToInt16(result, 34));
-                Assert.InRange(BitConverter.ToInt32(result, 40) / 32000.0, seconds - 0.05, seconds + 0.15);
+                using (var result = new NAudio.Wave.WaveFileReader(output))
+                {
+                    Assert.Equal(new NAudio.Wave.WaveFormat(16000, 16, 1), result.WaveFormat);
+                    Assert.InRange(result.TotalTime.TotalSeconds, seconds - 0.05, seconds + 0.15);
+                }
             }
         }
 
