@@ -1,5 +1,5 @@
 // Stand-in for LumiSoft.Net (core types): event arguments, async-op state, memory stream and the
-// certificate rule of LumiSoft's TCP client (trusted certificates only). Written from RalviDor's calls.
+// connection rules of LumiSoft's TCP client (trusted certificates only). Written from RalviDor's calls.
 using System;
 using System.IO;
 using System.Net;
@@ -16,7 +16,10 @@ namespace LumiSoft.Net
     }
 
     public enum AsyncOP_State { WaitingForStart, Active, Completed }
+}
 
+namespace LumiSoft.Net.TCP
+{
     /// <summary>Shared connection helpers of the IMAP and SMTP clients.</summary>
     internal static class TcpRules
     {
@@ -53,14 +56,5 @@ namespace LumiSoft.Net.IO
     {
         public MemoryStreamEx() { }
         public MemoryStreamEx(int memSize) : base(memSize) { }
-    }
-}
-
-namespace LumiSoft.Net.TCP
-{
-    /// <summary>Raised by the stand-in's clients when a connection is not open.</summary>
-    public class TCP_ClientException : Exception
-    {
-        public TCP_ClientException(string message) : base(message) { }
     }
 }

@@ -14,6 +14,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using LumiSoft.Net.IMAP.Client;
 using LumiSoft.Net.MIME;
+using LumiSoft.Net.TCP;
 using MailKit;
 using MailKit.Search;
 using MailKit.Security;
@@ -93,10 +94,9 @@ namespace LumiSoft.Net.IMAP
     public class IMAP_t_Fetch_i_BodyPeek : IMAP_t_Fetch_i
     {
         public IMAP_t_Fetch_i_BodyPeek() : this(null, -1, -1) { }
-        public IMAP_t_Fetch_i_BodyPeek(string section, int offset, int maxCount) { Section = section; Offset = offset; MaxCount = maxCount; }
+        /// <summary>Partial fetches (offset, maxCount) are not made: the whole section is read.</summary>
+        public IMAP_t_Fetch_i_BodyPeek(string section, int offset, int maxCount) { Section = section; }
         public string Section { get; }
-        public int Offset { get; }
-        public int MaxCount { get; }
     }
 
     /// <summary>BODY[section]: as BODY.PEEK, and the message is flagged \Seen.</summary>
@@ -155,12 +155,9 @@ namespace LumiSoft.Net.IMAP
         public MIME_h_ContentDisposition ContentDisposition { get; internal set; }
         public string PartSpecifier { get; internal set; }
         public string ContentID { get; internal set; }
-        public string ContentTransferEncoding { get; internal set; }
         internal List<IMAP_t_Fetch_r_i_BodyStructure_e> Parts { get; } = new List<IMAP_t_Fetch_r_i_BodyStructure_e>();
         internal bool IsMultipart { get; set; }
     }
-    public class IMAP_t_Fetch_r_i_BodyStructure_e_SinglePart : IMAP_t_Fetch_r_i_BodyStructure_e { }
-    public class IMAP_t_Fetch_r_i_BodyStructure_e_Multipart : IMAP_t_Fetch_r_i_BodyStructure_e { }
 
     public class IMAP_t_Fetch_r_i_BodyStructure : IMAP_t_Fetch_r_i
     {
@@ -201,13 +198,13 @@ namespace LumiSoft.Net.IMAP
             IMAP_t_Fetch_r_i_BodyStructure_e e;
             if (part is BodyPartMultipart multi)
             {
-                e = new IMAP_t_Fetch_r_i_BodyStructure_e_Multipart { IsMultipart = true };
+                e = new IMAP_t_Fetch_r_i_BodyStructure_e { IsMultipart = true };
                 e.Parts.AddRange(multi.BodyParts.Select(Convert));
             }
             else
             {
                 var basic = (BodyPartBasic)part;
-                e = new IMAP_t_Fetch_r_i_BodyStructure_e_SinglePart { ContentID = basic.ContentId == null ? null : "<" + basic.ContentId.Trim('<', '>') + ">", ContentTransferEncoding = basic.ContentTransferEncoding };
+                e = new IMAP_t_Fetch_r_i_BodyStructure_e { ContentID = basic.ContentId == null ? null : "<" + basic.ContentId.Trim('<', '>') + ">" };
                 if (basic.ContentDisposition != null)
                 {
                     var cd = new MIME_h_ContentDisposition(basic.ContentDisposition.Disposition);
@@ -269,13 +266,11 @@ namespace LumiSoft.Net.IMAP.Client
         public string Name => Folder.FullName;
         public long UidValidity => Folder.UidValidity;
         public int MessagesCount => Folder.Count;
-        public int RecentMessagesCount => Folder.Recent;
     }
 
     public class IMAP_Client_e_FetchGetStoreStream : EventArgs
     {
-        internal IMAP_Client_e_FetchGetStoreStream(IMAP_r_u_Fetch fetch, string section) { FetchResponse = fetch; BodySection = section; }
-        public IMAP_r_u_Fetch FetchResponse { get; }
+        internal IMAP_Client_e_FetchGetStoreStream(string section) { BodySection = section; }
         public string BodySection { get; }
         public Stream Stream { get; set; }
     }
@@ -295,7 +290,6 @@ namespace LumiSoft.Net.IMAP.Client
 
         public bool IsConnected => client != null && client.IsConnected;
         public bool IsAuthenticated => client != null && client.IsAuthenticated;
-        public bool IsSecureConnection => client != null && client.IsSecure;
         public bool IsDisposed { get; private set; }
         public IPEndPoint LocalEndPoint => socket?.LocalEndPoint as IPEndPoint;
         public IPEndPoint RemoteEndPoint => socket?.RemoteEndPoint as IPEndPoint;
@@ -474,7 +468,7 @@ namespace LumiSoft.Net.IMAP.Client
                 var bodies = new List<IMAP_t_Fetch_r_i_Body>();
                 foreach (IMAP_t_Fetch_i_BodyPeek peek in items.OfType<IMAP_t_Fetch_i_BodyPeek>())
                 {
-                    var e = new IMAP_Client_e_FetchGetStoreStream(response, peek.Section ?? "");
+                    var e = new IMAP_Client_e_FetchGetStoreStream(peek.Section ?? "");
                     FetchGetStoreStream?.Invoke(this, e);
                     Stream store = e.Stream ?? new IO.MemoryStreamEx();
                     using (Stream content = ReadSection(folder, s.UniqueId, peek.Section))

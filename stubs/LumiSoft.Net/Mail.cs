@@ -54,7 +54,6 @@ namespace LumiSoft.Net.Mail
         public void Add(Mail_t_Address address) { items.Add(address); }
         public int Count => items.Count;
         public Mail_t_Address this[int index] => items[index];
-        public Mail_t_Mailbox[] Mailboxes => items.SelectMany(a => a is Mail_t_Group g ? g.Members : new List<Mail_t_Mailbox> { (Mail_t_Mailbox)a }).ToArray();
         public static Mail_t_AddressList Parse(string value)
         {
             var list = new Mail_t_AddressList();

@@ -35,20 +35,15 @@ namespace LumiSoft.Net.MIME
 
     public enum MIME_EncodedWordEncoding { Q, B }
 
-    /// <summary>Header-word encoding wish; MimeKit encodes non-ASCII header text as RFC 2047 words when writing.</summary>
+    /// <summary>Header-word encoding wish, not kept: MimeKit encodes non-ASCII header text as RFC 2047 words when writing.</summary>
     public class MIME_Encoding_EncodedWord
     {
-        public MIME_Encoding_EncodedWord(MIME_EncodedWordEncoding encoding, Encoding charset) { Encoding = encoding; Charset = charset; }
-        public MIME_EncodedWordEncoding Encoding { get; }
-        public Encoding Charset { get; }
+        public MIME_Encoding_EncodedWord(MIME_EncodedWordEncoding encoding, Encoding charset) { }
     }
 
     public static class MIME_Utils
     {
-        public static string CreateMessageID()
-        {
-            return "<" + Guid.NewGuid().ToString().Replace("-", "") + "@" + Guid.NewGuid().ToString().Replace("-", "") + ">";
-        }
+        public static string CreateMessageID() => "<" + MimeKit.Utils.MimeUtils.GenerateMessageId() + ">";
     }
 
     // ---- headers ----

@@ -7,6 +7,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using LumiSoft.Net.TCP;
 using MailKit.Security;
 
 namespace LumiSoft.Net.AUTH
@@ -22,9 +23,7 @@ namespace LumiSoft.Net.AUTH
 
     public class AUTH_SASL_Client_DigestMd5 : AUTH_SASL_Client
     {
-        public AUTH_SASL_Client_DigestMd5(string protocol, string server, string userName, string password) : base(userName, password) { Protocol = protocol; Server = server; }
-        public string Protocol { get; }
-        public string Server { get; }
+        public AUTH_SASL_Client_DigestMd5(string protocol, string server, string userName, string password) : base(userName, password) { }
         public override string Name => "DIGEST-MD5";
         internal override SaslMechanism ToMailKit() => new SaslMechanismDigestMd5(new NetworkCredential(UserName, Password));
     }
@@ -67,7 +66,6 @@ namespace LumiSoft.Net.SMTP.Client
 
         public bool IsConnected => client != null && client.IsConnected;
         public bool IsAuthenticated => client != null && client.IsAuthenticated;
-        public bool IsSecureConnection => client != null && client.IsSecure;
         public IPEndPoint LocalEndPoint => socket?.LocalEndPoint as IPEndPoint;
         public IPEndPoint RemoteEndPoint => socket?.RemoteEndPoint as IPEndPoint;
         public string[] SaslAuthMethods => client == null ? new string[0] : client.AuthenticationMechanisms.ToArray();

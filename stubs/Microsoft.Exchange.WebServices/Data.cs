@@ -1,12 +1,11 @@
-// Stand-in for Microsoft.Exchange.WebServices.Data: the members RalviDor's ExchangeTest calls. Items and
-// filters hold their values; every call that would go to an Exchange server (bind, autodiscover, find,
+// Stand-in for Microsoft.Exchange.WebServices.Data: the members RalviDor's ExchangeTest calls. Items hold
+// the values it reads back (filters, credentials and views keep nothing); every call that would go to an Exchange server (bind, autodiscover, find,
 // load, send, delete) throws ServiceRequestException, as no such server exists here.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
 
 namespace Microsoft.Exchange.WebServices.Data
 {
@@ -17,28 +16,26 @@ namespace Microsoft.Exchange.WebServices.Data
             => new ServiceRequestException("The request failed: no Exchange server can be reached" + (service?.Url == null ? "." : " at " + service.Url + "."));
     }
 
-    public enum ExchangeVersion { Exchange2007_SP1, Exchange2010, Exchange2010_SP1, Exchange2010_SP2, Exchange2013 }
-    public enum WellKnownFolderName { Inbox, JunkEmail, SentItems, DeletedItems, Drafts }
-    public enum DeleteMode { HardDelete, SoftDelete, MoveToDeletedItems }
-    public enum BodyType { HTML, Text }
+    public enum ExchangeVersion { Exchange2007_SP1 }
+    public enum WellKnownFolderName { Inbox, JunkEmail }
+    public enum DeleteMode { HardDelete }
+    public enum BodyType { HTML }
     public enum LogicalOperator { And, Or }
-    public enum MapiPropertyType { String, Integer, Boolean, SystemTime }
-    public enum DefaultExtendedPropertySet { InternetHeaders, PublicStrings, Common }
+    public enum MapiPropertyType { String, Integer }
+    public enum DefaultExtendedPropertySet { InternetHeaders }
     public delegate bool AutodiscoverRedirectionUrlValidationCallback(string redirectionUrl);
 
     public class WebCredentials
     {
-        public WebCredentials(string username, string password) { Credentials = new NetworkCredential(username, password); }
-        public NetworkCredential Credentials { get; }
+        public WebCredentials(string username, string password) { }
     }
 
     public class ExchangeService
     {
-        public ExchangeService(ExchangeVersion version) { RequestedServerVersion = version; }
-        public ExchangeVersion RequestedServerVersion { get; }
+        public ExchangeService(ExchangeVersion version) { }
         public WebCredentials Credentials { get; set; }
         public Uri Url { get; set; }
-        public int Timeout { get; set; } = 100000;
+        public int Timeout { get; set; }
 
         public void AutodiscoverUrl(string emailAddress, AutodiscoverRedirectionUrlValidationCallback validateRedirectionUrlCallback)
             => throw new ServiceRequestException("Autodiscover for " + emailAddress + " failed: no Exchange server can be reached.");
@@ -50,36 +47,33 @@ namespace Microsoft.Exchange.WebServices.Data
     public abstract class PropertyDefinitionBase { }
     public class PropertyDefinition : PropertyDefinitionBase
     {
-        internal PropertyDefinition(string name) { Name = name; }
-        public string Name { get; }
+        internal PropertyDefinition() { }
     }
+    /// <summary>Items keep extended property values by definition object.</summary>
     public class ExtendedPropertyDefinition : PropertyDefinitionBase
     {
-        public ExtendedPropertyDefinition(DefaultExtendedPropertySet propertySet, string name, MapiPropertyType type) { Name = name; MapiType = type; }
-        public ExtendedPropertyDefinition(int tag, MapiPropertyType type) { Tag = tag; MapiType = type; }
-        public string Name { get; }
-        public int? Tag { get; }
-        public MapiPropertyType MapiType { get; }
+        public ExtendedPropertyDefinition(DefaultExtendedPropertySet propertySet, string name, MapiPropertyType type) { }
+        public ExtendedPropertyDefinition(int tag, MapiPropertyType type) { }
     }
 
     public static class FolderSchema
     {
-        public static readonly PropertyDefinition DisplayName = new PropertyDefinition("DisplayName");
-        public static readonly PropertyDefinition TotalCount = new PropertyDefinition("TotalCount");
+        public static readonly PropertyDefinition DisplayName = new PropertyDefinition();
+        public static readonly PropertyDefinition TotalCount = new PropertyDefinition();
     }
     public static class ItemSchema
     {
-        public static readonly PropertyDefinition HasAttachments = new PropertyDefinition("HasAttachments");
-        public static readonly PropertyDefinition Attachments = new PropertyDefinition("Attachments");
-        public static readonly PropertyDefinition Body = new PropertyDefinition("Body");
-        public static readonly PropertyDefinition Subject = new PropertyDefinition("Subject");
-        public static readonly PropertyDefinition ItemClass = new PropertyDefinition("ItemClass");
+        public static readonly PropertyDefinition HasAttachments = new PropertyDefinition();
+        public static readonly PropertyDefinition Attachments = new PropertyDefinition();
+        public static readonly PropertyDefinition Body = new PropertyDefinition();
+        public static readonly PropertyDefinition Subject = new PropertyDefinition();
+        public static readonly PropertyDefinition ItemClass = new PropertyDefinition();
     }
     public static class EmailMessageSchema
     {
-        public static readonly PropertyDefinition From = new PropertyDefinition("From");
-        public static readonly PropertyDefinition Sender = new PropertyDefinition("Sender");
-        public static readonly PropertyDefinition ToRecipients = new PropertyDefinition("ToRecipients");
+        public static readonly PropertyDefinition From = new PropertyDefinition();
+        public static readonly PropertyDefinition Sender = new PropertyDefinition();
+        public static readonly PropertyDefinition ToRecipients = new PropertyDefinition();
     }
 
     public class PropertySet : List<PropertyDefinitionBase>
@@ -91,31 +85,23 @@ namespace Microsoft.Exchange.WebServices.Data
     {
         public class SearchFilterCollection : SearchFilter
         {
-            public SearchFilterCollection(LogicalOperator logicalOperator, params SearchFilter[] filters) { LogicalOperator = logicalOperator; Filters = filters; }
-            public LogicalOperator LogicalOperator { get; }
-            public SearchFilter[] Filters { get; }
+            public SearchFilterCollection(LogicalOperator logicalOperator, params SearchFilter[] filters) { }
         }
         public class IsEqualTo : SearchFilter
         {
-            public IsEqualTo(PropertyDefinitionBase property, object value) { Property = property; Value = value; }
-            public PropertyDefinitionBase Property { get; }
-            public object Value { get; }
+            public IsEqualTo(PropertyDefinitionBase property, object value) { }
         }
         public class ExcludesBitmask : SearchFilter
         {
-            public ExcludesBitmask(PropertyDefinitionBase property, int bitmask) { Property = property; Bitmask = bitmask; }
-            public PropertyDefinitionBase Property { get; }
-            public int Bitmask { get; }
+            public ExcludesBitmask(PropertyDefinitionBase property, int bitmask) { }
         }
         public class Exists : SearchFilter
         {
-            public Exists(PropertyDefinitionBase property) { Property = property; }
-            public PropertyDefinitionBase Property { get; }
+            public Exists(PropertyDefinitionBase property) { }
         }
         public class Not : SearchFilter
         {
-            public Not(SearchFilter filter) { Filter = filter; }
-            public SearchFilter Filter { get; }
+            public Not(SearchFilter filter) { }
         }
     }
 
@@ -145,15 +131,12 @@ namespace Microsoft.Exchange.WebServices.Data
 
     public class ItemId
     {
-        public ItemId(string uniqueId) { UniqueId = uniqueId; }
-        public string UniqueId { get; }
     }
 
     public class EmailAddress
     {
         public EmailAddress(string smtpAddress) { Address = smtpAddress; }
         public string Address { get; set; }
-        public string Name { get; set; }
     }
 
     public class EmailAddressCollection : List<EmailAddress>
@@ -163,8 +146,7 @@ namespace Microsoft.Exchange.WebServices.Data
 
     public class MessageBody
     {
-        public MessageBody(BodyType bodyType, string text) { BodyType = bodyType; Text = text; }
-        public BodyType BodyType { get; set; }
+        public MessageBody(BodyType bodyType, string text) { Text = text; }
         public string Text { get; set; }
     }
 

@@ -12,13 +12,8 @@ namespace Infragistics.Controls.Editors
 {
     public class SelectedColorChangedEventArgs : EventArgs
     {
-        public SelectedColorChangedEventArgs(Color? oldColor, Color? newColor)
-        {
-            OldColor = oldColor;
-            NewColor = newColor;
-        }
+        public SelectedColorChangedEventArgs(Color? newColor) { NewColor = newColor; }
 
-        public Color? OldColor { get; }
         public Color? NewColor { get; }
     }
 
@@ -26,7 +21,7 @@ namespace Infragistics.Controls.Editors
     {
         public static readonly DependencyProperty SelectedColorProperty = DependencyProperty.Register(
             nameof(SelectedColor), typeof(Color?), typeof(XamColorPicker),
-            new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, (d, e) => ((XamColorPicker)d).OnSelectedColorChanged((Color?)e.OldValue, (Color?)e.NewValue)));
+            new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, (d, e) => ((XamColorPicker)d).OnSelectedColorChanged((Color?)e.NewValue)));
 
         private bool syncing;
 
@@ -58,7 +53,7 @@ namespace Infragistics.Controls.Editors
             if (!syncing && SelectedItem is ComboBoxItem item) SelectedColor = (Color)item.Tag;
         }
 
-        private void OnSelectedColorChanged(Color? oldColor, Color? newColor)
+        private void OnSelectedColorChanged(Color? newColor)
         {
             syncing = true;
             try
@@ -75,7 +70,7 @@ namespace Infragistics.Controls.Editors
             {
                 syncing = false;
             }
-            SelectedColorChanged?.Invoke(this, new SelectedColorChangedEventArgs(oldColor, newColor));
+            SelectedColorChanged?.Invoke(this, new SelectedColorChangedEventArgs(newColor));
         }
     }
 }

@@ -1,7 +1,6 @@
 // Stand-in for the Infragistics WPF DataPresenter (not served by any registry here): the arguments
-// of the data presenter's events.
+// of the data presenter's events, with the values their handlers read.
 using System;
-using System.Collections.Generic;
 using System.ComponentModel;
 
 namespace Infragistics.Windows.DataPresenter.Events
@@ -14,8 +13,6 @@ namespace Infragistics.Windows.DataPresenter.Events
 
     public class EditModeStartingEventArgs : CancelEventArgs
     {
-        public EditModeStartingEventArgs(Cell cell) { Cell = cell; }
-        public Cell Cell { get; }
     }
 
     public class EditModeStartedEventArgs : EventArgs
@@ -26,38 +23,27 @@ namespace Infragistics.Windows.DataPresenter.Events
 
     public class EditModeEndedEventArgs : EventArgs
     {
-        public EditModeEndedEventArgs(Cell cell, bool changesAccepted)
-        {
-            Cell = cell;
-            ChangesAccepted = changesAccepted;
-        }
+        public EditModeEndedEventArgs(Cell cell) { Cell = cell; }
         public Cell Cell { get; }
-        public bool ChangesAccepted { get; }
         public bool Handled { get; set; }
     }
 
+    /// <summary>Never raised: the stand-in has no field chooser to open.</summary>
     public class FieldChooserOpeningEventArgs : EventArgs
     {
-        public FieldChooserOpeningEventArgs(FieldChooser fieldChooser) { FieldChooser = fieldChooser; }
         public FieldChooser FieldChooser { get; }
     }
 
     public class FieldLayoutInitializedEventArgs : EventArgs
     {
-        public FieldLayoutInitializedEventArgs(FieldLayout fieldLayout) { FieldLayout = fieldLayout; }
-        public FieldLayout FieldLayout { get; }
     }
 
     public class FieldPositionChangedEventArgs : EventArgs
     {
-        public FieldPositionChangedEventArgs(Field field) { Field = field; }
-        public Field Field { get; }
     }
 
     public class GroupedEventArgs : EventArgs
     {
-        public GroupedEventArgs(IList<FieldSortDescription> groups) { Groups = groups; }
-        public IList<FieldSortDescription> Groups { get; }
     }
 
     public class SortingEventArgs : CancelEventArgs
@@ -73,12 +59,7 @@ namespace Infragistics.Windows.DataPresenter.Events
 
     public class SortedEventArgs : EventArgs
     {
-        public SortedEventArgs(Field field, FieldSortDescription sortDescription)
-        {
-            Field = field;
-            SortDescription = sortDescription;
-        }
-        public Field Field { get; }
+        public SortedEventArgs(FieldSortDescription sortDescription) { SortDescription = sortDescription; }
         public FieldSortDescription SortDescription { get; }
     }
 
@@ -96,8 +77,5 @@ namespace Infragistics.Windows.DataPresenter.Events
 
     public class SelectedItemsChangedEventArgs : EventArgs
     {
-        public SelectedItemsChangedEventArgs(Type type) { Type = type; }
-        /// <summary>The kind of item whose selection changed (Record or Cell).</summary>
-        public Type Type { get; }
     }
 }

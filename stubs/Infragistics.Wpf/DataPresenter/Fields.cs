@@ -26,7 +26,6 @@ namespace Infragistics.Windows.DataPresenter
 
         public double Value { get; }
         public FieldLengthUnitType UnitType { get; }
-        public bool IsAuto => UnitType == FieldLengthUnitType.Auto || UnitType == FieldLengthUnitType.InitialAuto;
 
         public override string ToString() => UnitType == FieldLengthUnitType.Pixel ? Value.ToString(System.Globalization.CultureInfo.InvariantCulture) : Value.ToString(System.Globalization.CultureInfo.InvariantCulture) + " " + UnitType;
     }
@@ -199,40 +198,20 @@ namespace Infragistics.Windows.DataPresenter
     /// <summary>A field as the field chooser lists it.</summary>
     public class FieldItem
     {
-        public FieldItem(Field field) { Field = field; }
-        public Field Field { get; }
-        public string Name => Field.Name;
+        public string Name { get; }
     }
 
-    /// <summary>A named filter of the field chooser's list.</summary>
+    // The field chooser: the stand-in never opens it (FieldChooserOpening is not raised), so its parts
+    // keep nothing they are given.
     public class FieldChooserFilter
     {
-        public FieldChooserFilter(string name, Predicate<FieldItem> filter, string description)
-        {
-            Name = name;
-            Filter = filter;
-            Description = description;
-        }
-
-        public string Name { get; }
-        public Predicate<FieldItem> Filter { get; }
-        public string Description { get; }
+        public FieldChooserFilter(string name, Predicate<FieldItem> filter, string description) { }
     }
 
-    /// <summary>A group of fields offered by the field chooser.</summary>
     public class FieldChooserGroup
     {
-        public FieldChooserGroup(string name, IEnumerable<FieldItem> items)
-        {
-            Name = name;
-            Items = new ObservableCollection<FieldItem>(items);
-        }
-
-        public string Name { get; }
-        public ObservableCollection<FieldItem> Items { get; }
     }
 
-    /// <summary>Lets the user choose which fields are shown.</summary>
     public class FieldChooser
     {
         public ObservableCollection<FieldChooserFilter> FieldFilters { get; } = new ObservableCollection<FieldChooserFilter>();

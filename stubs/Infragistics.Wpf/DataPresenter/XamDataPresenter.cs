@@ -168,7 +168,7 @@ namespace Infragistics.Windows.DataPresenter
                 || (e.OldItems?.Cast<FieldSortDescription>().Any(d => d.IsGroupBy) ?? false)
                 || e.Action == NotifyCollectionChangedAction.Reset;
             Rebuild();
-            if (groupsChanged) Grouped?.Invoke(this, new GroupedEventArgs(DefaultFieldLayout.SortedFields.Where(d => d.IsGroupBy).ToList()));
+            if (groupsChanged) Grouped?.Invoke(this, new GroupedEventArgs());
         }
 
         private void Observe(Field field)
@@ -180,7 +180,7 @@ namespace Infragistics.Windows.DataPresenter
         private void OnFieldChanged(object sender, PropertyChangedEventArgs e)
         {
             RefreshPresenters();
-            if (e.PropertyName == nameof(Field.Column)) FieldPositionChanged?.Invoke(this, new FieldPositionChangedEventArgs((Field)sender));
+            if (e.PropertyName == nameof(Field.Column)) FieldPositionChanged?.Invoke(this, new FieldPositionChangedEventArgs());
         }
 
         /// <summary>Makes the records anew from the data source and the layout's sort descriptions.</summary>
@@ -200,7 +200,7 @@ namespace Infragistics.Windows.DataPresenter
                 {
                     layoutInitialized = true;
                     initialLayout = WriteCustomizations(layout);
-                    FieldLayoutInitialized?.Invoke(this, new FieldLayoutInitializedEventArgs(layout));
+                    FieldLayoutInitialized?.Invoke(this, new FieldLayoutInitializedEventArgs());
                 }
 
                 var old = new Dictionary<object, DataRecord>(recordsByItem);
@@ -396,7 +396,7 @@ namespace Infragistics.Windows.DataPresenter
             if (args.Cancel) return;
             foreach (var old in layout.SortedFields.Where(d => !d.IsGroupBy).ToList()) layout.SortedFields.Remove(old);
             layout.SortedFields.Add(description);
-            Sorted?.Invoke(this, new SortedEventArgs(field, description));
+            Sorted?.Invoke(this, new SortedEventArgs(description));
         }
         #endregion
 
@@ -444,8 +444,7 @@ namespace Infragistics.Windows.DataPresenter
         {
             if (e.NewItems != null) foreach (Selection.ISelectableItem item in e.NewItems) item.IsSelected = true;
             if (e.OldItems != null) foreach (Selection.ISelectableItem item in e.OldItems) if (!current.Contains(item)) item.IsSelected = false;
-            Type type = e.NewItems?.Count > 0 ? e.NewItems[0].GetType() : e.OldItems?.Count > 0 ? e.OldItems[0].GetType() : typeof(Record);
-            SelectedItemsChanged?.Invoke(this, new SelectedItemsChangedEventArgs(typeof(Cell).IsAssignableFrom(type) ? typeof(Cell) : typeof(Record)));
+            SelectedItemsChanged?.Invoke(this, new SelectedItemsChangedEventArgs());
         }
         #endregion
 
@@ -460,7 +459,7 @@ namespace Infragistics.Windows.DataPresenter
             if (CellInEditMode != null) EndEditMode(true);
             var presenter = PresenterOf(cell);
             if (presenter == null) return false;
-            var args = new EditModeStartingEventArgs(cell);
+            var args = new EditModeStartingEventArgs();
             EditModeStarting?.Invoke(this, args);
             if (args.Cancel) return false;
             CellInEditMode = cell;
@@ -478,7 +477,7 @@ namespace Infragistics.Windows.DataPresenter
             CellInEditMode = null;
             string text = PresenterOf(cell)?.HideEditor();
             if (accept && text != null) CommitText(cell, text);
-            EditModeEnded?.Invoke(this, new EditModeEndedEventArgs(cell, accept));
+            EditModeEnded?.Invoke(this, new EditModeEndedEventArgs(cell));
             return true;
         }
 
