@@ -546,64 +546,7 @@ namespace RalviDor.EmailClient
         messageSequence = messageSequence.GetRange(0, messageSequence.Count);              // needed for BinarySearch outside of the lock
       ObservableCollection<IMessage> filteredMessages = FilteredMessages;
       string                         operatingFolderId = OperatingFolderId;
-      // The first call builds the lists; later calls edit the existing collection in place so
-      // bound views keep their items.
-      Action operation = delegate
-      {
-        // The stats cover all messages on the first pass, only the filtered-out ones later.
-        List<ImapMessage> filteredSequence = FilterMessages(messageSequence, operatingFolderId, out FolderStats stats, filteredMessages == null ? true : (bool?)null);
-        if( filteredMessages == null )
-        {
-          IEnumerable<ImapMessage> messages = PresortMessages(filteredSequence).ToList();
-          HeaderCompleteMessages = new ObservableCollection<IMessage>();
-          FilteredMessages = filteredMessages = new ObservableCollection<IMessage>(messages);
-          filteredMessages.CollectionChanged += FilteredMessages_CollectionChanged_changedEvents;
-          // The stack starts with one entry holding the UIDs of every presorted message, each
-          // message watched from the moment it enters the list.
-          MessagesToComplementStack = new LinkedList<List<uint>>(new[] { new List<uint>(messages.Select(message =>
-          {
-            message.PropertyChanged += Message_HeaderCompleted_changedEvents;
-            return message.Uid;
-          })) });
-          if( GetFolder(operatingFolderId) is Folder folder )
-            WithChangedEvents(delegate
-            {
-              folder.SetStats(stats);
-              folder.IsLive = true;
-            });
-          return;
-        }
-        // One bit per entry of filteredSequence; a set bit means the entry is already shown.
-        BitArray alreadyPresent = new BitArray(filteredSequence.Count);
-        WithChangedEvents(delegate
-        {
-          lock(filteredMessages)
-          {
-            // Indexes are walked backward so that RemoveAt does not shift entries that have not
-            // been visited yet.
-            for(int i = filteredMessages.Count - 1;  i >= 0;  --i)
-            {
-              // filteredSequence is in natural order; a miss means the message no longer passes
-              // the filter or left the folder.
-              int position = filteredMessages[i] is ImapMessage existing ? BinarySearch(filteredSequence, existing, MessageOrder.Natural, 0, -1) : -1;
-              if( position < 0 )
-              {
-                try { filteredMessages.RemoveAt(i); } catch { }
-                continue;
-              }
-              alreadyPresent[position] = true;
-            }
-            IList<ImapMessage> added = AddFilteredMessages_changedEvents(filteredMessages, PresortMessages(filteredSequence.Where((item, position) => !alreadyPresent[position])));
-            foreach(ImapMessage item in filteredSequence.Where((item, position) => alreadyPresent[position]).Concat(added))
-              stats += GetStats(item, false, true, true);
-          }
-          if( GetFolder(operatingFolderId) is Folder folder )
-          {
-            folder.SetStats(stats);
-            folder.IsLive = true;
-          }
-        });
-      };
+      Action operation = new pq { crv = this, messageSequence = messageSequence, operatingFolderId = operatingFolderId, filteredMessages = filteredMessages }.ProcessFetchedHeaders_changedEvents;
       if( synchronously )
         operation();
       else

@@ -11,6 +11,105 @@ namespace RalviDor.EmailClient
 {
   public sealed partial class ImapSmtpAccount : AccountBase, IAccount, IDisposable
   {
+    private sealed partial class pq
+    {
+      /// <summary>
+      /// Merges freshly fetched headers into the folder's message list. The first call builds the
+      /// list; later calls edit the existing collection in place so bound views keep their items.
+      /// </summary>
+      internal void ProcessFetchedHeaders_changedEvents()
+      {
+        FolderStats stats = new FolderStats();
+        // The last argument is true only on the first pass, while the list does not exist yet;
+        // otherwise it is passed as null.
+        List<ImapMessage> filteredSequence = this.crv.FilterMessages(this.messageSequence, this.operatingFolderId, out stats, this.filteredMessages == null ? new bool?(true) : new bool?());
+        if (this.filteredMessages == null)
+        {
+          IEnumerable<ImapMessage> messages = this.crv.PresortMessages((IEnumerable<ImapMessage>) filteredSequence);
+          this.crv.HeaderCompleteMessages = new ObservableCollection<IMessage>();
+          this.crv.FilteredMessages = this.filteredMessages = new ObservableCollection<IMessage>(messages);
+          this.filteredMessages.CollectionChanged += new NotifyCollectionChangedEventHandler(this.crv.FilteredMessages_CollectionChanged_changedEvents);
+          // The stack starts with a single entry holding the UIDs of every presorted message, in
+          // presorted order.
+          this.crv.MessagesToComplementStack = new LinkedList<List<uint>>(new List<uint>[1]
+          {
+            new List<uint>(messages.Select<ImapMessage, uint>((Func<ImapMessage, uint>) (message =>
+            {
+              // The subscription is made while the UIDs are projected, so each listed message is
+              // watched from the moment it enters the list.
+              message.PropertyChanged += new PropertyChangedEventHandler(this.crv.Message_HeaderCompleted_changedEvents);
+              return message.Uid;
+            })))
+          });
+          Folder folder = this.crv.GetFolder(this.operatingFolderId) as Folder;
+          // Without a folder the new list stays in place, but no stats are set and the folder is
+          // not marked live.
+          if (folder == null)
+            return;
+          this.crv.WithChangedEvents((Action) (() =>
+          {
+            folder.SetStats(stats);
+            folder.IsLive = true;
+          }));
+        }
+        else
+        {
+          // One bit per entry of filteredSequence; a set bit means that entry is already in the
+          // shown list and must not be added again.
+          BitArray alreadyPresent = new BitArray(filteredSequence.Count);
+          this.crv.WithChangedEvents((Action) (() =>
+          {
+            lock (this.filteredMessages)
+            {
+              // Walks backwards so RemoveAt does not shift the indices still to be visited.
+              for (int index = this.filteredMessages.Count - 1; index >= 0; --index)
+              {
+                ImapMessage existing = this.filteredMessages[index] as ImapMessage;
+                if (existing == null)
+                {
+                  try
+                  {
+                    this.filteredMessages.RemoveAt(index);
+                  }
+                  catch
+                  {
+                  }
+                  continue;
+                }
+                // A binary search, so filteredSequence must already be in natural order; a
+                // negative result means the message no longer passes the filter.
+                int position = ImapSmtpAccount.BinarySearch((IList) filteredSequence, existing, MessageOrder.Natural, 0, -1);
+                if (position < 0)
+                {
+                  try
+                  {
+                    this.filteredMessages.RemoveAt(index);
+                  }
+                  catch
+                  {
+                  }
+                  continue;
+                }
+                alreadyPresent[position] = true;
+              }
+              // Only entries whose bit is clear are presorted and added; the returned list holds
+              // what was actually inserted.
+              IList<ImapMessage> added = this.crv.AddFilteredMessages_changedEvents(this.filteredMessages, this.crv.PresortMessages(filteredSequence.Where<ImapMessage>((Func<ImapMessage, int, bool>) ((item, position) => !alreadyPresent[position]))));
+              // The stats cover kept plus newly added messages, summed onto the value from
+              // FilterMessages.
+              foreach (ImapMessage item in filteredSequence.Where<ImapMessage>((Func<ImapMessage, int, bool>) ((candidate, position) => alreadyPresent[position])).Concat<ImapMessage>((IEnumerable<ImapMessage>) added))
+                stats += ImapSmtpAccount.GetStats(item, false, true, true);
+            }
+            Folder folder = this.crv.GetFolder(this.operatingFolderId) as Folder;
+            if (folder == null)
+              return;
+            folder.SetStats(stats);
+            folder.IsLive = true;
+          }));
+        }
+      }
+    }
+
     /// <summary>
     /// Each value is a distinct power of two, so several can be combined with bitwise OR.
     /// </summary>
@@ -26,6 +125,15 @@ namespace RalviDor.EmailClient
       FetchingNewMessages = 64, // 0x00000040
       KeepsConnected = 256, // 0x00000100
       MaintainsMessageList = 512, // 0x00000200
+    }
+
+    /// <summary>The values one filtered-list update works on: the account and the copies of its message sequence, filtered list and operating folder that UpdateFilteredMessages took.</summary>
+    private sealed partial class pq
+    {
+      internal ImapSmtpAccount crv;
+      internal List<ImapMessage> messageSequence;
+      internal string operatingFolderId;
+      internal ObservableCollection<IMessage> filteredMessages;
     }
 
     private interface IOperationInfo
