@@ -89,13 +89,15 @@ internal class RuleMetaData : INotifyPropertyChanged {
   }
 
   /// <summary>
-  /// Acts only when the path is already listed, and leaves the existing entry in place.
+  /// Acts only when the path is already listed, and replaces the existing entry in place.
   /// </summary>
   public void updateDataCollection( string filepath ) {
     int index = GetCollectionIndex( filepath ) ;
     if ( index != _defaulIndex ) {
       if ( RuleDataCollection.Count >= index ) {
-        RuleDataCollection.Insert( index , CreateRuleMetaData( filepath ) ) ;
+        RuleMetaData RuleData = CreateRuleMetaData( filepath ) ;
+        RuleDataCollection.RemoveAt( RuleDataCollection.Count - 1 ) ;
+        RuleDataCollection[ index ] = RuleData ;
       }
     }
   }
