@@ -43,6 +43,7 @@ namespace DictaRouterInterface
 
             MailProviderQuery_TB _mpq = new MailProviderQuery_TB(domain);
 
+            MailProviderQueryCompleted = false;
             _mpq.Completed += Mpq_Completed;
             _mpq.Start();
 
