@@ -126,6 +126,7 @@ namespace DictaRouterInterface
                 string pwd = this.pwdPassword.Password;
                 // Enter, Return or Tab in the password box starts the test directly, without going
                 // through the OK button.
+                mailproviderqueryCompleted = false;
                 this.AuthenticateEmailAsync(email, pwd);
             }
         }
@@ -358,12 +359,12 @@ namespace DictaRouterInterface
         {
             if (!string.IsNullOrEmpty(txtCDEmail.Text))
             {
-                this.Dispatcher.Invoke(() =>
+                this.Dispatcher.Invoke(async () =>
                 {
                     // The lookup is made only for addresses that pass validation. Invalid input
                     // leaves the server fields as they were.
                     if (Global.IsValidEmail(txtCDEmail.Text))
-                        FetchDomainInfo(txtCDEmail.Text);
+                        await FetchDomainInfo(txtCDEmail.Text);
 
                     // These copy whatever the private server and port fields hold at this moment
                     // into the editable boxes. Ports that were never set show as 0.
@@ -584,6 +585,8 @@ namespace DictaRouterInterface
             catch (Exception ex)
             {
                 Logger.Log(Logger.SeverityLevel.Error, "Authentication check error : " + ex.Message);
+                this.activateErrorStyle();
+                DeactivateSpinner();
             }
         }
 
