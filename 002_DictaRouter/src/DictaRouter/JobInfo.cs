@@ -32,7 +32,7 @@ namespace DictaRouter
                     // Empfänger settings can be assumed to be like "Empfänger$  ist "!!blabla" -> since it is the only condition
                     // so we translate to the recipient position 16$
 
-                    Conditions.Add( cond.Replace( "Empfänger$", "16$" ).Replace( "ist", "~~" ) );
+                    Conditions.Add( string.Join( " ", Utils.PostSplitSpaceHandler( Utils.PreSplitSpaceHandler( cond.Replace( "Empfänger$", "16$" ) ).Split( ' ' ) ).Select( w => w == "ist" ? "~~" : w ) ) );
                 }
                 else if( (cond.Trim().StartsWith( "Empfänger$" ) || cond.Trim().StartsWith( "Empfaenger$" )) && conditions.Count > 1 )
                 {
@@ -50,10 +50,12 @@ namespace DictaRouter
 
                     for( int i = 0; i < words.Length; i++ )
                     {
-                        // Only ODER is mapped in this branch; UND, = and <> stay as written,
+                        // Only ODER and the standalone word "ist" are mapped in this branch; UND, = and <> stay as written,
                         // unlike the general branch below.
                         if( words[i].ToUpper() == "ODER" )
                             words[i] = "||";        // special condition...
+                        if( words[i] == "ist" )
+                            words[i] = "~~";
                     }
 
                     conditionstring = string.Join( " ", words );
@@ -62,9 +64,8 @@ namespace DictaRouter
                     if( conditionstring == "&&" ) conditionstring = " && ";
                     if( conditionstring == "||" ) conditionstring = " || ";
 
-                    // This plain Replace also turns "ist" inside quoted values or other words into
-                    // "~~", not only the standalone operator.
-                    conditionstring = conditionstring.Replace( "Empfänger$", "16$" ).Replace( "ist", "~~" );
+                    // The standalone operator "ist" was already turned into "~~" in the word loop above.
+                    conditionstring = conditionstring.Replace( "Empfänger$", "16$" );
                     Conditions.Add( conditionstring );
                 }
                 else
@@ -128,10 +129,10 @@ namespace DictaRouter
                             if(words[i].ToUpper() == "RTNAME$")
                                 words[i] = "RTNAME$";
 
-                            // Keeps the suffix from index 6 onward, so "rtname$2" becomes
-                            // "RTNAME$" + "$2"; the suffix keeps its leading '$'.
+                            // Keeps the suffix from index 7 onward, so "rtname$2" becomes
+                            // "RTNAME$" + "2".
                             if( words[i].Length > 7 &&  words[i].ToUpper().StartsWith("RTNAME$") )
-                                words[i] = "RTNAME$" + words[i].Substring( 6 );
+                                words[i] = "RTNAME$" + words[i].Substring( 7 );
 
                         }
 
