@@ -26,6 +26,7 @@ namespace DictaRouter
         /// close it from outside, and WriteEntry then reopens the file on the next line it writes.
         /// </summary>
         private static StreamWriter sw;
+        private static readonly object swLock = new object();
         private readonly bool LogDebugLevel;
         private readonly bool logRotation;
         #endregion
@@ -47,6 +48,8 @@ namespace DictaRouter
 
             LogFile = Path.Combine(LogPath, BaseName + DotLog);
 
+            messages = new ConcurrentQueue<Tuple<string, string, string>>();
+
             if (logRotation)
             {
                 // Rotation runs before the writer starts, so the file is never open while it is
@@ -54,7 +57,6 @@ namespace DictaRouter
                 Cleanup();
             }
 
-            messages = new ConcurrentQueue<Tuple<string, string, string>>();
             LoggerThread = new Thread(Writer)
             {
                 Name = "LoggerWriter",
@@ -78,6 +80,7 @@ namespace DictaRouter
             {
                 while (true)
                 {
+                    lock (swLock)
                     if (!messages.IsEmpty)
                     {
                         while (!messages.IsEmpty)
@@ -227,9 +230,9 @@ namespace DictaRouter
                     }
                     catch (Exception ex)
                     {
-                        // This runs inside the constructor while Instance is still null, so this
-                        // Log call builds another Logger.
-                        Log(DictaRouter.Logger.SeverityLevel.Error, $"Fehler beim Sichern der alten Log - Datei: {ex.Message}");
+                        // This runs inside the constructor while Instance is still null, so the
+                        // line is queued on this instance directly.
+                        LogInternal(DictaRouter.Logger.SeverityLevel.Error, $"Fehler beim Sichern der alten Log - Datei: {ex.Message}");
                     }
                 }
             }
@@ -383,6 +386,7 @@ namespace DictaRouter
             try
             {
                 string logFilename = Path.Combine(Utils.GetLogFolder, "TorsaLio.log");
+                lock (swLock)
                 if (File.Exists(logFilename))
                 {
                     // release the current file
