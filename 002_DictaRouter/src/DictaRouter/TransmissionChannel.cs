@@ -183,15 +183,18 @@ namespace DictaRouter
                     // Without D91, companions share the audio name except at character positions 2
                     // to 4. For "ab123xyz.wav" the pattern becomes "ab???xyz*"; for
                     // "x1234.wav.enc" the extension is ".enc", so "x1234.wav*" first turns into
-                    // "x1234.*" and then "x1???.*". The name must have at least five characters
-                    // before the extension.
+                    // "x1234.*" and then "x1???.*". Names with fewer than five characters before
+                    // the extension keep the unmasked pattern.
                     filePattern = dic.fileInfo.Name.Replace(dic.fileInfo.Extension, "") + "*";
                     filePattern = filePattern.Replace(".wav", ".");
                     filePattern = filePattern.Replace(".WAV", ".");
                     StringBuilder sb = new StringBuilder(filePattern);
-                    sb[2] = '?';
-                    sb[3] = '?';
-                    sb[4] = '?';
+                    if (sb.Length > 5)
+                    {
+                        sb[2] = '?';
+                        sb[3] = '?';
+                        sb[4] = '?';
+                    }
                     filePattern = sb.ToString();
 
                 }
@@ -306,6 +309,7 @@ namespace DictaRouter
                                 {
                                     Logger.Log(Logger.SeverityLevel.Error, fileName + " konnte nicht in erledigt verschoben werden:\n" + e.Message);
                                     ValreRiaLog(Logger.SeverityLevel.Error, fileName + " konnte nicht in erledigt verschoben werden:\n" + e.Message);
+                                    skips.Add(fileName);
                                 }
                                 // Finished work goes only to the local "erl" folder and is never
                                 // copied to the target.
