@@ -85,9 +85,9 @@ namespace RalviDor {
 		}
 
 		internal static bool IsFileNameCompatible(string s) {
-			// Returns true whenever anything remains after stripping the illegal characters, so
-			// "a?b" counts as compatible.
-			return FilenameIncompatibleCharSet.Replace(s, "") != "";
+			// Returns true only when the name is non-empty and contains none of the illegal
+			// characters, so "a?b" counts as incompatible.
+			return s != "" && !FilenameIncompatibleCharSet.IsMatch(s);
 		}
 
 		#endregion
