@@ -909,7 +909,7 @@ namespace RalviDor
 		{
 			// Exceptions from logging are swallowed so the handler itself cannot raise during an
 			// unhandled-exception event.
-			try { Logging.Log(Logging.Level.Info, Logging.Topic.Unexpected, string.Format("<Unhandled>: {0}", e.ExceptionObject)); }
+			try { Logging.Log(Logging.Level.Error, Logging.Topic.Unexpected, string.Format("<Unhandled>: {0}", e.ExceptionObject)); }
 			catch { }
 		}
 
