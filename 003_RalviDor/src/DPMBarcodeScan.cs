@@ -53,7 +53,7 @@ namespace RalviDor
         #region "constructor"
         /// <summary>
         /// Creates the DPM control and subscribes to its events. Without the control (not installed)
-        /// Initialize does nothing, as before.
+        /// Initialize throws.
         /// </summary>
         public DPMBarcodeScan()
         {
@@ -103,7 +103,7 @@ namespace RalviDor
             }
             catch
             {
-                
+                throw;
             }
         }
         #endregion
@@ -124,7 +124,7 @@ namespace RalviDor
             }
             catch
             {
-
+                throw;
             }
         }
         #endregion
