@@ -83,9 +83,9 @@ namespace RalviDor {
 					foreach (string logFile in logFiles) {
 						string fileName = Path.GetFileName(logFile);
 						// Takes the text between the first and second space, which is the date; a
-						// name with no second space makes Substring throw.
+						// name with no second space keeps the rest and is treated as unparsable.
 						fileName = fileName.Substring(fileName.IndexOf(" ") + 1);
-						fileName = fileName.Substring(0, fileName.IndexOf(" "));
+						fileName = fileName.IndexOf(" ") >= 0 ? fileName.Substring(0, fileName.IndexOf(" ")) : fileName;
 						if (DateTime.TryParseExact(fileName, "dd-MM-yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime dt)) {
 							// Files older than three days are only deleted when not locked, so a
 							// log another instance still has open survives.
