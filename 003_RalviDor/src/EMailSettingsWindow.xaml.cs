@@ -163,8 +163,12 @@ namespace RalviDor
                     indicesToRemove.Add(DomainIndices[domain]);
                     DomainIndices.Remove(domain);
                 };
-            foreach (var index in indicesToRemove.Where(i => !DomainIndices.ContainsValue(i)).OrderByDescending(i => i))
+            foreach (var index in indicesToRemove.Where(i => !DomainIndices.ContainsValue(i)).Distinct().OrderByDescending(i => i).ToList())
+            {
                 cmbProvider.Items.RemoveAt(index);
+                foreach (var key in DomainIndices.Keys.ToList())
+                    if (DomainIndices[key] > index) DomainIndices[key]--;
+            }
 
             int newIndex = cmbProvider.Items.Add(new ComboBoxItem(){ Content = provider.Name, Tag = provider});
             foreach (var domain in provider.Domains) DomainIndices[domain] = newIndex;
