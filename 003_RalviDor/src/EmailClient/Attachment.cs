@@ -41,7 +41,7 @@ namespace RalviDor.EmailClient {
 			ModificationDate = modificationDate;
 			ReadDate = readDate;
 			//strip the angular brackets of the Content-Id, if present:
-			ContentId = (contentId?[0] == '<') && (contentId[contentId.Length - 1] == '>') ? contentId.Substring(1, contentId.Length - 2) : contentId;
+			ContentId = (contentId?.Length > 0 && contentId[0] == '<') && (contentId[contentId.Length - 1] == '>') ? contentId.Substring(1, contentId.Length - 2) : contentId;
 		}
 
 		/// <summary>
