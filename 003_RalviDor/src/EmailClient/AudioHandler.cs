@@ -114,7 +114,7 @@ public class AudioHandler
 
 	~AudioHandler()
 	{
-		Close();
+		_player?.Dispatcher.BeginInvoke(new Action(Close));
 	}
 
 	public void Open(string path)
@@ -184,8 +184,8 @@ public class AudioHandler
 			Play();
 			return;
 		}
-		_loadedInternal = new Action(Play);
 		OpenFile(path);
+		_loadedInternal = new Action(Play);
 	}
 
 	public void Pause()
@@ -289,6 +289,7 @@ public class AudioHandler
 		catch
 		{
 			_player = null;
+			Opening = false;
 		}
 	}
 
