@@ -123,8 +123,8 @@ namespace RalviDor.EmailClient
         /// <returns><c>True</c> if successfully loaded.</returns>
         public bool LoadFile(string path)
         {
-            // A blank path returns false and keeps the current document. Any other path returns
-            // true, even when the read fails.
+            // A blank path returns false and keeps the current document. A failed read also
+            // returns false.
             if (string.IsNullOrWhiteSpace(path))
             {
                 return false;
@@ -132,16 +132,16 @@ namespace RalviDor.EmailClient
 
             try
             {
-                // Any exception while reading or parsing the file replaces the document with an
-                // empty one. The caller then gets an empty document, not the previous one.
+                // Any exception while reading or parsing the file returns false, and Nodes is not
+                // rebuilt.
                 this.Doc.Load(path);
             }
             catch
             {
-                this.Doc.LoadHtml(string.Empty);
+                return false;
             }
 
-            // Rebuilt on both paths, so Nodes always matches whatever ended up in Doc.
+            // Rebuilt after a successful load, so Nodes matches whatever ended up in Doc.
             this.Nodes = this.Doc.DocumentNode.Descendants().ToList();
             return true;
         }
