@@ -127,9 +127,12 @@ namespace RalviDor.EmailClient {
                     throw new ArgumentNullException(nameof(emlFilePath));
                 // The downloaded stream is shared, so it is rewound before each copy. The copy
                 // leaves it at the end.
-                downloaded.Stream.Position = 0L;
-                using (var file = new FileStream(emlFilePath, FileMode.Create))
-                    downloaded.Stream.CopyTo(file);
+                var stream = downloaded.Stream;
+                lock (stream) {
+                    stream.Position = 0L;
+                    using (var file = new FileStream(emlFilePath, FileMode.Create))
+                        stream.CopyTo(file);
+                }
             }
         }
         public IQueuedOperation SaveAsEmlAsync(string emlFilePath) {
@@ -148,8 +151,11 @@ namespace RalviDor.EmailClient {
                     throw new ArgumentNullException(nameof(destination));
                 if (!destination.CanWrite)
                     throw new ArgumentOutOfRangeException(nameof(destination), "The destination Stream does not support writing.");
-                downloaded.Stream.Position = 0L;
-                downloaded.Stream.CopyTo(destination);
+                var stream = downloaded.Stream;
+                lock (stream) {
+                    stream.Position = 0L;
+                    stream.CopyTo(destination);
+                }
             }
         }
         public IQueuedOperation CopyToAsync(Stream destination) {
