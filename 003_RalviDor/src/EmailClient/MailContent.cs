@@ -172,7 +172,7 @@ namespace RalviDor.EmailClient
             else if (Received == null && Draft != null && Description != null)
             {
                 PlainTextGenerated = FormatGeneratedText(Description.AdditionalPlainTextPrefix);
-                HtmlTextHandler.Load(MailConverter.ConvertToHtml(Description.AdditionalPlainTextPrefix));
+                HtmlTextHandler.Load(MailConverter.ConvertToHtml(MailConverter.HtmlEncode(Description.AdditionalPlainTextPrefix)));
                 HtmlTextGenerated = FormatGeneratedText(HtmlTextHandler.Text);
             }
             //Antwort iwe Diktatmailcomposer
@@ -185,7 +185,7 @@ namespace RalviDor.EmailClient
                 // and a separator.
                 if (Description.AdditionalPlainTextPrefix != null)
                 {
-                    HtmlTextHandler.AddNodesToBody(true, new string[] { PARA_START, Description.AdditionalPlainTextPrefix, PARA_END, SEPARATOR });
+                    HtmlTextHandler.AddNodesToBody(true, new string[] { PARA_START, MailConverter.HtmlEncode(Description.AdditionalPlainTextPrefix), PARA_END, SEPARATOR });
                 }
                 // Keep this call after the reply-info and prefix calls. The order of the
                 // AddNodesToBody calls decides where each block sits relative to the quote.
