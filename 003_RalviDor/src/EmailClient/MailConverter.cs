@@ -62,8 +62,8 @@ namespace RalviDor.EmailClient
 
             text = Regex.Replace(text, "<.*?>", string.Empty);
 
-            // Entities already in the input are encoded again, e.g. "&amp;" becomes "&amp;amp;".
-            text = HttpUtility.HtmlEncode(text);
+            // Entities in the input are decoded to plain characters, e.g. "&amp;" becomes "&".
+            text = HttpUtility.HtmlDecode(text);
 
             return text;
         }
