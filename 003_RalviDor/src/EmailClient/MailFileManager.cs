@@ -48,15 +48,15 @@ namespace RalviDor.EmailClient
             try
             {
                 // Scans the default temp location, not TempRoot, so attachments stored under a
-                // custom root from the constructor or SetTempRoot are not reloaded here. Each
-                // subfolder name is turned into an id with MathD.PathToId and every file inside
-                // becomes a temporary entry.
+                // custom root from the constructor or SetTempRoot are not reloaded here. Every
+                // file below a subfolder becomes a temporary entry, with the name of its
+                // containing folder turned into an id with MathD.PathToId.
                 string[] mailIds = Directory.GetDirectories(Path.Combine(Path.GetTempPath(), "ValreRiaMail"));
                 foreach (string dir in mailIds)
                 {
-                    string[] attachments = Directory.GetFiles(dir);
+                    string[] attachments = Directory.GetFiles(dir, "*", SearchOption.AllDirectories);
                     foreach (string file in attachments)
-                        AddAttachmentInfo(MathD.PathToId(Path.GetFileName(dir)), Path.GetFileName(file), file, true);
+                        AddAttachmentInfo(MathD.PathToId(Path.GetFileName(Path.GetDirectoryName(file))), Path.GetFileName(file), file, true);
                 }
             }
             catch (Exception e)
@@ -152,12 +152,11 @@ namespace RalviDor.EmailClient
 
         public void SaveAttachment(IAttachment attachment, KnownFolders target)
         {
-            // Fire-and-forget: the result and any exception from the task are dropped. Dialogs
-            // raised in SaveAttachmentAsync then run on a thread-pool thread, not the UI thread.
-            System.Threading.Tasks.Task.Run(async () =>
-            {
-                return await SaveAttachmentAsync(attachment, target);
-            });
+            // Fire-and-forget: the result is dropped and any exception is logged. Dialogs
+            // raised in SaveAttachmentAsync run on the calling thread.
+            SaveAttachmentAsync(attachment, target).ContinueWith(t =>
+                DebugFile.SetDebugText("EmailClient", LogLevel.ERROR, "MailFileManagerSaveAttachment", t.Exception?.InnerException?.Message, false),
+                System.Threading.Tasks.TaskContinuationOptions.OnlyOnFaulted);
         }
 
         public void SaveAttachment(Dispatcher dispatcher, IAttachment attachment, KnownFolders target)
@@ -271,10 +270,9 @@ namespace RalviDor.EmailClient
 
         public void SaveOpenAttachment(IAttachment attachment, KnownFolders target, bool saveOnlyIfNeeded)
         {
-            System.Threading.Tasks.Task.Run(async () =>
-            {
-                return await SaveOpenAttachmentAsync(attachment, target, saveOnlyIfNeeded);
-            });
+            SaveOpenAttachmentAsync(attachment, target, saveOnlyIfNeeded).ContinueWith(t =>
+                DebugFile.SetDebugText("EmailClient", LogLevel.ERROR, "MailFileManagerSaveOpenAttachment", t.Exception?.InnerException?.Message, false),
+                System.Threading.Tasks.TaskContinuationOptions.OnlyOnFaulted);
         }
 
         public void SaveOpenAttachment(Dispatcher dispatcher, IAttachment attachment, KnownFolders target, bool saveOnlyIfNeeded)
@@ -317,7 +315,7 @@ namespace RalviDor.EmailClient
                 {
                     info = AttachmentInfos.Find(j => j.Equals(attachment));
 
-                    if (info == null || !info.Exists) // doesn't exist || exists, but doesn't exist on disk and has to be saved
+                    if (info == null || !info.Exists || !info.Equals(path)) // doesn't exist || exists, but doesn't exist on disk or lies elsewhere and has to be saved
                     {
                         // With a null path nothing is saved and info stays as it was, which is
                         // null after Choose is cancelled; in practice AskOpenFile already returned
@@ -369,10 +367,9 @@ namespace RalviDor.EmailClient
 
         public void SaveAttachments(IEnumerable<IAttachment> attachments, KnownFolders target, string tempFolderName = "sub")
         {
-            System.Threading.Tasks.Task.Run(async () =>
-            {
-                return await SaveAllAttachmentsAsync(attachments, target, tempFolderName);
-            });
+            SaveAllAttachmentsAsync(attachments, target, tempFolderName).ContinueWith(t =>
+                DebugFile.SetDebugText("EmailClient", LogLevel.ERROR, "MailFileManagerSaveAttachments", t.Exception?.InnerException?.Message, false),
+                System.Threading.Tasks.TaskContinuationOptions.OnlyOnFaulted);
         }
 
         public void SaveAllAttachments(Dispatcher dispatcher, IEnumerable<IAttachment> attachments, KnownFolders target, string tempFolderName = "sub")
@@ -590,8 +587,7 @@ namespace RalviDor.EmailClient
 
         public string AskForFolderPath(string title = null, string startPath = null)
         {
-            // The folder dialog result is ignored and SelectedPath is returned, so after a cancel
-            // the caller gets startPath or whatever the dialog held, not null.
+            // After a cancel the caller gets null; otherwise the selected path is returned.
             using (FolderBrowserDialogEx dialog = new FolderBrowserDialogEx())
             {
                 if (title != null)
@@ -599,7 +595,8 @@ namespace RalviDor.EmailClient
                 if (startPath != null)
                     dialog.SelectedPath = startPath;
 
-                dialog.ShowDialog();
+                if (dialog.ShowDialog() != System.Windows.Forms.DialogResult.OK)
+                    return null;
                 return dialog.SelectedPath;
             }
         }
@@ -720,7 +717,7 @@ namespace RalviDor.EmailClient
         {
             string name = attachment.DisplayName;
             if (name == null)
-                return null;
+                name = "attachment";
 
             // Each character invalid in a file name becomes '_', so "a/b?.txt" becomes "a_b_.txt".
             foreach (char c in Path.GetInvalidFileNameChars())
@@ -752,7 +749,7 @@ namespace RalviDor.EmailClient
         private static bool IsExecutable(string filePath)
         {
             byte[] b = new byte[2];
-            using (FileStream f = File.Open(filePath, System.IO.FileMode.Open))
+            using (FileStream f = File.Open(filePath, System.IO.FileMode.Open, FileAccess.Read, FileShare.ReadWrite | FileShare.Delete))
             {
                 f.Read(b, 0, 2);
             }
