@@ -700,6 +700,7 @@ namespace RalviDor.EmailClient
                 if (tab != null)
                 {
                     justWindow = window;
+                    break;
                 }
             }
 
