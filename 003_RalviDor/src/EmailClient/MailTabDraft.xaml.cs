@@ -211,6 +211,7 @@ namespace RalviDor.EmailClient
         public void ClearAttachments()
         {
             AssignedTab.Draft.AttachmentsList.Clear();
+            AssignedTab.Draft.AttachmentInfosList.Clear();
             AttachmentBar.Children.Clear();
             ActualizeAttachmentBarVisibility();
         }
