@@ -146,14 +146,14 @@ namespace RalviDor.EmailClient
                 _closeIfZeroTabs = false;
 
                 CloseTab(tabNew);
-                AddTab(content, hostWindow);
+                tabNew = AddTab(content, hostWindow);
 
                 _closeIfZeroTabs = true;
 
                 Actualize();
             }
 
-            // On the replace path this returns the tab that was closed, not the newly added one.
+            // On the replace path this returns the newly added tab.
             return tabNew;
         }
 
