@@ -109,7 +109,7 @@ namespace RalviDor
         /// </summary>
         private void lvFENBETECUsers_MouseWheel(object sender, MouseEventArgs e)
         {
-            if (ModifierKeys.HasFlag(Keys.Control) || ModifierKeys.HasFlag(Keys.Shift))
+            if ((ModifierKeys.HasFlag(Keys.Control) || ModifierKeys.HasFlag(Keys.Shift)) && lvFENBETECUsers.TopItem != null)
             {
                 if (e.Delta < 0)
                 {
@@ -693,15 +693,15 @@ namespace RalviDor
                                 
                             }
                         }
-                        lvFENBETECUsers.ListViewItemSorter = new ListViewItemComparer();
-                        lvFENBETECUsers.Sort();
-
-                        lvFENBETECUsers.Items.AddRange(AllItems.ToArray());
-                        
-                        ResizeColumns(lvFENBETECUsers);
                     }
                 }
             }
+            lvFENBETECUsers.ListViewItemSorter = new ListViewItemComparer();
+            lvFENBETECUsers.Sort();
+
+            lvFENBETECUsers.Items.AddRange(AllItems.ToArray());
+
+            ResizeColumns(lvFENBETECUsers);
             lvFENBETECUsers.Refresh();
             lvFENBETECUsers.Focus();
         }
@@ -976,6 +976,7 @@ namespace RalviDor
             lvFENBETECUsers.Sort();
 
             lvFENBETECUsers.Items.AddRange(AllItems.ToArray());
+            ResizeColumns(lvFENBETECUsers);
             
             pnLoadUserInfo.Visible = false;
             lvFENBETECUsers.Refresh();
@@ -987,6 +988,11 @@ namespace RalviDor
         /// </summary>
         private void Client_AlleNutzerInfosErweitertCompleted(object sender, RalviDor.raeWebService.AlleNutzerInfosErweitertCompletedEventArgs e)
         {
+            if (e.Error != null || e.Cancelled)
+            {
+                pnLoadUserInfo.Visible = false;
+                return;
+            }
             FillFENBETECUserListWithXML(e.Result);
         }
 
@@ -1150,6 +1156,10 @@ namespace RalviDor
                     foreach (ListViewItem item in lvFENBETECUsers.SelectedItems)
                     {
                         thisContact = (Contact)item.Tag;
+                        if (thisContact.ShortName == "GoBack")
+                        {
+                            continue;
+                        }
                         thisRMOEMailFullfilename = System.IO.Path.Combine(thisLocalPath, "_sclipmail", thisContact.ShortName);
                         // Skips names that would resolve outside the _sclipmail folder instead of
                         // aborting the whole batch.
