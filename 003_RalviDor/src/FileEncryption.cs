@@ -448,6 +448,8 @@ namespace RalviDor
                 }
                 catch
                 {
+                    if (!File.Exists(filePath_I) && !Directory.Exists(filePath_I))
+                        throw;
                     i++;
                     continue;
                 }
@@ -497,10 +499,18 @@ namespace RalviDor
             try
             {
                 wasSuccessful = DecryptFP(source, filePassword, target);
-                if (!wasSuccessful)
-                    wasSuccessful = DecryptFP(source, Encryption.Create32ByteKey("encrypted by selvolio"), target);
             }
             catch { }
+            if (!wasSuccessful)
+            {
+                source.Seek(0, SeekOrigin.Begin);
+                target.SetLength(0);
+                try
+                {
+                    wasSuccessful = DecryptFP(source, Encryption.Create32ByteKey("encrypted by selvolio"), target);
+                }
+                catch { }
+            }
             if (!wasSuccessful)
             {
                 source.Seek(0, SeekOrigin.Begin);
