@@ -118,7 +118,7 @@ namespace RalviDor
 		/// <returns><see langword="true"/> if the right is granted for the current account, otherwise <see langword="false"/>.</returns>
 		public static bool HasAccess(DirectoryInfo directory, FileSystemRights right)
 		{
-			// Starts true and ends false only when listing the folder's files throws.
+			// Starts true; the ACL result decides, and a listing that throws UnauthorizedAccessException makes it false.
 			bool directionExists = true;
 			// Never assigned a builder here, so every debug append and debug log below is skipped.
 			StringBuilder debug_Evaluation = null;
@@ -130,12 +130,13 @@ namespace RalviDor
 				// Get all granted and denied rules regarding the current user or any of its account roles.
 				AuthorizationRuleCollection acl = directory.GetAccessControl().GetAccessRules(true, true, typeof(SecurityIdentifier));
 				// Check if path can be accessed at all.
-				directionExists = HasFileOrDirectoryAccess(right, acl, debug_Evaluation);
+				bool aclAccess = HasFileOrDirectoryAccess(right, acl, debug_Evaluation);
+				directionExists = aclAccess;
 				debug_Evaluation?.Append("; Exists");
-				// The listing is the deciding test: if it throws UnauthorizedAccessException the
-				// answer is false, otherwise true.
+				// The listing is a further test: if it throws UnauthorizedAccessException the
+				// answer is false, otherwise the ACL result stands.
 				try { // detect UnauthorizedAccess exceptions as net_helper functions fail with them while still claiming to have no access
-					directionExists = true;
+					directionExists = aclAccess;
 					FileInfo[] unauthorizedAccessFuelingfiles = directory.GetFiles("*.*", SearchOption.TopDirectoryOnly);
 					debug_Evaluation?.Append(" => "+(directionExists?"has":"no")+" access");
 				}
