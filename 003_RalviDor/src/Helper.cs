@@ -683,6 +683,7 @@ namespace RalviDor
         {
             MemoryStream ms = new MemoryStream();
             image.Save(ms, System.Drawing.Imaging.ImageFormat.Bmp);
+            ms.Position = 0;
 
             BitmapImage bi = new BitmapImage();
             bi.BeginInit();
