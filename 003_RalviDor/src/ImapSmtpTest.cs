@@ -541,6 +541,7 @@ namespace RalviDor
                                 }
                                 finally
                                 {
+                                    mailsToDelete.Clear();
                                     if(imap.IsConnected && !imap.IsDisposed && (imap.SelectedFolder != null))
                                         imap.CloseFolder();
                                 }
