@@ -173,7 +173,7 @@ namespace RalviDor
 						Select(a => new { a, isSocketPlain = a.a.a.a.a.socketType != null && a.a.a.a.a.socketType.Value == "plain" }).
 						Select(a => new { a, isSocketTLS = a.a.a.a.a.a.socketType != null && a.a.a.a.a.a.socketType.Value == "STARTTLS" }).
 						Select(a => new { a, portValue = a.a.a.a.a.port == null || !ushort.TryParse(a.a.a.a.a.port.Value, out ushort parsedPort) ? 0 : parsedPort }).
-						OrderBy(a => !a.a.a.a.a.isSocketSSL).ThenBy(a => !a.a.a.a.isPort993).ThenBy(a => !a.a.a.isSocketPlain).ThenBy(a => a.a.isSocketTLS).
+						OrderBy(a => !a.a.a.a.a.isSocketSSL).ThenBy(a => !a.a.a.a.isPort993).ThenBy(a => !a.a.isSocketTLS).ThenBy(a => a.a.a.isSocketPlain).
 						ThenByDescending(a => a.portValue).Select(a => new MailServer(a.a.a.a.a.a.a.host.Value, 0)).FirstOrDefault();
 
 				//<outgoingServer type="smtp">
@@ -209,6 +209,8 @@ namespace RalviDor
 
 				#endregion
 				//Build result
+				if (imapServer == null || smtpServer == null)
+					return;
 				DetectedProvider = new EMailProvider(){
 					IMAPServer = imapServer.Host.Replace("%EMAILDOMAIN%",EMailDomain),
 					IMAPPort = imapServer.Port,
