@@ -80,7 +80,7 @@ namespace RalviDor
                     TabOptions.SelectedItem = TabSupportItem;
                     break;
                 default:
-                    Common_ProcessingKey(processKey, keyValue);
+                    result = Common_ProcessingKey(processKey, keyValue);
                     break;
             }
             return result;
