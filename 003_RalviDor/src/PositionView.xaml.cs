@@ -497,6 +497,7 @@ namespace RalviDor
                 // Milliseconds are turned into seconds and then into a light index. For example,
                 // 95000 ms at 30 s per light gives Floor(3.17) = 3.
                 int _position = (int)Math.Floor(SoundPosition / 1000 / perpositionview);
+                _position = Math.Min(_position, PositionGrid.ColumnDefinitions.Count - 1);
                 BitmapImage _circle = new BitmapImage();
                 _circle.BeginInit();
                 _circle.UriSource = new Uri("..\\..\\Images\\ValreRiaApp\\diode-rot.png", UriKind.Relative);
