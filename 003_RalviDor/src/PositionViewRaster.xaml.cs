@@ -434,7 +434,7 @@ namespace RalviDor
       {
         // Converts milliseconds to seconds, then to a dot. For example, 125000 ms at 10 s per dot
         // lands on dot 12.
-        int ledposition = (int)Math.Floor((SoundPosition / 1000) / perpositionview);
+        int ledposition = Math.Min((int)Math.Floor((SoundPosition / 1000) / perpositionview), PositionGrid.ColumnDefinitions.Count - 1);
 
         BitmapImage _oneBitmap = new BitmapImage();
         _oneBitmap.BeginInit();
