@@ -76,9 +76,11 @@ namespace RalviDor
             int idx1 = sClipName.IndexOf("@@30$");
             if (idx1 >= 0)
             {
-                // Skips the five characters of "@@30$"; the value runs to the next "@@" or to the
-                // end of the name when no closing marker follows.
+                // Skips "@@30$" and the "!" that follows it in sClip names; the value runs to the
+                // next "@@" or to the end of the name when no closing marker follows.
                 string s = sClipName.Substring(idx1 + 5);
+                if (s.StartsWith("!"))
+                    s = s.Substring(1);
                 if ((idx1 = s.IndexOf("@@")) >= 0)
                     s = s.Substring(0, idx1);
                 return s;
