@@ -28,7 +28,14 @@ namespace RalviDor.SoundSystem
                 var player = Player;
                 // Converts the device's byte position into a file time through the anchors. Before
                 // the player and tracker exist, it reports zero.
-                return (player is null) ? default : PositionTracker?.GetPosition(player.GetPosition()) ?? default;
+                if (player is null)
+                {
+                    return default;
+                }
+                lock (player)
+                {
+                    return PositionTracker?.GetPosition(player.GetPosition()) ?? default;
+                }
             }
             set { SetPosition(value); }
         }
@@ -42,7 +49,10 @@ namespace RalviDor.SoundSystem
 
                 if ((player is not null) && (tracker is not null))
                 {
-                    return OldCoreVolumeLevel(tracker.GetMaximumLevel(player.GetPosition()));
+                    lock (player)
+                    {
+                        return OldCoreVolumeLevel(tracker.GetMaximumLevel(player.GetPosition()));
+                    }
                 }
 
                 // -100 is also the value for silence. This is returned until playback is ready.
@@ -895,11 +905,12 @@ namespace RalviDor.SoundSystem
                 // can be discarded when removePassed is set.
                 while (node?.Next?.Value.Position <= bytePosition)
                 {
+                    var next = node.Next;
                     if (removePassed)
                     {
                         PositionAnchors.RemoveFirst();
                     }
-                    node = node.Next;
+                    node = next;
                 }
 
                 return node?.Value;
@@ -911,11 +922,12 @@ namespace RalviDor.SoundSystem
 
                 while (node?.Next?.Value.Position <= bytePosition)
                 {
+                    var next = node.Next;
                     if (removePassed)
                     {
                         MeteringAnchors.RemoveFirst();
                     }
-                    node = node.Next;
+                    node = next;
                 }
 
                 // A metering anchor is emitted at the end of the period it describes. The next
@@ -1252,6 +1264,10 @@ namespace RalviDor.SoundSystem
                     {
                         if ((next = BufferedAnchors.First.Value).Position > BytesRead)
                         {
+                            foreach (var held in BufferedAnchors)
+                            {
+                                held.Position -= BytesRead;
+                            }
                             return false;
                         }
                         result.Add(BufferedAnchors.First.Value);
@@ -1285,6 +1301,10 @@ namespace RalviDor.SoundSystem
                         else
                         {
                             this.BufferedAnchors.AddLast(anchor);
+                            if (anchor is PositionAnchor heldPositionAnchor)
+                            {
+                                heldPositionAnchor.BytesPerSecond *= (double)this.OutputBytesPerSecond / this.InputBytesPerSecond;
+                            }
                             // This anchor lies beyond what the converter has produced so far. It
                             // is held back, and its position is made relative to the next batch of
                             // output so the comparison with BytesRead still holds after BytesRead
