@@ -134,12 +134,16 @@ namespace RalviDor.SoundSystem {
             try { this.Initialization?.Wait(); }
             catch {}
 
-            try { this.RecorderConverter?.Dispose(); }
-            catch {}
             try { this.Recorder.Dispose(); }
             catch {}
             try { this.MMDevice.Dispose(); }
             catch {}
+            // The converter is released on the dispatcher thread, after any flush already queued there.
+            if(this.RecorderDispatch!=null)
+                this.RecorderDispatch.BeginInvoke(() => { try { this.RecorderConverter?.Dispose(); } catch {} });
+            else
+                try { this.RecorderConverter?.Dispose(); }
+                catch {}
 
             // The dispatcher thread is a background thread, so shutting it down asynchronously
             // does not keep the process alive.
@@ -279,8 +283,10 @@ namespace RalviDor.SoundSystem {
             });
 
             //Restart the recorder if there's a pending request
-            if(this.ExternalState==RecordingState.Recording)
+            if(this.ExternalState==RecordingState.Recording && e.Exception==null) {
                 this.Recorder.StartRecording();
+                return;
+            }
 
             //Report the recorder being stopped
             var OldState=this.ExternalState;
