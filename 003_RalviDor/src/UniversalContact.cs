@@ -99,7 +99,7 @@ namespace RalviDor
     public override int GetHashCode()
     {
       var hashCode = 1430825422;
-      if (DNContact != null)
+      if (IrcContact == null && DNContact != null)
         hashCode = hashCode * -1521134295 + DNContact.GetHashCode();
       if (IrcContact != null)
         hashCode = hashCode * -1521134295 + IrcContact.GetHashCode();
