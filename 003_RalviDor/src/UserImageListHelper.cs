@@ -96,6 +96,7 @@ namespace RalviDor
             // _prop is a reused struct field, so every field that can be parsed is reset here
             // first. Otherwise values from the previous file name would leak into this one.
             _prop.File = "";
+            _prop.Path = "";
             _prop.CreationDate = DateTime.Now;
             _prop.OwnEMailAdress = "";
             _prop.ShortName = "";
