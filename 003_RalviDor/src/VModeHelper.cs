@@ -111,6 +111,8 @@ namespace RalviDor
             // process start. Listeners are raised on that thread.
             Thread thread = new Thread(() =>
             {
+              try
+              {
                 CentralParamter centralParamter = new CentralParamter();
 
                 // The two-second limit keeps an unreachable share from stalling the thread for
@@ -154,6 +156,11 @@ namespace RalviDor
                         }
                     }
                 }
+              }
+              catch (Exception e)
+              {
+                  Debug.WriteLine(e.ToString());
+              }
             });
 
             thread.Start();
@@ -324,7 +331,7 @@ namespace RalviDor
                                     else if (appCreatorID != "")
                                     {                                        
                                         string encryptedFile = SetEncryptFile(item.FullName, appCreatorID, targetFolderPath, false, -1);
-                                        if(FileSystemHelper.FastFileExists(encryptedFile, 2000))
+                                        if(encryptedFile != item.FullName && FileSystemHelper.FastFileExists(encryptedFile, 2000))
                                         {
                                             filesWithEncryption.Add(new FileInfo(encryptedFile));
                                         }
