@@ -186,6 +186,11 @@ namespace ValreRia.BgndTranscription.Client
 		/// </summary>
 		private bool SendCommand(string Command)
 		{
+			if (_Pipe != null && !_Pipe.IsConnected)
+			{
+				_Pipe.Dispose();
+				_Pipe = null;
+			}
 			if (_Pipe == null)
 			{
 				OpenPipe();
@@ -208,12 +213,14 @@ namespace ValreRia.BgndTranscription.Client
 						StreamWriter writer = new StreamWriter(_Pipe);
 						try
 						{
-							// A failed write is ignored and the reply is still read.
+							// A failed write makes the command fail without reading a reply.
 							writer.WriteLine(Command);
 							writer.Flush();
 						}
 						catch (Exception)
 						{
+							_ErrorCode = -1;
+							return false;
 						}
 						string line = string.Empty;
 						while (true)
@@ -221,6 +228,10 @@ namespace ValreRia.BgndTranscription.Client
 							string input = reader.ReadLine();
 							if (input == null || input == "<OK>" || input == "<ERROR>")
 							{
+								if (input == "<ERROR>")
+								{
+									_ErrorCode = -1;
+								}
 								break;
 							}
 							if (input.StartsWith("<ERROR:") && input.EndsWith(">"))
