@@ -39,6 +39,7 @@ namespace RalviDor
             public string messageText;
             public string messageTag;
             public string recipient;
+            public ValreRiaChatWindow owner;
         }
         /// <summary>
         /// Static, so one queue is shared by every open chat window. Messages are added on
@@ -661,12 +662,16 @@ namespace RalviDor
 
         private void SendThisMessage(string messageText, string messageTag, string comboRecipient)
         {
-            thisMessages.Add(new SendMessages()
+            lock (thisMessages)
             {
-                messageText = messageText,
-                messageTag = messageTag,
-                recipient = comboRecipient
-            });
+                thisMessages.Add(new SendMessages()
+                {
+                    messageText = messageText,
+                    messageTag = messageTag,
+                    recipient = comboRecipient,
+                    owner = this
+                });
+            }
         }
 
         /// <summary>
@@ -686,18 +691,30 @@ namespace RalviDor
             {
                 // isSending is also read by Window_Closing, which refuses to close while a message
                 // is in progress.
-                if (!isSending && thisMessages.Count > 0)
+                bool hasOwnMessage;
+                lock (thisMessages)
+                {
+                    hasOwnMessage = thisMessages.Any(s => s.owner == this);
+                }
+                if (!isSending && hasOwnMessage)
                 {
                     isSending = true;
 
-                    var thisMessage = thisMessages.First();
+                    SendMessages thisMessage;
+                    lock (thisMessages)
+                    {
+                        thisMessage = thisMessages.First(s => s.owner == this);
+                    }
                     messageText = thisMessage.messageText;
                     messageTag = thisMessage.messageTag;
                     fireRecipient = thisMessage.recipient;
 
                     // The entry is removed before it is processed, so a message that throws during
                     // the write is not retried.
-                    thisMessages.Remove(thisMessage);
+                    lock (thisMessages)
+                    {
+                        thisMessages.Remove(thisMessage);
+                    }
 
                     try
                     {
@@ -851,11 +868,71 @@ namespace RalviDor
                         {
                             if (messageTag != "")
                             {
-                                SelectedChatMessage.Message = Localization.ucChatControl.StandardMessage_NachrichtGeloescht;
-                                ChatMessageInfo deleteMessageInfo = localChatMessages.Where(s => s.ChatGUID == SelectedChatMessage.ChatGUID).FirstOrDefault();
+                                this.Dispatcher.Invoke(new Action(() =>
+                                {
+                                    ChatMessageInfo viewMessageInfo = chatMessageInfos.Where(s => s.ChatGUID == messageTag).FirstOrDefault();
+                                    if (viewMessageInfo != null)
+                                    {
+                                        viewMessageInfo.Message = Localization.ucChatControl.StandardMessage_NachrichtGeloescht;
+                                    }
+                                }));
                                 ChatFilename = GetCorrectChatFile(ChatFilename, true);
-                                SaveChatMessages(localChatMessages, ChatFilename);
-                                RenameChatFile(CreatorOfChat.ToLower() == Author.ToLower());
+                                while (ChatFilename.ToLower().EndsWith(".awl"))
+                                {
+                                    Thread.Sleep(500);
+                                    ChatFilename = GetCorrectChatFile(ChatFilename, true);
+                                }
+                                if (File.Exists(ChatFilename))
+                                {
+                                    isOperationRunning = true;
+                                    while (isOperationRunning)
+                                    {
+                                        try
+                                        {
+                                            RenameChatFile(CreatorOfChat.ToLower() == Author.ToLower(), true);
+                                            isOperationRunning = false;
+                                        }
+                                        catch
+                                        {
+                                            Thread.Sleep(500);
+                                            ChatFilename = GetCorrectChatFile(ChatFilename, true);
+                                        }
+                                    }
+                                    localChatMessages = LoadChatMessages(ChatFilename);
+                                }
+                                ChatMessageInfo deleteMessageInfo = localChatMessages.Where(s => s.ChatGUID == messageTag).FirstOrDefault();
+                                if (deleteMessageInfo != null)
+                                {
+                                    deleteMessageInfo.Message = Localization.ucChatControl.StandardMessage_NachrichtGeloescht;
+                                }
+                                isOperationRunning = true;
+                                while (isOperationRunning)
+                                {
+                                    try
+                                    {
+                                        SaveChatMessages(localChatMessages, ChatFilename);
+                                        isOperationRunning = false;
+                                    }
+                                    catch
+                                    {
+                                        Thread.Sleep(500);
+                                        ChatFilename = GetCorrectChatFile(ChatFilename, true);
+                                    }
+                                }
+                                isOperationRunning = true;
+                                while (isOperationRunning)
+                                {
+                                    try
+                                    {
+                                        RenameChatFile(CreatorOfChat.ToLower() == Author.ToLower());
+                                        isOperationRunning = false;
+                                    }
+                                    catch
+                                    {
+                                        Thread.Sleep(500);
+                                        ChatFilename = GetCorrectChatFile(ChatFilename, true);
+                                    }
+                                }
                                 OnProcessingKey(ProcessingWFChatControlKeys.SetFilename, ChatFilename);
 
                                 SelectedChatMessage = null;
@@ -889,11 +966,19 @@ namespace RalviDor
             {
                 //INFO: Nach der Synchronisation wird dieses Update autoatisch wieder zurückgenommen:
                 string newFileName = ChatFilename.Substring(0, ChatFilename.LastIndexOf(".")) + newExtension;
-                // If a file with the target name already exists, nothing is moved, but
-                // ChatFilename still switches to the target name below.
+                // If a file with the target name already exists, locking fails so that the
+                // caller retries, and unlocking replaces that file.
                 if (!File.Exists(newFileName))
                 {
                     File.Move(ChatFilename, newFileName);
+                }
+                else if (isToLock)
+                {
+                    throw new IOException(newFileName);
+                }
+                else
+                {
+                    File.Replace(ChatFilename, newFileName, null);
                 }
                 ChatFilename = newFileName;
             }
@@ -960,14 +1045,14 @@ namespace RalviDor
                             SelectedChatMessage = null;
                         }
                         break;
-                    // Delete replaces the text with the deleted marker and saves the whole list
-                    // straight to ChatFilename.
+                    // Delete replaces the text with the deleted marker and queues the change
+                    // for the chat file.
                     case "Chat_Delete":
                         SelectedChatMessage.Message = Localization.ucChatControl.StandardMessage_NachrichtGeloescht;
                         var thisEntry = chatMessageInfos.Where(s => s.ChatGUID == SelectedChatMessage.ChatGUID).FirstOrDefault();
                         thisEntry = SelectedChatMessage;
                         SelectedChatMessage = null;
-                        SaveChatMessages(chatMessageInfos, ChatFilename);
+                        SendThisMessage("", thisEntry.ChatGUID, "");
                         break;
                     default:
                         break;
