@@ -45,7 +45,8 @@ namespace RalviDor
         {
             if (Directory.Exists(LocalBasePath))
             {
-                string DNSClipFolder = Path.Combine(LocalBasePath, DNSCLIP).Replace("\\\\", "\\");
+                string DNSClipFolder = Path.Combine(LocalBasePath, DNSCLIP);
+                DNSClipFolder = DNSClipFolder.Substring(0, 1) + DNSClipFolder.Substring(1).Replace("\\\\", "\\");
                 return DNSClipFolder;
             }
             return null;
@@ -3022,7 +3023,7 @@ namespace RalviDor
 				switch (text)
 				{
 					case "statistic":
-						text = "statistic";
+						text = "statistik";
 						break;
 					case "grundig":
 						text = "laufzettel";
