@@ -155,6 +155,8 @@ namespace RalviDor
                 // applied inside BeginInvoke.
                 this.Dispatcher.BeginInvoke(new Action(() =>
                 {
+                    if (isClosed)
+                        return;
                     UpdateOseInfos();
                     btnCheck.IsEnabled = true;
                     if (check.Passed)
@@ -176,6 +178,7 @@ namespace RalviDor
         }
 
         Thread speechProfileCheckThread = null;
+        bool isClosed = false;
         private void CheckSpeechProfile()
         {
             // At most one profile check runs at a time, and a second call while one is running
@@ -256,6 +259,7 @@ namespace RalviDor
             // Parsed again on close so the caller reads the last value typed, even if the box
             // never lost focus.
             FenbetecUserNumber = ParseFenbetecUserNumber();
+            isClosed = true;
             if (speechProfileCheckThread != null)
                 speechProfileCheckThread.Abort();
         }
