@@ -34,7 +34,7 @@ namespace RalviDor
             // unchanged.
             if (thisGroup.ParentRecord == null)
             {
-                if (!gbrList.Exists(s => s.Value == thisGroup.Value))
+                if (!gbrList.Exists(s => object.Equals(s.Value, thisGroup.Value)))
                 {
                     gbrList.Add(thisGroup);
                 }
@@ -69,7 +69,7 @@ namespace RalviDor
             // root recorded.
             if (thisGroup != null && thisGroup.ParentRecord == null)
             {
-                gbrList.RemoveAll(s => s.Value == thisGroup.Value);
+                gbrList.RemoveAll(s => object.Equals(s.Value, thisGroup.Value));
             }
         }
 
