@@ -342,9 +342,10 @@ namespace RalviDor
                     // the account's KDNR.
                     if (String.Compare(newContact.FENBETECCustomerNumber, _FENBETECCustomerNumber) != 0)
                         dispName += " (" + newContact.FENBETECCustomerNumber + ")";
-                    ListViewItem newLVItem = new ListViewItem("   ", NoUserPicture);
+                    ListViewItem newLVItem = new ListViewItem(dispName, NoUserPicture);
+                    newLVItem.SubItems.Add("   ");
                     newLVItem.SubItems.Add(dispName);
-                    newLVItem.SubItems.Add(newContact.ToString());
+                    newLVItem.SubItems.Add(newContact.FENBETECUserNumber.ToString());
                     newLVItem.Tag = newContact;
                     lvDeSyncUsers.Items.Add(newLVItem);
                     AddToAdditionalUserList(newContact);
