@@ -293,7 +293,7 @@ namespace RalviDor
                             // empty last element on Split, so "\x01a\x01" becomes "a\x01" and
                             // splits to {"a", ""}.
                             locValue = locValue.Substring(1);
-                            keyValue = locValue.Split(Convert.ToChar(0x01)).ToList();
+                            returnValue = locValue.Split(Convert.ToChar(0x01)).ToList();
                         }
                     }
                     break;
@@ -641,8 +641,8 @@ namespace RalviDor
 
             DebugFile.SetDebugText(this.debugName, 0x10, "ucGridViewWFBridge_ucWFGrid1_ProcessingKey", "End", false);
             this.Refresh();
-            // Only the FolderCheck and BGNDTranscription cases set a return value; every other key
-            // returns null.
+            // Only the FolderCheck, BGNDTranscription and PrepareDragDropFiles cases set a return
+            // value; every other key returns null.
             return returnValue;
         }
 
