@@ -533,9 +533,9 @@ namespace RalviDor
                     catch (Exception ex) { }
                 }
             }
-                // The delete pass runs in both cases. After a successful move the source paths no
-                // longer exist; otherwise the source copies are removed, so the existing target
-                // picture stays.
+                // The delete pass runs only when targetDir already had a picture. The source
+                // copies are then removed, so the existing target picture stays.
+                if (!string.IsNullOrEmpty(newPicture))
                 foreach (string filePath in varAmount)
                 {
                     try
@@ -1363,11 +1363,12 @@ namespace RalviDor
                 // therefore still uses up the day.
                 lastUnRegisterDate = DateTime.Now.ToString("yyyyMMdd");
                 ValreRiaIni.DRDate = lastUnRegisterDate;
+                Exception unregisterError = null;
                 int fenbetecUserIdent = -1;
                 string messageInfo = Localization.ucOptionTabAdministrator.MessageGeraetDerigistriert.Replace("##", System.Windows.Forms.SystemInformation.ComputerName.ToString());
                 // The DMU registration is removed only for a positive numeric user. The stored
                 // password is used, falling back to GtSim, and the call is skipped when both are
-                // empty. The message is shown whether or not the call succeeded.
+                // empty. The message is shown only when the call did not fail.
                 if(Int32.TryParse(ValreRiaIni.FENBETECUser, out fenbetecUserIdent) && fenbetecUserIdent > 0)
                 {
                     string sPassword = ValreRiaIni.FENBETECPassword;
@@ -1383,10 +1384,12 @@ namespace RalviDor
                         }
                         catch (Exception ex )
                         {
-                            // Fehler bei der De-Registrierung werden ignoriert.
+                            // Fehler bei der De-Registrierung werden gemerkt.
+                            unregisterError = ex;
                         }
                     }
-                    MessageWindow.ShowMessage(parentWindowHandle, messageInfo, Localization.ucOptionTabAdministrator.MessageHeaderGeraetDeregistriert, false, MessageWindow.MainButtons.OK, null, TextAlignment.Justify);
+                    if (unregisterError == null)
+                        MessageWindow.ShowMessage(parentWindowHandle, messageInfo, Localization.ucOptionTabAdministrator.MessageHeaderGeraetDeregistriert, false, MessageWindow.MainButtons.OK, null, TextAlignment.Justify);
                 }
                 
                 // The product registrations are removed one at a time. Each call has its own try,
@@ -1405,7 +1408,8 @@ namespace RalviDor
 
                     }
                     catch (Exception ex) 
-                    {// Fehler bei der De-Registrierung werden ignoriert.
+                    {// Fehler bei der De-Registrierung werden gemerkt.
+                        unregisterError = ex;
                     }
 
                     try
@@ -1414,27 +1418,31 @@ namespace RalviDor
                             fenbetecRegistrationDataV0.FENBETECUserNumber, fenbetecRegistrationDataV0.FENBETECPassword, false);
 
                     }
-                    catch (Exception ex) { }
+                    catch (Exception ex) { unregisterError = ex; }
 
                     try {
                         DevicesRegistry.UnregisterDevice("DNOFFICE",
                         fenbetecRegistrationDataV0.FENBETECUserNumber, fenbetecRegistrationDataV0.FENBETECPassword, false);
                     }
-                    catch (Exception ex) { }
+                    catch (Exception ex) { unregisterError = ex; }
 
 
                     try {
                         DevicesRegistry.UnregisterDevice("DNOFFICEBASIS",
                         fenbetecRegistrationDataV0.FENBETECUserNumber, fenbetecRegistrationDataV0.FENBETECPassword, false);
                     }
-                    catch (Exception ex) { }
+                    catch (Exception ex) { unregisterError = ex; }
 
                     
 
                     // Meldung ausgeben, dass die De-Registrierung erfolgreich war
-                    MessageWindow.ShowMessage(parentWindowHandle, messageInfo, 
-                        Localization.ucOptionTabAdministrator.MessageHeaderGeraetDeregistriert, false, MessageWindow.MainButtons.OK, null, TextAlignment.Justify);
+                    if (unregisterError == null)
+                        MessageWindow.ShowMessage(parentWindowHandle, messageInfo, 
+                            Localization.ucOptionTabAdministrator.MessageHeaderGeraetDeregistriert, false, MessageWindow.MainButtons.OK, null, TextAlignment.Justify);
                 }
+                if (unregisterError != null)
+                    MessageWindow.ShowMessage(parentWindowHandle, unregisterError.Message,
+                        Localization.OptionViewWPF.TabAdmin, false, MessageWindow.MainButtons.OK, null, TextAlignment.Justify);
             }
         }
         #endregion De-Registration Single Device
