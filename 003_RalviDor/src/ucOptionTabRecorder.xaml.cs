@@ -339,15 +339,15 @@ namespace RalviDor
                 // negative to 0, 1 to 4 up to 5, and above 15 down to 15.
                 if (QZValue < 0)
                 {
-                    ValreRiaIni.PlayQZValue = 0;
+                    ValreRiaIni.PlayQZValue = QZValue = 0;
                 }
                 else if (QZValue > 0 && QZValue < 5)
                 {
-                    ValreRiaIni.PlayQZValue = 5;
+                    ValreRiaIni.PlayQZValue = QZValue = 5;
                 }
                 else if (QZValue > 15)
                 {
-                    ValreRiaIni.PlayQZValue = 15;
+                    ValreRiaIni.PlayQZValue = QZValue = 15;
                 }
 
                 if (QZValue == 0)
