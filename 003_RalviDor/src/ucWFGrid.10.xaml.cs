@@ -133,7 +133,7 @@ namespace RalviDor
                             DebugFile.SetDebugText(debugName, 16, "MainGrid_PreviewMouseLeftButtonDown", "15", false);
 							if (isGridInEditMode)
 							{
-                                if (_cellValuePresenter.Field.Name != thisCellinEditMode.Field.Name && _cellValuePresenter.IsInEditMode != true)
+                                if ((thisCellinEditMode == null || _cellValuePresenter.Field.Name != thisCellinEditMode.Field.Name) && _cellValuePresenter.IsInEditMode != true)
 								{
 									if (thisCellinEditMode != null)
 									{ thisCellinEditMode.EndEditMode();}
@@ -473,9 +473,9 @@ namespace RalviDor
                                     // these markers again through copyDragList.
                                     System.IO.FileStream fs = new System.IO.FileStream(mPath, System.IO.FileMode.OpenOrCreate, System.IO.FileAccess.ReadWrite);
                                     fs.Close();
+                                    copyDragList.Add(filename);
                                 }
                             }
-                            copyDragList.AddRange(selectedDictations);
                             // Fills in TransferFilename for each entry and adds to thisDragList.
                             // The FileDrop data offers only these transfer paths, never the source
                             // paths.
