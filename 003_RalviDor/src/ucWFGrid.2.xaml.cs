@@ -42,6 +42,7 @@ namespace RalviDor
             // The first call only records the current base path. A later call with a different
             // base path (compared case-insensitively) resets recordInView to -1, so a scroll
             // position from the old folder is never restored into the new one.
+            string previousNetBasePath = lastNetBasePath;
             if (string.IsNullOrEmpty(lastNetBasePath)) lastNetBasePath = ValreRiaIni.NetBasePath;
             else
             {
@@ -156,8 +157,10 @@ namespace RalviDor
                                 // A trailing backslash is dropped before comparing, so "X:\Base\"
                                 // and "X:\Base" count as the same path and do not end an edit that
                                 // is still valid.
+                                string sLastBasePath = previousNetBasePath ?? "";
                                 if (sBasePath.EndsWith("\\")) sBasePath = sBasePath.Substring(0, sBasePath.Length - 1);
-                                if (sBasePath.ToLower() != lastNetBasePath.ToLower() && lastNetBasePath != null && lastNetBasePath != "")
+                                if (sLastBasePath.EndsWith("\\")) sLastBasePath = sLastBasePath.Substring(0, sLastBasePath.Length - 1);
+                                if (sBasePath.ToLower() != sLastBasePath.ToLower() && sLastBasePath != "")
                                 {
                                     // An open cell edit is ended before the data is swapped out
                                     // when the base path has changed. Any failure here is
@@ -409,8 +412,10 @@ namespace RalviDor
                             if (thisCellinEditMode != null)
                             {
                                 string sBasePath = ValreRiaIni.NetBasePath;
+                                string sLastBasePath = previousNetBasePath ?? "";
                                 if (sBasePath.EndsWith("\\")) sBasePath = sBasePath.Substring(0, sBasePath.Length - 1);
-                                if (sBasePath.ToLower() != lastNetBasePath.ToLower() && lastNetBasePath != null && lastNetBasePath != "")
+                                if (sLastBasePath.EndsWith("\\")) sLastBasePath = sLastBasePath.Substring(0, sLastBasePath.Length - 1);
+                                if (sBasePath.ToLower() != sLastBasePath.ToLower() && sLastBasePath != "")
                                 {
                                     thisCellinEditMode.EndEditMode();
                                     thisCellinEditMode = null;
