@@ -338,19 +338,19 @@ namespace RalviDor
                         DictationList activeDictation = null;
                         List<DictationList> selectedDictationsBeforeRefresh = new List<DictationList>();
                         // The active item is read before the DataContext is replaced, because
-                        // afterwards the old records no longer exist. This assumes ActiveRecord is
-                        // not null.
+                        // afterwards the old records no longer exist. Without an active record,
+                        // no active item is carried over.
                         Cell selectedCell = this.MainGrid.ActiveCell;
                         if (this.MainGrid.SelectedItems.Records.Count == 0)
                         {
-                            if (this.MainGrid.ActiveRecord.DataPresenter.ActiveDataItem != null)
+                            if (this.MainGrid.ActiveRecord != null && this.MainGrid.ActiveRecord.DataPresenter.ActiveDataItem != null)
                             {
                                 activeDictation = (DictationList)this.MainGrid.ActiveRecord.DataPresenter.ActiveDataItem;
                             }
                         }
                         else
                         {
-                            if (this.MainGrid.ActiveRecord.DataPresenter.ActiveDataItem != null)
+                            if (this.MainGrid.ActiveRecord != null && this.MainGrid.ActiveRecord.DataPresenter.ActiveDataItem != null)
                             {
                                 activeDictation = (DictationList)this.MainGrid.ActiveRecord.DataPresenter.ActiveDataItem;
                             }
