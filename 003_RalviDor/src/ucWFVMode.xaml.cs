@@ -267,6 +267,8 @@ namespace RalviDor
                     }
                 });
                 isStarting = true;
+                try
+                {
                 if (sourcePath == "")
                 {
                     sourcePath = ValreRiaIni.LocalTypistPath;
@@ -324,7 +326,11 @@ namespace RalviDor
                 {
                     VModeHelper.StartSyncProcess(sourcePath, destinationPath);
                 }
-                isStarting = false;
+                }
+                finally
+                {
+                    isStarting = false;
+                }
             }
         }
 
@@ -425,9 +431,9 @@ namespace RalviDor
             {
                 netDictationRoutePath = System.IO.Path.Combine(ValreRiaIni.LocalModeNetBasePathSave, "_routes");
             }
-            // GetFiles throws if the _routes folder does not exist. route.flg is deleted only when
+            // A missing _routes folder counts as holding no .rt file. route.flg is deleted only when
             // no .rt file is left.
-            string[] routeFiles = System.IO.Directory.GetFiles(netDictationRoutePath, "*.rt");
+            string[] routeFiles = System.IO.Directory.Exists(netDictationRoutePath) ? System.IO.Directory.GetFiles(netDictationRoutePath, "*.rt") : new string[0];
             List<string> routeFileNames = routeFiles.ToList<string>();
             if (routeFileNames.Count == 0)
             {
