@@ -218,6 +218,7 @@ namespace RalviDor
                 account.Dispose();
             }
 
+            MailManager.RecordClicked -= MailManager_OnRecordClicked;
             MailManager.CloseAllWindows();
         }
 
@@ -603,8 +604,12 @@ namespace RalviDor
         /// <param name="e"></param>
         private void EMailMainGrid_Sorted(object sender, SortedEventArgs e)
         {
-            ((XamDataPresenter)sender).FieldLayouts[0].SortedFields.Add(e.SortDescription);
-            ((XamDataPresenter)sender).FieldLayouts[0].SortedFields.Add(new FieldSortDescription("UniqueID", ListSortDirection.Descending, false));
+            var sortedFields = ((XamDataPresenter)sender).FieldLayouts[0].SortedFields;
+            FieldSortDescription uniqueIdSort = sortedFields.FirstOrDefault(sd => sd.FieldName == "UniqueID" && sd != e.SortDescription);
+            if (uniqueIdSort != null)
+                sortedFields.Remove(uniqueIdSort);
+            if (!sortedFields.Any(sd => sd.FieldName == "UniqueID"))
+                sortedFields.Add(new FieldSortDescription("UniqueID", ListSortDirection.Descending, false));
             SaveGridLayout((XamDataPresenter)sender);
         }
 
