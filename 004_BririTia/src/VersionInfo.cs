@@ -99,8 +99,8 @@ namespace BririTia
                 try
                 {
                     var request = (HttpWebRequest)WebRequest.Create(ProductData.DataUrl);
-                    var response = (HttpWebResponse)request.GetResponse();
-                    return response.StatusDescription == "OK";
+                    using (var response = (HttpWebResponse)request.GetResponse())
+                        return response.StatusDescription == "OK";
                 }
                 catch (Exception)
                 {
