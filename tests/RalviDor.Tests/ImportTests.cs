@@ -157,6 +157,8 @@ namespace RalviDor.Tests
             string config = Path.Combine(folder, "config");
             string oldConfig = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
             CultureInfo oldCulture = Thread.CurrentThread.CurrentUICulture;
+            // The debug log keeps the folder of its first use, which must not be this test's temporary one.
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(DebugFile).TypeHandle);
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", config);
             try
             {
