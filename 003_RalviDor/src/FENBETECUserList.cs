@@ -565,7 +565,7 @@ namespace RalviDor
             if (thisLocalPath != "")
             {
                 thisLocalPath = System.IO.Path.Combine(thisLocalPath, "_dnsclip");
-                thisLocalPath = thisLocalPath.Replace(@"\\", @"\");
+                thisLocalPath = thisLocalPath.Substring(0, 1) + thisLocalPath.Substring(1).Replace(@"\\", @"\");
                 if (Directory.Exists(thisLocalPath))
                 {
                     List<string> directoryListing = new List<string>();
