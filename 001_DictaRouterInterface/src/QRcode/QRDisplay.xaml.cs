@@ -130,6 +130,7 @@ namespace DictaRouterInterface.QRcode
         {
             var stream = new MemoryStream();
             image.Save(stream, System.Drawing.Imaging.ImageFormat.Bmp);
+            stream.Position = 0;
             BitmapImage bImg = new BitmapImage();
             bImg.BeginInit();
             bImg.StreamSource = stream;
