@@ -385,7 +385,7 @@ namespace RalviDor.EmailClient {
             public EssentialHeader(string messageId, string subject) {
                 // Drops one pair of enclosing angle brackets, so "<abc@host>" is stored as
                 // "abc@host".
-                this.MessageId = messageId?[0] == '<' && messageId[messageId.Length - 1] == '>' ? messageId.Substring(1, messageId.Length - 2) : messageId;
+                this.MessageId = messageId?.Length > 0 && messageId[0] == '<' && messageId[messageId.Length - 1] == '>' ? messageId.Substring(1, messageId.Length - 2) : messageId;
                 this.Subject = subject;
             }
 
