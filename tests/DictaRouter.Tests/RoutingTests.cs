@@ -55,7 +55,7 @@ namespace DictaRouter.Tests
         [Fact]
         public void RuleConditionsAreTranslatedAndMatched()
         {
-            var info = new DictationInfo(Dictation("2$Mueller@@3$Brief an Kunde@@4$13-12-2026@@5$1@@.wav"));
+            var info = new DictationInfo(Dictation("2$Mueller@@3$Brief an Kunde@@4$13-12-2026@@5$1@@16$Christian@@.wav"));
             bool Matches(params string[] lines) => info.NeedsToTransmit(new JobInfo(source, target, new List<string>(lines)).Conditions);
 
             Assert.True(Matches("2$ ist \"MUELLER\"", "und", "5$ = \"1\""));
@@ -68,6 +68,7 @@ namespace DictaRouter.Tests
             Assert.True(Matches("Heute$ gleich " + Weekday(DateTime.Now.DayOfWeek)));
             Assert.False(Matches("Heute$ gleich " + Weekday(DateTime.Now.AddDays(1).DayOfWeek)));
             Assert.True(Matches("rem created by the editor", "Alle$"));
+            Assert.True(Matches("rem created by the editor", "Empfänger$ ist \"Christian\""));
             Assert.True(Matches("2$ ist RTNAME$") == false);
             Assert.True(info.NeedsToTransmit(new JobInfo(source, target, new List<string> { "2$ ist RTNAME$" }, "Mueller").Conditions));
         }
@@ -82,6 +83,9 @@ namespace DictaRouter.Tests
             string done = Dictation("2$Fertig@@91$4@@.wav");
             Directory.CreateDirectory(Path.Combine(target, "erl"));
             File.WriteAllText(Path.Combine(target, "erl", Path.GetFileName(done)), "finished");
+            string stuck = Dictation("2$Fertig@@91$5@@.wav"), shortName = Dictation("ab.wav");
+            foreach (string folder in new[] { target, source })
+                File.WriteAllText(Path.Combine(Directory.CreateDirectory(Path.Combine(folder, "erl")).FullName, Path.GetFileName(stuck)), "finished");
 
             void Transmit(string condition, bool backup = false, bool magnetRule = false)
             {
@@ -91,8 +95,9 @@ namespace DictaRouter.Tests
                 channel.TransmitToFilesystemTarget();
             }
 
-            Transmit("2$ ist \"Mueller\"");
+            Transmit("2$ ist \"Mueller\" oder 2$ ist \"\"");
             Assert.Equal("audio", File.ReadAllText(Path.Combine(target, Path.GetFileName(moved))));
+            Assert.True(File.Exists(Path.Combine(target, "ab.wav")) && !File.Exists(shortName));
             Assert.Equal("notes", File.ReadAllText(Path.Combine(target, Path.GetFileName(companion))));
             Assert.False(File.Exists(moved) || File.Exists(companion));
 
@@ -107,6 +112,7 @@ namespace DictaRouter.Tests
             Assert.True(File.Exists(Path.Combine(source, "erl", Path.GetFileName(done))));
             Assert.Equal("finished", File.ReadAllText(Path.Combine(target, "erl", Path.GetFileName(done))));
             Assert.False(File.Exists(Path.Combine(target, Path.GetFileName(done))));
+            Assert.True(File.Exists(stuck));
         }
 
         [Fact]
