@@ -82,6 +82,11 @@ namespace RalviDor.Tests
             Assert.True(new FileEncryption().EncryptFile(encrypted, "richtig1", encrypted + ".enc"));
             Assert.True(new FileEncryption().Decryption(encrypted + ".enc", null, null, 0, false, 0));
             Assert.Equal("RIFF Brief", File.ReadAllText(encrypted));
+
+            // encrypted with the fallback key: the saved sClip password is now wrong, the fallback opens it
+            Assert.True(new FileEncryption().EncryptFile(encrypted, "encrypted by selvolio", encrypted + ".enc"));
+            Assert.True(new FileEncryption().Decryption(encrypted + ".enc", null, null, 0, false, 0));
+            Assert.Equal("RIFF Brief", File.ReadAllText(encrypted));
         }
 
         [Fact]

@@ -119,6 +119,7 @@ namespace RalviDor.Tests
                 file.CurrentTime = TimeSpan.FromSeconds(2);
                 tracker.Read(buffer, 0, 22050);
                 Assert.Equal(TimeSpan.FromSeconds(2.5), tracker.GetPosition());
+                Assert.Equal(TimeSpan.FromSeconds(2.5), tracker.GetPosition(true));    // the passed anchors are dropped
             }
             File.Delete(path);
         }
@@ -144,6 +145,7 @@ namespace RalviDor.Tests
                 Assert.Equal(0.5f, tracker.GetMaximumLevel(2000, false));
                 Assert.Equal(0.5f, tracker.GetAverageLevel(2000, false));
                 Assert.Equal(0f, tracker.GetMaximumLevel(6000, false));
+                Assert.Equal(0.5f, tracker.GetMaximumLevel(3500));     // the passed anchors are dropped
             }
             File.Delete(path);
         }

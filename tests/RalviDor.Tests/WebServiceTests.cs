@@ -212,6 +212,7 @@ namespace RalviDor.Tests
         {
             string cache = System.IO.Path.Combine(ValreRiaIni.LocalBasePath, "rmouserlist.xml");
             System.IO.File.Delete(cache);
+            bool panelShown = true;
             try
             {
                 string[] listed = OnSta(() =>
@@ -220,6 +221,7 @@ namespace RalviDor.Tests
                     var userList = new FENBETECUserList { Dock = DockStyle.Fill, FENBETECUserNumber = "7", FENBETECPwd = "geheim" };
                     form.Controls.Add(userList);
                     string[] names = null;
+                    int ticks = 0;
                     form.Shown += (sender, e) =>
                     {
                         userList.LoadLocalUserList();
@@ -228,7 +230,15 @@ namespace RalviDor.Tests
                         {
                             if (userList.ViewModeInfo != (int)FENBETECUserList.eViewMode.FENBETECWebServiceUserList)
                                 return false;
-                            names = Control<ListView>(form, "lvFENBETECUsers").Items.Cast<ListViewItem>().Select(i => ((Contact)i.Tag).ShortName).ToArray();
+                            if (names == null)
+                            {
+                                names = Control<ListView>(form, "lvFENBETECUsers").Items.Cast<ListViewItem>().Select(i => ((Contact)i.Tag).ShortName).ToArray();
+                                // "AddNew" with the service unreachable: the failed request ends the loading panel
+                                standIn.PointAt("http://127.0.0.1:" + AboStandIn.FreePort() + "/abo_funcs.asmx");
+                                userList.OpenFENBETECWebserviceUserList();
+                            }
+                            if ((panelShown = Control<Panel>(form, "pnLoadUserInfo").Visible) && ++ticks < 50)
+                                return false;
                             form.Close();
                             return true;
                         });
@@ -239,9 +249,11 @@ namespace RalviDor.Tests
 
                 Assert.Equal(new[] { "GoBack" }, listed);
                 Assert.Equal(new[] { "anna", "bert", "carl", "dora" }, XElement.Load(cache).Descendants("BENUTZERNAME").Select(n => n.Value));
+                Assert.False(panelShown);
             }
             finally
             {
+                standIn.PointAt(standIn.Url);
                 System.IO.File.Delete(cache);
             }
         }
