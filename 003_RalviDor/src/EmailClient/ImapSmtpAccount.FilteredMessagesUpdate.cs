@@ -11,7 +11,7 @@ namespace RalviDor.EmailClient
 {
   public sealed partial class ImapSmtpAccount : AccountBase, IAccount, IDisposable
   {
-    private sealed partial class pq
+    private sealed partial class FilteredMessagesUpdate
     {
       /// <summary>
       /// Merges freshly fetched headers into the folder's message list. The first call builds the
@@ -22,31 +22,31 @@ namespace RalviDor.EmailClient
         FolderStats stats = new FolderStats();
         // The last argument is true only on the first pass, while the list does not exist yet;
         // otherwise it is passed as null.
-        List<ImapMessage> filteredSequence = this.crv.FilterMessages(this.messageSequence, this.operatingFolderId, out stats, this.filteredMessages == null ? new bool?(true) : new bool?());
+        List<ImapMessage> filteredSequence = this.account.FilterMessages(this.messageSequence, this.operatingFolderId, out stats, this.filteredMessages == null ? new bool?(true) : new bool?());
         if (this.filteredMessages == null)
         {
-          IEnumerable<ImapMessage> messages = this.crv.PresortMessages((IEnumerable<ImapMessage>) filteredSequence);
-          this.crv.HeaderCompleteMessages = new ObservableCollection<IMessage>();
-          this.crv.FilteredMessages = this.filteredMessages = new ObservableCollection<IMessage>(messages);
-          this.filteredMessages.CollectionChanged += new NotifyCollectionChangedEventHandler(this.crv.FilteredMessages_CollectionChanged_changedEvents);
+          IEnumerable<ImapMessage> messages = this.account.PresortMessages((IEnumerable<ImapMessage>) filteredSequence);
+          this.account.HeaderCompleteMessages = new ObservableCollection<IMessage>();
+          this.account.FilteredMessages = this.filteredMessages = new ObservableCollection<IMessage>(messages);
+          this.filteredMessages.CollectionChanged += new NotifyCollectionChangedEventHandler(this.account.FilteredMessages_CollectionChanged_changedEvents);
           // The stack starts with a single entry holding the UIDs of every presorted message, in
           // presorted order.
-          this.crv.MessagesToComplementStack = new LinkedList<List<uint>>(new List<uint>[1]
+          this.account.MessagesToComplementStack = new LinkedList<List<uint>>(new List<uint>[1]
           {
             new List<uint>(messages.Select<ImapMessage, uint>((Func<ImapMessage, uint>) (message =>
             {
               // The subscription is made while the UIDs are projected, so each listed message is
               // watched from the moment it enters the list.
-              message.PropertyChanged += new PropertyChangedEventHandler(this.crv.Message_HeaderCompleted_changedEvents);
+              message.PropertyChanged += new PropertyChangedEventHandler(this.account.Message_HeaderCompleted_changedEvents);
               return message.Uid;
             })))
           });
-          Folder folder = this.crv.GetFolder(this.operatingFolderId) as Folder;
+          Folder folder = this.account.GetFolder(this.operatingFolderId) as Folder;
           // Without a folder the new list stays in place, but no stats are set and the folder is
           // not marked live.
           if (folder == null)
             return;
-          this.crv.WithChangedEvents((Action) (() =>
+          this.account.WithChangedEvents((Action) (() =>
           {
             folder.SetStats(stats);
             folder.IsLive = true;
@@ -57,7 +57,7 @@ namespace RalviDor.EmailClient
           // One bit per entry of filteredSequence; a set bit means that entry is already in the
           // shown list and must not be added again.
           BitArray alreadyPresent = new BitArray(filteredSequence.Count);
-          this.crv.WithChangedEvents((Action) (() =>
+          this.account.WithChangedEvents((Action) (() =>
           {
             lock (this.filteredMessages)
             {
@@ -94,13 +94,13 @@ namespace RalviDor.EmailClient
               }
               // Only entries whose bit is clear are presorted and added; the returned list holds
               // what was actually inserted.
-              IList<ImapMessage> added = this.crv.AddFilteredMessages_changedEvents(this.filteredMessages, this.crv.PresortMessages(filteredSequence.Where<ImapMessage>((Func<ImapMessage, int, bool>) ((item, position) => !alreadyPresent[position]))));
+              IList<ImapMessage> added = this.account.AddFilteredMessages_changedEvents(this.filteredMessages, this.account.PresortMessages(filteredSequence.Where<ImapMessage>((Func<ImapMessage, int, bool>) ((item, position) => !alreadyPresent[position]))));
               // The stats cover kept plus newly added messages, summed onto the value from
               // FilterMessages.
               foreach (ImapMessage item in filteredSequence.Where<ImapMessage>((Func<ImapMessage, int, bool>) ((candidate, position) => alreadyPresent[position])).Concat<ImapMessage>((IEnumerable<ImapMessage>) added))
                 stats += ImapSmtpAccount.GetStats(item, false, true, true);
             }
-            Folder folder = this.crv.GetFolder(this.operatingFolderId) as Folder;
+            Folder folder = this.account.GetFolder(this.operatingFolderId) as Folder;
             if (folder == null)
               return;
             folder.SetStats(stats);
@@ -128,9 +128,9 @@ namespace RalviDor.EmailClient
     }
 
     /// <summary>The values one filtered-list update works on: the account and the copies of its message sequence, filtered list and operating folder that UpdateFilteredMessages took.</summary>
-    private sealed partial class pq
+    private sealed partial class FilteredMessagesUpdate
     {
-      internal ImapSmtpAccount crv;
+      internal ImapSmtpAccount account;
       internal List<ImapMessage> messageSequence;
       internal string operatingFolderId;
       internal ObservableCollection<IMessage> filteredMessages;

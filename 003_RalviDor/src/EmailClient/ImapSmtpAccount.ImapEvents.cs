@@ -546,7 +546,7 @@ namespace RalviDor.EmailClient
         messageSequence = messageSequence.GetRange(0, messageSequence.Count);              // needed for BinarySearch outside of the lock
       ObservableCollection<IMessage> filteredMessages = FilteredMessages;
       string                         operatingFolderId = OperatingFolderId;
-      Action operation = new pq { crv = this, messageSequence = messageSequence, operatingFolderId = operatingFolderId, filteredMessages = filteredMessages }.ProcessFetchedHeaders_changedEvents;
+      Action operation = new FilteredMessagesUpdate { account = this, messageSequence = messageSequence, operatingFolderId = operatingFolderId, filteredMessages = filteredMessages }.ProcessFetchedHeaders_changedEvents;
       if( synchronously )
         operation();
       else
