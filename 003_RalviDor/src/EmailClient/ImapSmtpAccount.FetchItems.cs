@@ -21,19 +21,19 @@ public sealed partial class ImapSmtpAccount : AccountBase, IAccount, IDisposable
 
 	private sealed partial class GlobalFetchItem {
 		internal void ProcessResponse() {
-			if (crk.bodyStream is not null) {
+			if (attachmentsState.bodyStream is not null) {
 				// The stream is disposed even when parsing fails, and the failure is swallowed so
 				// the body structure below is still processed.
-				using (crk.bodyStream) {
+				using (attachmentsState.bodyStream) {
 					try {
-						crk.bodyStream.Position = 0; // to avoid corruption
-						var mailMessage = Mail_Message.ParseFromStream(crk.bodyStream);
+						attachmentsState.bodyStream.Position = 0; // to avoid corruption
+						var mailMessage = Mail_Message.ParseFromStream(attachmentsState.bodyStream);
 						var messageId = mailMessage.MessageID;
 						var subject = mailMessage.Subject;
 						if (messageId is not null || subject is not null) {
 							// Each field falls back to the current value, so a missing header
 							// never clears what the message already holds.
-							crk.cre.WithChangedEvents(() => crk.message.SetEssentialInfo(messageId ?? crk.message.MessageId, subject ?? crk.message.Subject));
+							attachmentsState.account.WithChangedEvents(() => attachmentsState.message.SetEssentialInfo(messageId ?? attachmentsState.message.MessageId, subject ?? attachmentsState.message.Subject));
 						}
 						var sender = mailMessage.Sender;
 						var from = mailMessage.From;
@@ -47,15 +47,15 @@ public sealed partial class ImapSmtpAccount : AccountBase, IAccount, IDisposable
 							// A default date counts as no Date header. The sent date comes from
 							// the last Received entry with a set time; if none has one, the
 							// current sent date is kept.
-							crk.cre.WithChangedEvents(() => crk.message.SetComplementaryInfo(
-								ToEmailAddress(sender) ?? crk.message.Sender,
-								ToEmailAddress(from) ?? crk.message.From,
-								ToEmailAddress(replyTo) ?? crk.message.ReplyTo,
-								ToEmailAddress(to) ?? crk.message.To,
-								ToEmailAddress(cc) ?? crk.message.Cc,
-								ToEmailAddress(bcc) ?? crk.message.Bcc,
-								date == default ? crk.message.Date : date,
-								received?.LastOrDefault(rec => rec is not null && rec.Time != default)?.Time ?? crk.message.SentDate
+							attachmentsState.account.WithChangedEvents(() => attachmentsState.message.SetComplementaryInfo(
+								ToEmailAddress(sender) ?? attachmentsState.message.Sender,
+								ToEmailAddress(from) ?? attachmentsState.message.From,
+								ToEmailAddress(replyTo) ?? attachmentsState.message.ReplyTo,
+								ToEmailAddress(to) ?? attachmentsState.message.To,
+								ToEmailAddress(cc) ?? attachmentsState.message.Cc,
+								ToEmailAddress(bcc) ?? attachmentsState.message.Bcc,
+								date == default ? attachmentsState.message.Date : date,
+								received?.LastOrDefault(rec => rec is not null && rec.Time != default)?.Time ?? attachmentsState.message.SentDate
 							));
 						}
 					}
@@ -64,11 +64,11 @@ public sealed partial class ImapSmtpAccount : AccountBase, IAccount, IDisposable
 					}
 				}
 			}
-			if (crk.bodyStructure is not null) {
-				crk.message.SetBodySections(crk.bodyStructure.BodyTextEntity?.PartSpecifier, crk.bodyStructure.BodyTextHtmlEntity?.PartSpecifier);
+			if (attachmentsState.bodyStructure is not null) {
+				attachmentsState.message.SetBodySections(attachmentsState.bodyStructure.BodyTextEntity?.PartSpecifier, attachmentsState.bodyStructure.BodyTextHtmlEntity?.PartSpecifier);
 				// A size of -1 and default dates mean the parameter is absent and become null.
 				var attachments = (
-					from part in crk.bodyStructure.GetAttachments(true)
+					from part in attachmentsState.bodyStructure.GetAttachments(true)
 					let name = part.ContentType?.Param_Name
 					let fileName = part.ContentDisposition?.Param_FileName
 					let size = part.ContentDisposition?.Param_Size
@@ -78,7 +78,7 @@ public sealed partial class ImapSmtpAccount : AccountBase, IAccount, IDisposable
 					let isMessageRfc822 = MIME_MediaTypes.Message.rfc822.Equals(part.ContentType?.TypeWithSubtype, StringComparison.OrdinalIgnoreCase)
 					let isMessageDeliveryStatus = MIME_MediaTypes.Message.delivery_status.Equals(part.ContentType?.TypeWithSubtype, StringComparison.OrdinalIgnoreCase)
 					select new ImapAttachment(
-						crk.message,
+						attachmentsState.message,
 						MIME_DispositionTypes.Inline.Equals(part.ContentDisposition?.DispositionType, StringComparison.OrdinalIgnoreCase),
 						name,
 						fileName,
@@ -96,7 +96,7 @@ public sealed partial class ImapSmtpAccount : AccountBase, IAccount, IDisposable
 						DisplayName = fileName ?? name ?? (isMessageRfc822 ? "ForwardedMessage.eml" : (isMessageDeliveryStatus ? "DeliveryStatus.txt" : null))
 					}
 				).ToArray();
-				crk.cre.WithChangedEvents(() => crk.message.SetAttachments(attachments));
+				attachmentsState.account.WithChangedEvents(() => attachmentsState.message.SetAttachments(attachments));
 			}
 			// This item completes only after the previous fetch task has finished.
 			previousLastFetchTask?.Wait();
@@ -105,7 +105,7 @@ public sealed partial class ImapSmtpAccount : AccountBase, IAccount, IDisposable
 
 	private sealed class RemovalItem {
 		public ObservableCollection<IMessage> filteredMessages;
-		public ph context;
+		public RemovalContext context;
 
 		internal void RemoveFromFilteredList() {
 			int filteredIndex = -1;
@@ -114,7 +114,7 @@ public sealed partial class ImapSmtpAccount : AccountBase, IAccount, IDisposable
 					// The search depends on the list being sorted by MessagePresorting. On failure
 					// or no match the index stays -1, so the stats below treat the message as not
 					// filtered.
-					filteredIndex = BinarySearch(filteredMessages, context.message, context.cre.MessagePresorting, 0, -1);
+					filteredIndex = BinarySearch(filteredMessages, context.message, context.account.MessagePresorting, 0, -1);
 					if (filteredIndex >= 0) {
 						filteredMessages.RemoveAt(filteredIndex);
 					}
@@ -124,7 +124,7 @@ public sealed partial class ImapSmtpAccount : AccountBase, IAccount, IDisposable
 			}
 			var messageFolder = (Folder)context.message.Folder;
 			if (messageFolder.IsLive) {
-				messageFolder.ChangeStats(GetStats(context.message, context.cre.IsHidden(context.message), filteredIndex >= 0, false));
+				messageFolder.ChangeStats(GetStats(context.message, context.account.IsHidden(context.message), filteredIndex >= 0, false));
 			}
 		}
 	}
@@ -135,7 +135,7 @@ public sealed partial class ImapSmtpAccount : AccountBase, IAccount, IDisposable
 
 		internal void UpdateFolderStats() {
 			if (folder.IsLive) {
-				folder.ChangeStats(GetStats(removal.context.message, removal.context.cre.IsHidden(removal.context.message), false, false));
+				folder.ChangeStats(GetStats(removal.context.message, removal.context.account.IsHidden(removal.context.message), false, false));
 			}
 		}
 	}

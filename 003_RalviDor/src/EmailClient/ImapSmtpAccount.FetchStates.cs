@@ -327,7 +327,7 @@ namespace RalviDor.EmailClient
 
 			internal void Apply()
 			{
-				var state = new pj();
+				var state = new FlagsChangeContext();
 				state.folder = (Folder)this.attachmentsState.message.Folder;
 				state.isHidden = this.attachmentsState.account.IsHidden(this.attachmentsState.message);
 				state.filteredMessages = this.attachmentsState.account.FilteredMessages;
@@ -342,7 +342,7 @@ namespace RalviDor.EmailClient
 				}
 			}
 
-			internal void ApplyCore(ref pj state)
+			internal void ApplyCore(ref FlagsChangeContext state)
 			{
 				// i is -1 when there is no filtered list or the message is not in it.
 				int i = state.filteredMessages == null ? -1 : BinarySearch(state.filteredMessages, this.attachmentsState.message, this.attachmentsState.account.MessagePresorting, 0, -1);
