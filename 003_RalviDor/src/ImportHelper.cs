@@ -1227,16 +1227,16 @@ namespace RalviDor
                                             {
                                                 if (sDictation[z] != null && tmpDictationInfo.Notes == "" && sDictation[z].IndexOf("\\") > -1)
                                                 {
-                                                    string xxx = sDictation[z].Substring(sDictation[z].LastIndexOf("\\") + 1);
-                                                    if (xxx.IndexOf("@@7$") == -1 && xxx.ToLower().IndexOf("sclip") == -1)
-                                                        tmpDictationInfo.Notes = "Import - " + xxx;
+                                                    string dictationFileName = sDictation[z].Substring(sDictation[z].LastIndexOf("\\") + 1);
+                                                    if (dictationFileName.IndexOf("@@7$") == -1 && dictationFileName.ToLower().IndexOf("sclip") == -1)
+                                                        tmpDictationInfo.Notes = "Import - " + dictationFileName;
                                                     else
                                                     {
                                                         // Names that carry "@@7$" or "sclip" already hold
                                                         // tokens. Their text up to and including the last
                                                         // "@@" is written directly instead of building a new
                                                         // info token.
-                                                        string dToken = "1000$importinfos@@" + xxx.Substring(0, xxx.LastIndexOf("@@") + 2) + ".wav";
+                                                        string dToken = "1000$importinfos@@" + dictationFileName.Substring(0, dictationFileName.LastIndexOf("@@") + 2) + ".wav";
                                                         Helper.WriteDictationInfoToFile((string)sDest, dToken);
                                                         skip = true;
                                                     }

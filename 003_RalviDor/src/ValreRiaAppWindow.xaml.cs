@@ -271,19 +271,19 @@ namespace RalviDor
                             if (findUserPath.EndsWith("\\"))
                                 findUserPath = findUserPath.Substring(0, findUserPath.Length - 1);
 
-                            var foo = from s in UserImageListing.userImageListing
+                            var matchingUsers = from s in UserImageListing.userImageListing
                                       where s.UserImagePath.ToLower() == findUserPath.ToLower()
                                       select s;
 
                             // When several entries match, only the first one is used.
-                            if (foo.ToList().Count > 0)
+                            if (matchingUsers.ToList().Count > 0)
                             {
-                                if (foo.First().UserName != "")
+                                if (matchingUsers.First().UserName != "")
                                 {
-                                    userName.Text = foo.First().UserName;
+                                    userName.Text = matchingUsers.First().UserName;
 
-                                    thisDNAppStates.UserImage = foo.First().UserImage;
-                                    thisDNAppStates.IsEncrypted = foo.First().IsEncrypted;
+                                    thisDNAppStates.UserImage = matchingUsers.First().UserImage;
+                                    thisDNAppStates.IsEncrypted = matchingUsers.First().IsEncrypted;
 
                                     thisDNAppStates.UserImageVisible = true;
                                 }
@@ -292,7 +292,7 @@ namespace RalviDor
                                     // Without a user name, the last folder segment is shown
                                     // instead, and the picture is hidden. A path with no backslash
                                     // leaves the previous name unchanged.
-                                    string folderPath = foo.First().FolderPath;
+                                    string folderPath = matchingUsers.First().FolderPath;
                                     if (folderPath.IndexOf("\\") > -1)
                                     {
                                         if (folderPath.EndsWith("\\"))
@@ -301,7 +301,7 @@ namespace RalviDor
                                             folderPath = folderPath.Substring(folderPath.LastIndexOf("\\") + 1);
                                         userName.Text = folderPath;
                                         thisDNAppStates.UserImageVisible = false;
-                                        thisDNAppStates.IsEncrypted = foo.First().IsEncrypted;
+                                        thisDNAppStates.IsEncrypted = matchingUsers.First().IsEncrypted;
                                     }
                                 }
                             }

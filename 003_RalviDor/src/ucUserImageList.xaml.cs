@@ -92,17 +92,17 @@ namespace RalviDor
             // "C:\Data" count as the same path, so the net tree is shown.
             lBP = lBP.EndsWith("\\") ? lBP.Substring(0, lBP.Length - 1) : lBP;
             nBP = nBP.EndsWith("\\") ? nBP.Substring(0, nBP.Length - 1) : nBP;
-            List<UserImageList> xxx = new List<UserImageList>();
+            List<UserImageList> shownTreeImages = new List<UserImageList>();
             if ((thisList.ToList().Find(s => s.TreeKey == "localbasepath") != null) && ValreRiaIni.VModus && lBP != nBP)
             {
-                xxx.AddRange(thisList.Where(s => s.TreeKey == "localbasepath").ToList());
+                shownTreeImages.AddRange(thisList.Where(s => s.TreeKey == "localbasepath").ToList());
                 IsCheckedOnlyOneTree.IsChecked = false;
             }
             else if (thisList.ToList().Find(s => s.TreeKey == "netbasepath") != null)
             {
-                xxx.AddRange(thisList.Where(s => s.TreeKey == "netbasepath").ToList());
+                shownTreeImages.AddRange(thisList.Where(s => s.TreeKey == "netbasepath").ToList());
             }
-            return xxx;
+            return shownTreeImages;
         }
 
         /// <summary>
