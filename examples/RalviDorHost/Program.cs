@@ -1,7 +1,7 @@
 // Example host for 003 RalviDor: does what the native host does (creates the COM classes through
 // their public parameterless constructors and calls them), one job per run:
 //   RalviDorHost.exe <job> [arguments...]
-// Later issues add their jobs as further cases of the switch.
+// Each job is one case of the switch.
 using System;
 using RalviDor;
 

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace RalviDor.Tests
 {
-    // Issue "sound/devices": dictation devices opened through DNFrameworkDevice on the device stand-in;
+    // Dictation devices opened through DNFrameworkDevice on the device stand-in;
     // each adapter maps the buttons of its model to the host window's texts.
     public class SoundDevicesDeviceTests
     {

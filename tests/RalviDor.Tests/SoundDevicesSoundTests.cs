@@ -7,7 +7,7 @@ using Xunit;
 
 namespace RalviDor.Tests
 {
-    // Issue "sound/devices": the dictation file (chunk metadata, recording in place) and the playback position math.
+    // The dictation file (chunk metadata, recording in place) and the playback position math.
     public class SoundDevicesSoundTests
     {
         static string NewPath() => Path.Combine(Path.GetTempPath(), "h9snd" + Guid.NewGuid().ToString("N") + ".wav");

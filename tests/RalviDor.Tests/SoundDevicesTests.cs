@@ -10,7 +10,7 @@ using Xunit;
 
 namespace RalviDor.Tests
 {
-    // Issue "sound/devices": barcode scanner and background transcription queue.
+    // Barcode scanner and background transcription queue.
     public class SoundDevicesTests
     {
         [Fact]
