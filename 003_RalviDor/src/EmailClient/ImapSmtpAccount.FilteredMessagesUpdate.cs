@@ -25,39 +25,39 @@ namespace RalviDor.EmailClient
         List<ImapMessage> filteredSequence = this.account.FilterMessages(this.messageSequence, this.operatingFolderId, out stats, this.filteredMessages == null ? new bool?(true) : new bool?());
         if (this.filteredMessages == null)
         {
-          IEnumerable<ImapMessage> messages = this.account.PresortMessages((IEnumerable<ImapMessage>) filteredSequence);
+          IEnumerable<ImapMessage> messages = this.account.PresortMessages(filteredSequence);
           this.account.HeaderCompleteMessages = new ObservableCollection<IMessage>();
           this.account.FilteredMessages = this.filteredMessages = new ObservableCollection<IMessage>(messages);
-          this.filteredMessages.CollectionChanged += new NotifyCollectionChangedEventHandler(this.account.FilteredMessages_CollectionChanged_changedEvents);
+          this.filteredMessages.CollectionChanged += this.account.FilteredMessages_CollectionChanged_changedEvents;
           // The stack starts with a single entry holding the UIDs of every presorted message, in
           // presorted order.
           this.account.MessagesToComplementStack = new LinkedList<List<uint>>(new List<uint>[1]
           {
-            new List<uint>(messages.Select<ImapMessage, uint>((Func<ImapMessage, uint>) (message =>
+            new List<uint>(messages.Select(message =>
             {
               // The subscription is made while the UIDs are projected, so each listed message is
               // watched from the moment it enters the list.
-              message.PropertyChanged += new PropertyChangedEventHandler(this.account.Message_HeaderCompleted_changedEvents);
+              message.PropertyChanged += this.account.Message_HeaderCompleted_changedEvents;
               return message.Uid;
-            })))
+            }))
           });
           Folder folder = this.account.GetFolder(this.operatingFolderId) as Folder;
           // Without a folder the new list stays in place, but no stats are set and the folder is
           // not marked live.
           if (folder == null)
             return;
-          this.account.WithChangedEvents((Action) (() =>
+          this.account.WithChangedEvents(() =>
           {
             folder.SetStats(stats);
             folder.IsLive = true;
-          }));
+          });
         }
         else
         {
           // One bit per entry of filteredSequence; a set bit means that entry is already in the
           // shown list and must not be added again.
           BitArray alreadyPresent = new BitArray(filteredSequence.Count);
-          this.account.WithChangedEvents((Action) (() =>
+          this.account.WithChangedEvents(() =>
           {
             lock (this.filteredMessages)
             {
@@ -78,7 +78,7 @@ namespace RalviDor.EmailClient
                 }
                 // A binary search, so filteredSequence must already be in natural order; a
                 // negative result means the message no longer passes the filter.
-                int position = ImapSmtpAccount.BinarySearch((IList) filteredSequence, existing, MessageOrder.Natural, 0, -1);
+                int position = ImapSmtpAccount.BinarySearch(filteredSequence, existing, MessageOrder.Natural, 0, -1);
                 if (position < 0)
                 {
                   try
@@ -94,10 +94,10 @@ namespace RalviDor.EmailClient
               }
               // Only entries whose bit is clear are presorted and added; the returned list holds
               // what was actually inserted.
-              IList<ImapMessage> added = this.account.AddFilteredMessages_changedEvents(this.filteredMessages, this.account.PresortMessages(filteredSequence.Where<ImapMessage>((Func<ImapMessage, int, bool>) ((item, position) => !alreadyPresent[position]))));
+              IList<ImapMessage> added = this.account.AddFilteredMessages_changedEvents(this.filteredMessages, this.account.PresortMessages(filteredSequence.Where((item, position) => !alreadyPresent[position])));
               // The stats cover kept plus newly added messages, summed onto the value from
               // FilterMessages.
-              foreach (ImapMessage item in filteredSequence.Where<ImapMessage>((Func<ImapMessage, int, bool>) ((candidate, position) => alreadyPresent[position])).Concat<ImapMessage>((IEnumerable<ImapMessage>) added))
+              foreach (ImapMessage item in filteredSequence.Where((candidate, position) => alreadyPresent[position]).Concat(added))
                 stats += ImapSmtpAccount.GetStats(item, false, true, true);
             }
             Folder folder = this.account.GetFolder(this.operatingFolderId) as Folder;
@@ -105,7 +105,7 @@ namespace RalviDor.EmailClient
               return;
             folder.SetStats(stats);
             folder.IsLive = true;
-          }));
+          });
         }
       }
     }
