@@ -139,11 +139,13 @@ namespace RalviDor
 
 				//Prefer config version 1.1, then empty/1.0, then any other version
 				//<clientConfig version="1.1">
-				IEnumerable<XElement> configXml = xmlConfig.Elements("clientConfig").
-					Select(config => new { config, version = config.Attribute("version") }).
-					Select(a => new { a, isVersion1_1 = a.version != null && a.version.Value == "1.1" }).
-					Select(a => new { a, isVersion1_0 = a.a.version == null || a.a.version.Value == "1.0" }).
-					OrderBy(a => !a.a.isVersion1_1).ThenBy(a => !a.isVersion1_0).Select(a => a.a.a.config);
+				IEnumerable<XElement> configXml =
+					from config in xmlConfig.Elements("clientConfig")
+					let version = config.Attribute("version")
+					let isVersion1_1 = version != null && version.Value == "1.1"
+					let isVersion1_0 = version == null || version.Value == "1.0"
+					orderby !isVersion1_1, !isVersion1_0
+					select config;
 
 				//Retrieve all email providers, we will need to extract the IMAP and SMTP server
 				IEnumerable<XElement> mailProviders = configXml.Elements("emailProvider");
@@ -154,27 +156,33 @@ namespace RalviDor
 						a.type != null && a.type.Value == "imap").Select(a => a.server);
 
 				//Try to find server with SSL enabled which is the most secure
-				MailServer imapServer = incomingServer.
-					Select(server => new { server, socketType = server.Element("socketType") }).Where(a =>
-						a.socketType != null && a.socketType.Value == "SSL").Select(a => new { a, host = a.server.Element("hostname") }).Where(a =>
-						a.host != null).Select(a => new { a, port = a.a.server.Element("port") }).Where(a =>
-						a.port != null && ushort.TryParse(a.port.Value, out ushort _)).Select(a => new { a, portValue = ushort.Parse(a.port.Value) }).
-					OrderBy(a => a.portValue != 993).ThenByDescending(a => a.portValue).Select(a =>
-						new MailServer(a.a.a.host.Value, a.portValue)).FirstOrDefault();
+				MailServer imapServer = (
+					from server in incomingServer
+					let socketType = server.Element("socketType")
+					where socketType != null && socketType.Value == "SSL"
+					let host = server.Element("hostname")
+					where host != null
+					let port = server.Element("port")
+					where port != null && ushort.TryParse(port.Value, out ushort _)
+					let portValue = ushort.Parse(port.Value)
+					orderby portValue != 993, portValue descending
+					select new MailServer(host.Value, portValue)).FirstOrDefault();
 				
 				//This wasn't successfull and we have to try the less secure connection
 				if (imapServer == null)
-					imapServer = incomingServer.
-						Select(server => new { server, socketType = server.Element("socketType") }).
-						Select(a => new { a, host = a.server.Element("hostname") }).Where(a => a.host != null).
-						Select(a => new { a, port = a.a.server.Element("port") }).
-						Select(a => new { a, isSocketSSL = a.a.a.socketType != null && a.a.a.socketType.Value == "SSL" }).
-						Select(a => new { a, isPort993 = a.a.port != null && a.a.port.Value == "993" }).
-						Select(a => new { a, isSocketPlain = a.a.a.a.a.socketType != null && a.a.a.a.a.socketType.Value == "plain" }).
-						Select(a => new { a, isSocketTLS = a.a.a.a.a.a.socketType != null && a.a.a.a.a.a.socketType.Value == "STARTTLS" }).
-						Select(a => new { a, portValue = a.a.a.a.a.port == null || !ushort.TryParse(a.a.a.a.a.port.Value, out ushort parsedPort) ? 0 : parsedPort }).
-						OrderBy(a => !a.a.a.a.a.isSocketSSL).ThenBy(a => !a.a.a.a.isPort993).ThenBy(a => !a.a.isSocketTLS).ThenBy(a => a.a.a.isSocketPlain).
-						ThenByDescending(a => a.portValue).Select(a => new MailServer(a.a.a.a.a.a.a.host.Value, 0)).FirstOrDefault();
+					imapServer = (
+						from server in incomingServer
+						let socketType = server.Element("socketType")
+						let host = server.Element("hostname")
+						where host != null
+						let port = server.Element("port")
+						let isSocketSSL = socketType != null && socketType.Value == "SSL"
+						let isPort993 = port != null && port.Value == "993"
+						let isSocketPlain = socketType != null && socketType.Value == "plain"
+						let isSocketTLS = socketType != null && socketType.Value == "STARTTLS"
+						let portValue = port == null || !ushort.TryParse(port.Value, out ushort parsedPort) ? 0 : parsedPort
+						orderby !isSocketSSL, !isPort993, !isSocketTLS, isSocketPlain, portValue descending
+						select new MailServer(host.Value, 0)).FirstOrDefault();
 
 				//<outgoingServer type="smtp">
 				IEnumerable<XElement> outgoingServer = mailProviders.Elements("outgoingServer").Select(server =>
@@ -182,30 +190,41 @@ namespace RalviDor
 						a.type != null && a.type.Value == "smtp").Select(a => a.server);
 
 				//Try to find server with starttls option enabled which is the most secure
-				MailServer smtpServer = outgoingServer.Select(server => new { server, socketType = server.Element("socketType") }).Where(a =>
-						a.socketType != null).Select(a => new { a, isTLS = a.socketType.Value == "STARTTLS" }).Select(a => new { a, isSSL = a.a.socketType.Value == "SSL" }).Where(a => a.a.isTLS || a.isSSL).Select(a => new { a, host = a.a.a.server.Element("hostname") }).Where(a =>
-						a.host != null).Select(a => new { a, port = a.a.a.a.server.Element("port") }).Where(a =>
-						a.port != null && ushort.TryParse(a.port.Value, out ushort _)).Select(a => new { a, portValue = ushort.Parse(a.port.Value) }).
-					Select(a => new { a, isTLS587 = a.a.a.a.a.isTLS && a.portValue == 587 }).
-					Select(a => new { a, isTLS25 = a.a.a.a.a.a.isTLS && a.a.portValue == 25 }).
-					Select(a => new { a, isSSL465 = a.a.a.a.a.a.isSSL && a.a.a.portValue == 465 }).
-					OrderBy(a => !a.a.a.a.a.a.a.a.isTLS).ThenBy(a => !a.a.a.a.a.a.a.isSSL).ThenBy(a => !a.a.a.isTLS587).ThenBy(a => !a.a.isTLS25).ThenBy(a => !a.isSSL465).
-					ThenByDescending(a => a.a.a.a.portValue).Select(a => new MailServer(a.a.a.a.a.a.host.Value, a.a.a.a.portValue)).FirstOrDefault();
+				MailServer smtpServer = (
+					from server in outgoingServer
+					let socketType = server.Element("socketType")
+					where socketType != null
+					let isTLS = socketType.Value == "STARTTLS"
+					let isSSL = socketType.Value == "SSL"
+					where isTLS || isSSL
+					let host = server.Element("hostname")
+					where host != null
+					let port = server.Element("port")
+					where port != null && ushort.TryParse(port.Value, out ushort _)
+					let portValue = ushort.Parse(port.Value)
+					let isTLS587 = isTLS && portValue == 587
+					let isTLS25 = isTLS && portValue == 25
+					let isSSL465 = isSSL && portValue == 465
+					orderby !isTLS, !isSSL, !isTLS587, !isTLS25, !isSSL465, portValue descending
+					select new MailServer(host.Value, portValue)).FirstOrDefault();
 				
 				//This wasn't successfull and we have to try the less secure connection
 				if (smtpServer == null)
-					smtpServer = outgoingServer.Select(server => new { server, socketType = server.Element("socketType") }).
-						Select(a => new { a, host = a.server.Element("hostname") }).Where(a => a.host != null).
-						Select(a => new { a, port = a.a.server.Element("port") }).
-						Select(a => new { a, isSocketTLS = a.a.a.socketType != null && a.a.a.socketType.Value == "STARTTLS" }).
-						Select(a => new { a, isSocketSSL = a.a.a.a.socketType != null && a.a.a.a.socketType.Value == "SSL" }).
-						Select(a => new { a, isPort587 = a.a.a.port != null && a.a.a.port.Value == "587" }).
-						Select(a => new { a, isPort25 = a.a.a.a.port != null && a.a.a.a.port.Value == "25" }).
-						Select(a => new { a, isPort465 = a.a.a.a.a.port != null && a.a.a.a.a.port.Value == "465" }).
-						Select(a => new { a, isSocketPlain = a.a.a.a.a.a.a.a.socketType != null && a.a.a.a.a.a.a.a.socketType.Value == "plain" }).
-						Select(a => new { a, portValue = a.a.a.a.a.a.a.port == null || !ushort.TryParse(a.a.a.a.a.a.a.port.Value, out ushort parsedPort) ? 0 : parsedPort }).
-						OrderBy(a => !a.a.a.a.a.a.a.isSocketTLS).ThenBy(a => !a.a.a.a.a.a.isSocketSSL).ThenBy(a => !a.a.a.a.a.isPort587).ThenBy(a => !a.a.a.a.isPort25).ThenBy(a => !a.a.a.isPort465).ThenBy(a => a.a.isSocketPlain).
-						ThenByDescending(a => a.portValue).Select(a => new MailServer(a.a.a.a.a.a.a.a.a.host.Value, 0)).FirstOrDefault();
+					smtpServer = (
+						from server in outgoingServer
+						let socketType = server.Element("socketType")
+						let host = server.Element("hostname")
+						where host != null
+						let port = server.Element("port")
+						let isSocketTLS = socketType != null && socketType.Value == "STARTTLS"
+						let isSocketSSL = socketType != null && socketType.Value == "SSL"
+						let isPort587 = port != null && port.Value == "587"
+						let isPort25 = port != null && port.Value == "25"
+						let isPort465 = port != null && port.Value == "465"
+						let isSocketPlain = socketType != null && socketType.Value == "plain"
+						let portValue = port == null || !ushort.TryParse(port.Value, out ushort parsedPort) ? 0 : parsedPort
+						orderby !isSocketTLS, !isSocketSSL, !isPort587, !isPort25, !isPort465, isSocketPlain, portValue descending
+						select new MailServer(host.Value, 0)).FirstOrDefault();
 
 				#endregion
 				//Build result
