@@ -681,11 +681,51 @@ namespace RalviDor
         /// </summary>
         private void SendMessage()
         {
-            bool isOperationRunning = true;
             ObservableCollection<ChatMessageInfo> localChatMessages = new ObservableCollection<ChatMessageInfo>();
             string messageText = "";
             string messageTag = "";
             string fireRecipient = "";
+
+            // Runs operation until it succeeds; after each failure, for example because another
+            // writer renamed the file first, it waits 500 ms and looks the file up again.
+            void RetryOnChatFile(Action operation)
+            {
+                while (true)
+                {
+                    try
+                    {
+                        operation();
+                        return;
+                    }
+                    catch
+                    {
+                        Thread.Sleep(500);
+                        ChatFilename = GetCorrectChatFile(ChatFilename, true);
+                    }
+                }
+            }
+
+            // With forSave the current path is kept when no better match is found. A ".awl" result
+            // means another writer has locked the file, so this waits in 500 ms steps until the lock
+            // is released, then takes the lock by renaming to ".awl" and reloads from disk, so
+            // messages the other side wrote since the window opened are kept when the file is saved.
+            void LockChatFileAndReload()
+            {
+                ChatFilename = GetCorrectChatFile(ChatFilename, true);
+
+                //Wenn File.Lock gesetzt, warten...  
+                while (ChatFilename.ToLower().EndsWith(".awl"))
+                {
+                    Thread.Sleep(500);
+                    ChatFilename = GetCorrectChatFile(ChatFilename, true);
+                }
+
+                if (File.Exists(ChatFilename))
+                {
+                    RetryOnChatFile(() => RenameChatFile(CreatorOfChat.ToLower() == Author.ToLower(), true));
+                    localChatMessages = LoadChatMessages(ChatFilename);
+                }
+            }
 
             while (!EndOfThreading)
             {
@@ -723,42 +763,7 @@ namespace RalviDor
 
                             ObservableCollection<string> readRecipient = new ObservableCollection<string>();
 
-                            // With forSave the current path is kept when no better match is found.
-                            // A ".awl" result means another writer has locked the file, so this
-                            // waits in 500 ms steps until the lock is released.
-                            ChatFilename = GetCorrectChatFile(ChatFilename, true);
-
-                            //Wenn File.Lock gesetzt, warten...  
-                            while (ChatFilename.ToLower().EndsWith(".awl"))
-                            {
-                                Thread.Sleep(500);
-                                ChatFilename = GetCorrectChatFile(ChatFilename, true);
-                            }
-
-                            if (File.Exists(ChatFilename))
-                            {
-                                isOperationRunning = true;
-                                while (isOperationRunning)
-                                {
-                                    try
-                                    {
-                                        // Takes the lock by renaming to ".awl". A failure, for
-                                        // example because another writer renamed the file first,
-                                        // is retried every 500 ms after looking the file up again.
-                                        RenameChatFile(CreatorOfChat.ToLower() == Author.ToLower(), true);
-                                        isOperationRunning = false;
-                                    }
-                                    catch
-                                    {
-                                        Thread.Sleep(500);
-                                        ChatFilename = GetCorrectChatFile(ChatFilename, true);
-                                    }
-                                }
-                                // Reloads from disk after taking the lock, so messages the other
-                                // side wrote since the window opened are kept when the file is
-                                // saved.
-                                localChatMessages = LoadChatMessages(ChatFilename);
-                            }
+                            LockChatFileAndReload();
 
                             bool isNew = true;
                             // When the selector is hidden the recipient is empty, so the
@@ -805,20 +810,7 @@ namespace RalviDor
 
                             // The save is retried every 500 ms until it succeeds. There is no
                             // upper limit on the number of tries.
-                            isOperationRunning = true;
-                            while (isOperationRunning)
-                            {
-                                try
-                                {
-                                    SaveChatMessages(localChatMessages, ChatFilename);
-                                    isOperationRunning = false;
-                                }
-                                catch
-                                {
-                                    Thread.Sleep(500);
-                                    ChatFilename = GetCorrectChatFile(ChatFilename, true);
-                                }
-                            }
+                            RetryOnChatFile(() => SaveChatMessages(localChatMessages, ChatFilename));
 
                             SelectedChatMessage = null;
 
@@ -834,22 +826,9 @@ namespace RalviDor
                             }
                             lastPath = lastPath.Substring(lastPath.LastIndexOf("\\") + 1) + (isERL ? "\\erl" : "");
 
-                            isOperationRunning = true;
-                            while (isOperationRunning)
-                            {
-                                try
-                                {
-                                    // Releases the lock by renaming to ".awa" or ".awr". The new
-                                    // extension tells the other side who wrote last.
-                                    RenameChatFile(CreatorOfChat.ToLower() == Author.ToLower());
-                                    isOperationRunning = false;
-                                }
-                                catch
-                                {
-                                    Thread.Sleep(500);
-                                    ChatFilename = GetCorrectChatFile(ChatFilename, true);
-                                }
-                            }
+                            // Releases the lock by renaming to ".awa" or ".awr". The new
+                            // extension tells the other side who wrote last.
+                            RetryOnChatFile(() => RenameChatFile(CreatorOfChat.ToLower() == Author.ToLower()));
                             OnProcessingKey(ProcessingWFChatControlKeys.SetFilename, ChatFilename);
 
                             // A notification is only sent to someone else, and only for chats that
@@ -876,63 +855,14 @@ namespace RalviDor
                                         viewMessageInfo.Message = Localization.ucChatControl.StandardMessage_NachrichtGeloescht;
                                     }
                                 }));
-                                ChatFilename = GetCorrectChatFile(ChatFilename, true);
-                                while (ChatFilename.ToLower().EndsWith(".awl"))
-                                {
-                                    Thread.Sleep(500);
-                                    ChatFilename = GetCorrectChatFile(ChatFilename, true);
-                                }
-                                if (File.Exists(ChatFilename))
-                                {
-                                    isOperationRunning = true;
-                                    while (isOperationRunning)
-                                    {
-                                        try
-                                        {
-                                            RenameChatFile(CreatorOfChat.ToLower() == Author.ToLower(), true);
-                                            isOperationRunning = false;
-                                        }
-                                        catch
-                                        {
-                                            Thread.Sleep(500);
-                                            ChatFilename = GetCorrectChatFile(ChatFilename, true);
-                                        }
-                                    }
-                                    localChatMessages = LoadChatMessages(ChatFilename);
-                                }
+                                LockChatFileAndReload();
                                 ChatMessageInfo deleteMessageInfo = localChatMessages.Where(s => s.ChatGUID == messageTag).FirstOrDefault();
                                 if (deleteMessageInfo != null)
                                 {
                                     deleteMessageInfo.Message = Localization.ucChatControl.StandardMessage_NachrichtGeloescht;
                                 }
-                                isOperationRunning = true;
-                                while (isOperationRunning)
-                                {
-                                    try
-                                    {
-                                        SaveChatMessages(localChatMessages, ChatFilename);
-                                        isOperationRunning = false;
-                                    }
-                                    catch
-                                    {
-                                        Thread.Sleep(500);
-                                        ChatFilename = GetCorrectChatFile(ChatFilename, true);
-                                    }
-                                }
-                                isOperationRunning = true;
-                                while (isOperationRunning)
-                                {
-                                    try
-                                    {
-                                        RenameChatFile(CreatorOfChat.ToLower() == Author.ToLower());
-                                        isOperationRunning = false;
-                                    }
-                                    catch
-                                    {
-                                        Thread.Sleep(500);
-                                        ChatFilename = GetCorrectChatFile(ChatFilename, true);
-                                    }
-                                }
+                                RetryOnChatFile(() => SaveChatMessages(localChatMessages, ChatFilename));
+                                RetryOnChatFile(() => RenameChatFile(CreatorOfChat.ToLower() == Author.ToLower()));
                                 OnProcessingKey(ProcessingWFChatControlKeys.SetFilename, ChatFilename);
 
                                 SelectedChatMessage = null;
