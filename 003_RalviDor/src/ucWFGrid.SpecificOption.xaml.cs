@@ -42,7 +42,10 @@ namespace RalviDor
             // The first call only records the current base path. A later call with a different
             // base path (compared case-insensitively) resets recordInView to -1, so a scroll
             // position from the old folder is never restored into the new one.
-            string previousNetBasePath = lastNetBasePath;
+            // The base path before this call, without a trailing backslash, for the edit-mode check
+            // of the refresh branches.
+            string previousNetBasePath = lastNetBasePath ?? "";
+            if (previousNetBasePath.EndsWith("\\")) previousNetBasePath = previousNetBasePath.Substring(0, previousNetBasePath.Length - 1);
             if (string.IsNullOrEmpty(lastNetBasePath)) lastNetBasePath = ValreRiaIni.NetBasePath;
             else
             {
@@ -157,10 +160,8 @@ namespace RalviDor
                                 // A trailing backslash is dropped before comparing, so "X:\Base\"
                                 // and "X:\Base" count as the same path and do not end an edit that
                                 // is still valid.
-                                string sLastBasePath = previousNetBasePath ?? "";
                                 if (sBasePath.EndsWith("\\")) sBasePath = sBasePath.Substring(0, sBasePath.Length - 1);
-                                if (sLastBasePath.EndsWith("\\")) sLastBasePath = sLastBasePath.Substring(0, sLastBasePath.Length - 1);
-                                if (sBasePath.ToLower() != sLastBasePath.ToLower() && sLastBasePath != "")
+                                if (sBasePath.ToLower() != previousNetBasePath.ToLower() && previousNetBasePath != "")
                                 {
                                     // An open cell edit is ended before the data is swapped out
                                     // when the base path has changed. Any failure here is
@@ -412,10 +413,8 @@ namespace RalviDor
                             if (thisCellinEditMode != null)
                             {
                                 string sBasePath = ValreRiaIni.NetBasePath;
-                                string sLastBasePath = previousNetBasePath ?? "";
                                 if (sBasePath.EndsWith("\\")) sBasePath = sBasePath.Substring(0, sBasePath.Length - 1);
-                                if (sLastBasePath.EndsWith("\\")) sLastBasePath = sLastBasePath.Substring(0, sLastBasePath.Length - 1);
-                                if (sBasePath.ToLower() != sLastBasePath.ToLower() && sLastBasePath != "")
+                                if (sBasePath.ToLower() != previousNetBasePath.ToLower() && previousNetBasePath != "")
                                 {
                                     thisCellinEditMode.EndEditMode();
                                     thisCellinEditMode = null;
