@@ -190,6 +190,8 @@ namespace DictaRouterInterface
                 File.Delete(sentname);
                 FirstTry = true;
             }
+            // A request that was not sent still holds the mail password.
+            if (File.Exists(name)) File.Delete(name);
 
             return FirstTry;
         }

@@ -721,6 +721,15 @@ namespace DictaRouterInterface
                                         }
                                     }
                                 }
+                                else if (fetchedPlaceholder == "Finished by" || fetchedPlaceholder == "Date and time updated")
+                                {
+                                    dm.IsAssociatedUserParamVisible = "Collapsed";
+                                    dm.IsUserParamTxtVisible = "Collapsed";
+                                    dm.IsDatePickerVisible = "Visible";
+                                    dm.SelectedDate = fetchedUserparam;
+                                    fetchedKeyword = util.GetValueByKeyPair(Constant.EN_ALL_CONDITIONAL_KEYPAIRS, fetchedKeyword);
+                                    dm.Keywords.Add(fetchedKeyword);
+                                }
                                 else if (fetchedPlaceholder == "Recipient")
                                 {
                                     _isRecipientSelected = true;
@@ -2159,7 +2168,9 @@ namespace DictaRouterInterface
                             case "Finished by":
                                 dm.IsComboboxPlaceholdersVisible = "Visible";
                                 dm.IsComboboxKeywordsVisible = "Visible";
-                                dm.IsUserParamTxtVisible = "Visible";
+                                dm.IsUserParamTxtVisible = "Collapsed";
+                                dm.IsAssociatedUserParamVisible = "Collapsed";
+                                dm.IsDatePickerVisible = "Visible";
                                 dm.Keywords = Constant.EN_DONE_LENGTH_HOUR_MIN_KEYWORDS_KEYPAIRS_VALUES;
                                 dm.Placeholders = Constant.EN_DICTAINFO_PLACEHOLDERS;
                                 dm.SelectedPlaceholder = fetchedPlaceholder.Trim();
@@ -2820,8 +2831,8 @@ namespace DictaRouterInterface
         }
         private bool isRecipientNotChoosen { get; set; }
         /// <summary>
-        /// Returns false when any non-last row is empty or half filled. The result reflects the
-        /// last row checked, because later rows overwrite the flag.
+        /// Returns false when any non-last row is empty or half filled. The first such row ends
+        /// the check, so a later complete row cannot overwrite the flag.
         /// </summary>
         private bool IsDataTobeSavedValid()
         {
@@ -2882,6 +2893,8 @@ namespace DictaRouterInterface
                             }
                         }
                         cnt++;
+                        if (!anyIncompleteContent)
+                            break;
                     }
                     break;
                 case 1:
@@ -2928,6 +2941,8 @@ namespace DictaRouterInterface
                             }
                         }
                         cnt++;
+                        if (!anyIncompleteContent)
+                            break;
                     }
                     break;
             }

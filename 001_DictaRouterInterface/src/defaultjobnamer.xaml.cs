@@ -91,8 +91,8 @@ namespace DictaRouterInterface
         }
 
         /// <summary>
-        /// "/" is swapped for "²2" before the check. SaveCancelled ends up true exactly when an
-        /// invalid character remains.
+        /// "/" is swapped for "²2" before the check. SaveCancelled ends up true, and the dialog
+        /// result false, exactly when an invalid character remains.
         /// </summary>
         private void SetDialogResult()
         {
@@ -102,12 +102,12 @@ namespace DictaRouterInterface
             if (name.IndexOfAny(Path.GetInvalidFileNameChars()) != -1)
             {
                 SaveCancelled = true;
-                this.DialogResult = true;
+                this.DialogResult = false;
             }
             else
             {
                 SaveCancelled = false;
-                this.DialogResult = false;
+                this.DialogResult = true;
             }
             RuleFilename = name;
         }
