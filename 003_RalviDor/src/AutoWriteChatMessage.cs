@@ -125,6 +125,8 @@ namespace RalviDor
             {
                 thisUserMessages = new ObservableCollection<ChatMessagingUserInfo>();
             }
+            if (thisUserMessages == null)
+                return;
             var dictQuery = from s in thisUserMessages where s.DictationID == dictationID && s.Recipient.ToLower() == recipientName.ToLower() select s;
             if (dictQuery.Count() > 0)
             {
@@ -158,6 +160,8 @@ namespace RalviDor
             {
                 thisUserMessages = new ObservableCollection<ChatMessagingUserInfo>();
             }
+            if (thisUserMessages == null)
+                return;
             var dictQuery = from s in thisUserMessages where s.DictationID == dictationID && s.Recipient.ToLower() == recipientName.ToLower() select s;
             if (dictQuery.Count() > 0)
             {
@@ -192,8 +196,8 @@ namespace RalviDor
             if (File.Exists(fileName))
             {
                 // Up to 10 tries, 500 ms apart, ride out another process holding the shared file;
-                // after that an empty list is returned, so a lasting read failure looks like no
-                // messages.
+                // after that null is returned, so that no caller saves a list without the other
+                // users' entries over the file.
                 while (trycount < 10)
                 {
                     try
@@ -217,6 +221,8 @@ namespace RalviDor
                         trycount++;
                     }
                 }
+                if (trycount == 10)
+                    return null;
             }
             return loadChatMessages;
         }
@@ -327,7 +333,7 @@ namespace RalviDor
                         {
                             System.Threading.Thread.Sleep(200);
                         }
-                        thisUserMessages = LoadChatMessages(chatMessagePath);
+                        thisUserMessages = LoadChatMessages(chatMessagePath) ?? new ObservableCollection<ChatMessagingUserInfo>();
                     }
                     else
                     {

@@ -240,6 +240,11 @@ namespace RalviDor.Tests
             AutoWriteChatMessage.SetMessageInfo("AB", "CD", "4711", "CD", "Bitte Seite 2 prüfen");
             AutoWriteChatMessage.SetMessageInfo("AB", "CD", "4711", "CD", "und Seite 3");
             Assert.Contains("Bitte Seite 2 prüfen##@@##und Seite 3", File.ReadAllText(index));
+            // Another program keeps the index from being read (it may still be written): the new entry is not
+            // written, the others stay.
+            using (new FileStream(index, FileMode.Open, FileAccess.Read, FileShare.Write))
+                AutoWriteChatMessage.SetMessageInfo("EF", "GH", "4712", "GH", "gesperrt");
+            Assert.Contains("und Seite 3", File.ReadAllText(index));
 
             var notified = new System.Collections.Concurrent.ConcurrentQueue<object>();
             AutoWriteChatMessage.ProcessingKey += (key, value) => { notified.Enqueue(value); return null; };
