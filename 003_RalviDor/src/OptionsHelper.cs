@@ -1463,7 +1463,10 @@ namespace RalviDor
 
                 IEnumerable<string> filesEnumerable;
 
-                if (customerUserID == "")
+                // On a fresh installation the folder does not exist yet; it is created below.
+                if (!Directory.Exists(localPath))
+                    filesEnumerable = new string[0];
+                else if (customerUserID == "")
                     filesEnumerable = Directory.EnumerateFiles(localPath, "1$*@@98$ownuser@@*.*").Where(s => s.ToLower().EndsWith(".jpg") || 
                                                                                                           s.ToLower().EndsWith(".png") || 
                                                                                                           s.ToLower().EndsWith(".bmp"));
@@ -1475,7 +1478,7 @@ namespace RalviDor
 
                 // When no own picture matches the ID, all own files are removed, so only the new
                 // one carries "98$ownuser".
-                if (files.Count == 0)
+                if (files.Count == 0 && Directory.Exists(localPath))
                 {
                     //keine passende eigene Bilddatei: alle bisherigen eigenen Dateien entfernen
                     files = Directory.EnumerateFiles(localPath, "*@@98$ownuser@@*.*").ToList();

@@ -71,6 +71,22 @@ namespace RalviDor.Tests
         }
 
         [Fact]
+        public void ExternalUserOnAFreshInstallationGetsTheDnsclipFolder()
+        {
+            string root = Path.Combine(Path.GetTempPath(), "extuser-" + Guid.NewGuid().ToString("N"));
+            string net = Directory.CreateDirectory(Path.Combine(root, "net")).FullName;
+            string local = Directory.CreateDirectory(Path.Combine(root, "local")).FullName;
+            using (HostEnvironment.BaseFolders(net, local))
+            {
+                // Under Mono the info file's time stamp (kernel32's GetSystemTime) ends the call, after the folder.
+                try { OptionsHelper.CreateExternOwnSclipUser("Anna", "", "", "", "", 1); }
+                catch (EntryPointNotFoundException) { }
+                Assert.True(Directory.Exists(Path.Combine(local, "_dnsclip")));
+            }
+            Directory.Delete(root, true);
+        }
+
+        [Fact]
         public void RegistrationCodeKeepsNumberAndPassword()
         {
             string iniValue = new FENBETECRegistrationDataV0(4711, "pw|with|bars").ToIniValue();
