@@ -75,8 +75,8 @@ namespace RalviDor
         public static IReadOnlyList<UniversalContact> Contacts => _contacts;
 
         /// <summary>
-        /// Stays null until AssociateContacts runs while connected. IrcConnect reads Self after
-        /// Start, so it relies on that having happened first.
+        /// Stays null until AssociateContacts runs while connected. IrcConnect runs it after Start
+        /// when the update timer has not done so yet.
         /// </summary>
         public static UniversalContact Self { get; private set; } = null;
 
@@ -239,7 +239,10 @@ namespace RalviDor
             // Wait to give it the time to get the personal card.
             await _irc.Start();
 
-            // Self must already be set by AssociateContacts; it is not set in this method.
+            // Self is set by AssociateContacts; at the first connect the update timer may not
+            // have run it yet.
+            if(Self == null)
+                AssociateContacts();
             _irc.SetPrimaryAvatar(Self.RawImagePath);
             SetDebugText(nameof(ContactManager), nameof(IrcConnect), $"End | Connection Status: {_irc.IsConnected}");
         }
@@ -819,7 +822,9 @@ namespace RalviDor
                 }
             }
 
-            return result;
+            // Two chosen files with the same name, such as a recording and its encrypted copy,
+            // find the same files, which are sent once.
+            return result.Distinct().ToList();
         }
 
         private static StreamChain GetAppendedFileStream(string filePath, string toAppend)

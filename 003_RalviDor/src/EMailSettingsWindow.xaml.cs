@@ -770,18 +770,20 @@ namespace RalviDor
                 UnqueryableDomains.Add(query.EMailDomain);
                 return;
             }
+            // A port of 0 came from a config without one: the emptied list gives the standard
+            // port (993, 587), which every mode then takes.
             if (query.DetectedProvider.IMAPPortSSL == 0)
             {
-                var imapPortSSL = query.DetectedProvider.IMAPPortSSL;
                 ShowKnownProviderData = true;
                 query.DetectedProvider.IMAPPortsSSL = null;
+                var imapPortSSL = query.DetectedProvider.IMAPPortSSL;
                 query.DetectedProvider.IMAPPort = imapPortSSL;
             }
             if (query.DetectedProvider.SMTPPortTLS == 0)
             {
-                var smtpPortTLS = query.DetectedProvider.SMTPPortTLS;
                 ShowKnownProviderData = true;
                 query.DetectedProvider.SMTPPortsTLS = null;
+                var smtpPortTLS = query.DetectedProvider.SMTPPortTLS;
                 query.DetectedProvider.SMTPPort = smtpPortTLS;
             }
 

@@ -193,6 +193,15 @@ namespace RalviDor
                                 DebugFile.SetDebugText(debugName, 16, "MainGrid_EditModeEnded", "thisCellName: " + thisCellName);
                                 DebugFile.SetDebugText(debugName, 16, "MainGrid_EditModeEnded", "thisCellValue: " + thisCellValue);
 
+                                if (thisCellName == "File")
+                                {
+                                    // A File value is normalised, and the cleaned value is written
+                                    // back into the cell. The combos, the parent and child
+                                    // records and the filename get this cleaned value.
+                                    thisCellValue = GridViewHelper.CheckFilesFormat(thisCellValue);
+                                    e.Cell.Value = thisCellValue;
+                                }
+
                                 // Add the variables to the smart combos used in SummaryGridView
                                 // This is not possible to be done while editing because the filter get fired when anything is changed on combo
                                 GridViewHelper.AddComboValues(thisCellName, thisCellValue);
@@ -200,15 +209,6 @@ namespace RalviDor
 
                                 //This should be done early to save performance and to avoid extra changes in the grid
                                 GridViewHelper.ChangeParentChildValue(thisRecordDataItem, true, thisCellName, thisCellValue);
-
-                                if (thisCellName == "File")
-                                {
-                                    // A File value is normalised, and the cleaned value is written
-                                    // back into the cell. The filename is then built from this
-                                    // cleaned value.
-                                    thisCellValue = GridViewHelper.CheckFilesFormat(thisCellValue);
-                                    e.Cell.Value = thisCellValue;
-                                }
 
                                 DebugFile.SetDebugText(debugName, 16, "MainGrid_EditModeEnded", "After ChangeParent");
 

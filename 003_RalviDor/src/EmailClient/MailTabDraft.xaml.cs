@@ -377,12 +377,13 @@ namespace RalviDor.EmailClient
         }
 
         /// <summary>
-        /// Disposes the draft when the control unloads, so the draft cannot be used after the view
-        /// is gone.
+        /// Disposes the draft when the control unloads after its tab was closed. Switching to
+        /// another tab unloads the control too, while the tab and its draft stay open.
         /// </summary>
         private void UserControl_Unloaded(object sender, RoutedEventArgs e)
         {
-            AssignedTab.Draft?.Dispose();
+            if (AssignedTab.AssignedMailWindow?.Tabs.Contains(AssignedTab) != true)
+                AssignedTab.Draft?.Dispose();
         }
     }
 }
