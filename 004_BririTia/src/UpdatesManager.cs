@@ -18,7 +18,7 @@ namespace BririTia
         [DllImport("shell32.dll", CharSet = CharSet.Auto)]
         private static extern int SHFileOperation(ref SHFILEOPSTRUCT FileOp);
 
-        [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Auto, Pack = 1)]
+        [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Auto)]
         public struct SHFILEOPSTRUCT
         {
             public IntPtr hwnd;
@@ -374,7 +374,7 @@ namespace BririTia
                     }
                 }
             }
-            return bIsAnyActiveProcessRunning;
+            return false;
         }
 
         /// <summary>
@@ -406,6 +406,8 @@ namespace BririTia
                     {
                         exeType = Path.GetFileNameWithoutExtension(fullFilePath);
                         bServiceExists = ServiceManager.ServiceExists(exeType);
+                        if (exeType == "BririTia" || bServiceExists)
+                            continue;
                         lockedFilepath = fullFilePath;
                         using (File.Open(fullFilePath, FileMode.Open))
                         {
