@@ -179,11 +179,11 @@ namespace RalviDor
         {                
             tokenSource.Cancel();
             tokenSource.Dispose();
-            if (notifyIcon1.Icon != null)
+            if (notifyIcon1?.Icon != null)
             {
                 notifyIcon1.Icon.Dispose();                
             }
-            notifyIcon1.Dispose();
+            notifyIcon1?.Dispose();
             t = null;
             
         }

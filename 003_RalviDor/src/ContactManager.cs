@@ -725,7 +725,7 @@ namespace RalviDor
             {
                 // Segment 7 is read as "time date", with "-" inside the time and "$" inside the
                 // date turned into ".". For example, "10-30 05$11" gives the time "10.30" and the
-                // date "05.11". Without a space, reading a[1] throws.
+                // date "05.11". Without a space the date stays empty.
                 if(dict.TryGetValue(7, out var local)) {
                     string[] a = local.Split(' ');
                     string[] aa = a[0].Split('-');
@@ -737,7 +737,7 @@ namespace RalviDor
                         time = aa[0];
                     }
 
-                    string[] bb = a[1].Split('$');
+                    string[] bb = (a.Length > 1 ? a[1] : string.Empty).Split('$');
 
                     if(bb.Length > 1) {
                         date = bb[0] + "." + bb[1];

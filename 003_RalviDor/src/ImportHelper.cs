@@ -1128,8 +1128,8 @@ namespace RalviDor
                                                 {
                                                     ReadChunkData(fs, buffer, tchunk.lChunksize);
                                                     var encoding = Encoding.Default;
-                                                    tmpDictationInfo.Column1 = encoding.GetString(buffer);
-                                                    tmpDictationInfo.Column1 = tmpDictationInfo.Column1.Substring(0, tmpDictationInfo.Column1.ToLower().IndexOf("\0"));
+                                                    tmpDictationInfo.Column2 = encoding.GetString(buffer);
+                                                    tmpDictationInfo.Column2 = tmpDictationInfo.Column2.Substring(0, tmpDictationInfo.Column2.ToLower().IndexOf("\0"));
                                                 }
                                                 if (string.Compare((new string(tchunk.ChunkName)), "dn09") == 0)
                                                 {

@@ -462,7 +462,7 @@ namespace RalviDor
 
         private void RefreshEMailStatistic()
         {
-            if (EMailClientList.emailclientListing.Count > 0)
+            if (EMailClientList.emailclientListing.Count > 0 && treeViewList != null)
             {
                 if (rememberIsRead != EMailClientList.emailclientListing[0].InBoxIsRead || rememberIsUnread != EMailClientList.emailclientListing[0].InBoxIsUnread)
                 {

@@ -80,6 +80,13 @@ namespace RalviDor.Tests
             ImportHelper.AddDictationInfos(ImportDeviceType.iPhone, ref sources, ref wavs, new ImportValues());
 
             Assert.Equal("##@#1000$importinfos@@2$wav@@3$Meier@@5$hoch@@8$1234²221-x@@47$1@@.wav", Trailer(wav));
+
+            // a "dn{" recording keeps its two columns in dn07 and dn08
+            wav = Path.Combine(folder, "dn{1}.wav");
+            File.WriteAllBytes(wav, Wav(Chunk("dn01", Text("Meier")), Chunk("dn07", Text("Links")), Chunk("dn08", Text("Rechts"))));
+            wavs = new[] { wav.Replace('/', '\\') };
+            ImportHelper.AddDictationInfos(ImportDeviceType.MultiConvertSystem, ref sources, ref wavs, new ImportValues());
+            Assert.Equal("##@#1000$importinfos@@2$wav@@3$Meier@@9$Links@@10$Rechts@@47$1@@.wav", Trailer(wav));
         }
 
         [Fact]

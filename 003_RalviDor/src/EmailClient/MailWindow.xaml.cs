@@ -162,6 +162,9 @@ namespace RalviDor.EmailClient
             if (content == null && draft == null)
                 return null;
 
+            if (content == null)
+                content = new MailContent(draft);
+
             // Trimming to one tab is needed only when there are several. In both cases SetTab
             // reuses or replaces the survivor.
             if (_tabs.Count <= 1)
