@@ -626,10 +626,10 @@ namespace DictaRouterInterface
                                     dm.IsAssociatedUserParamVisible = "Visible";
                                     dm.IsUserParamTxtVisible = "Collapsed";
                                     dm.IsDatePickerVisible = "Collapsed";
-                                    dm.SelectedKeyword = fetchedKeyword;
                                     dm.SelectedAssociatedPlaceholder = fetchedUserparam;
                                     dm.AssociatedPlaceholders = GetTypistList();
                                     fetchedKeyword = util.GetValueByKeyPair(Constant.EN_ALL_CONDITIONAL_KEYPAIRS, fetchedKeyword);
+                                    dm.SelectedKeyword = fetchedKeyword;
                                     dm.Keywords.Add(fetchedKeyword);
                                 }
                                 else if (fetchedPlaceholder == "Author")
@@ -648,8 +648,8 @@ namespace DictaRouterInterface
                                     dm.IsAssociatedUserParamVisible = "Visible";
                                     dm.IsUserParamTxtVisible = "Collapsed";
                                     dm.IsDatePickerVisible = "Collapsed";
-                                    dm.SelectedKeyword = fetchedKeyword;
                                     fetchedKeyword = util.GetValueByKeyPair(Constant.EN_ALL_CONDITIONAL_KEYPAIRS, fetchedKeyword);
+                                    dm.SelectedKeyword = fetchedKeyword;
                                     dm.SelectedAssociatedPlaceholder = fetchedUserparam;
                                     dm.AssociatedPlaceholders = Constant.TIME_MINS;
                                     dm.Keywords.Add(fetchedKeyword);
@@ -1141,11 +1141,11 @@ namespace DictaRouterInterface
                                                         fetchedPlaceholder = util.GetKeyByValuePair(Constant.DE_TWO_DOLLAR_KEYPAIRS, fetchedPlaceholder);
                                                         if (!string.IsNullOrEmpty(fetchedDatetime))
                                                         {
-                                                            // The date is parsed with German culture and
-                                                            // reformatted with the current culture. Midnight
+                                                            // The date is parsed and reformatted with German
+                                                            // culture, on every machine. Midnight
                                                             // times are removed, so a picked date such as
                                                             // 05.03.2024 is stored as the date alone, in quotes.
-                                                            fetchedDatetime = DateTime.Parse(fetchedDatetime, new CultureInfo("de-DE", true)).ToString();
+                                                            fetchedDatetime = DateTime.Parse(fetchedDatetime, new CultureInfo("de-DE", true)).ToString(new CultureInfo("de-DE", true));
                                                             fetchedDatetime = fetchedDatetime.Replace("00:00:00", string.Empty).Trim();
                                                             fetchedDatetime = util.SurroundWithDoubleQuotes(fetchedDatetime);
                                                             filecontent.Add(fetchedPlaceholder + " " + fetchedKeyword + " " + fetchedDatetime);
@@ -1161,7 +1161,7 @@ namespace DictaRouterInterface
                                                         fetchedPlaceholder = util.GetKeyByValuePair(Constant.DE_TWO_DOLLAR_KEYPAIRS, fetchedPlaceholder);
                                                         if (!string.IsNullOrEmpty(fetchedDatetime))
                                                         {
-                                                            fetchedDatetime = DateTime.Parse(fetchedDatetime, new CultureInfo("de-DE", true)).ToString();
+                                                            fetchedDatetime = DateTime.Parse(fetchedDatetime, new CultureInfo("de-DE", true)).ToString(new CultureInfo("de-DE", true));
                                                             fetchedDatetime = fetchedDatetime.Replace("00:00:00", string.Empty).Trim();
                                                             fetchedDatetime = util.SurroundWithDoubleQuotes(fetchedDatetime);
                                                             filecontent.Add(fetchedPlaceholder + " " + fetchedKeyword + " " + fetchedDatetime);
@@ -1363,7 +1363,7 @@ namespace DictaRouterInterface
                                                         fetchedKeyword = util.GetKeyByValuePair(Constant.EN_DONE_LENGTH_HOUR_MIN_KEYWORDS_KEYPAIRS, fetchedKeyword);
                                                         if (!string.IsNullOrEmpty(fetchedDatetime))
                                                         {
-                                                            fetchedDatetime = DateTime.Parse(fetchedDatetime, new CultureInfo("de-DE", true)).ToString();
+                                                            fetchedDatetime = DateTime.Parse(fetchedDatetime, new CultureInfo("de-DE", true)).ToString(new CultureInfo("de-DE", true));
                                                             fetchedDatetime = fetchedDatetime.Replace("00:00:00", string.Empty).Trim();
                                                             fetchedDatetime = util.SurroundWithDoubleQuotes(fetchedDatetime);
                                                             filecontent.Add(fetchedPlaceholder + " " + fetchedKeyword + " " + fetchedDatetime);
@@ -1380,7 +1380,7 @@ namespace DictaRouterInterface
                                                         fetchedKeyword = util.GetKeyByValuePair(Constant.EN_DONE_LENGTH_HOUR_MIN_KEYWORDS_KEYPAIRS, fetchedKeyword);
                                                         if (!string.IsNullOrEmpty(fetchedDatetime))
                                                         {
-                                                            fetchedDatetime = DateTime.Parse(fetchedDatetime, new CultureInfo("de-DE", true)).ToString();
+                                                            fetchedDatetime = DateTime.Parse(fetchedDatetime, new CultureInfo("de-DE", true)).ToString(new CultureInfo("de-DE", true));
                                                             fetchedDatetime = fetchedDatetime.Replace("00:00:00", string.Empty).Trim();
                                                             fetchedDatetime = util.SurroundWithDoubleQuotes(fetchedDatetime);
                                                             filecontent.Add(fetchedPlaceholder + " " + fetchedKeyword + " " + fetchedDatetime);
@@ -3196,18 +3196,16 @@ namespace DictaRouterInterface
                     case 1:
                         switch (dm.SelectedPlaceholder)
                         {
-                            // These cases compare against German labels in the English branch as
-                            // well.
-                            case "Audiostatus":
+                            case "Audio status":
                                 combobox.ItemsSource = Constant.EN_AUDIO_STATUS_ASSOCIATED_KEYPAIR_VALUES;
                                 break;
-                            case "Heute":
+                            case "Today":
                                 combobox.ItemsSource = Constant.EN_WEEKDAYS_KEYPAIR_VALUES;
                                 break;
-                            case "Priorität":
+                            case "Priority":
                                 combobox.ItemsSource = Constant.EN_PRIORITY_KEYPAIR_VALUES;
                                 break;
-                            case "Stunde":
+                            case "Hour":
                                 combobox.ItemsSource = Constant.TIME_HOURLY;
                                 break;
                             case "Minute":
