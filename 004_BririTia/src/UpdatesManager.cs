@@ -416,11 +416,8 @@ namespace BririTia
                 }
                 catch (IOException)
                 {
-                    if (exeType != "BririTia" && !bServiceExists)
-                    {
-                        return true;
-                    }
-                        return false;
+                    // BririTia's own files and service files were skipped, so any lock counts.
+                    return true;
                 }
                 return false;
             }
